@@ -1,0 +1,10 @@
+namespace DBModel.Models
+{
+    public class ApiSettings
+    {
+        public ApiSettings()
+        {
+        }
+        public string BaseUrl { get; set; }
+    }
+}

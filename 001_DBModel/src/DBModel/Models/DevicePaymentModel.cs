@@ -1,0 +1,8 @@
+namespace DBModel.Models
+{
+    public class DevicePaymentModel
+    {
+        public OrderPaymentModel PaymentModel { get; set; }
+        public PosTerminalSettingsTB PosTerminalSettings { get; set; }
+    }
+}

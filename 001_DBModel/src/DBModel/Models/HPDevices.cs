@@ -1,0 +1,10 @@
+using DBModel.Enums;
+
+namespace DBModel.Models
+{
+    public class CancelDeviceAuthModelRequest
+    {
+        public string? merchantId { get; set; }
+        public string? hsn { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DBModel.Models
+{
+	public class MessagesGateway
+	{
+		public string message { get; set; }
+	}
+}

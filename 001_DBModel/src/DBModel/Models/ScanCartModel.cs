@@ -1,0 +1,7 @@
+namespace DBModel.Models
+{
+    public class ScanCartModel
+    {
+        public string Upc { get; set; }
+    }
+}

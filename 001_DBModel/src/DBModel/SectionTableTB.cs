@@ -1,0 +1,25 @@
+using DBModel.Attributes;
+using DBModel.Enums;
+
+namespace DBModel
+{
+    public class SectionTableTB : SystemId
+    {
+        public SectionTableTB()
+        {
+            this.ChairsAmount = 1;
+		}
+		public String Name { get; set; }
+        public String Description { get; set; }
+        public Guid? LocationSectionId { get; set; }
+        public virtual LocationSectionTB LocationSection { get; set; }
+        /// <summary>
+        /// Table number
+        /// </summary>
+        public int TableNumber { get; set; }
+        public TableStatus TableStatus { get; set; }
+        public TableType TableType { get; set; }
+        public Guid? OrderId { get; set; }
+        public int ChairsAmount { get; set; }
+    } 
+}

@@ -1,0 +1,7 @@
+namespace Pos.Services;
+
+/// <summary>POS UI state only.</summary>
+public interface IPosUiStateService
+{
+    int RestaurantBoardTabIndex { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace Pos.Services
+{
+    public interface ITimedHostedService
+    {
+        Task StartAsync();
+        Task StopAsync();
+        void Dispose();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pos.Theme;
+
+public enum PosThemeType
+{
+    DarkPro,
+    LightClean,
+    BrandNeutral
+}

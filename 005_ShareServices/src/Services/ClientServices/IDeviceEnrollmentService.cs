@@ -1,0 +1,8 @@
+using DBModel.DTO;
+
+namespace ShareServices.ClientServices;
+
+public interface IDeviceEnrollmentService
+{
+    Task<BusinessRegistrationStatusDTO> GetRegistrationStatusAsync();
+}

@@ -1,0 +1,14 @@
+using DBModel;
+using DBModel.Models;
+using ShareLibrary.Shared.Services;
+
+namespace ShareServices.ClientServices;
+
+public interface IDigitalSignageService
+{
+     Task<GenericModel<DigitalSignageDTO>> SearchAsync(GenericModel<DigitalSignageDTO> model);
+     Task<DigitalSignageDTO?> GetAsync(Guid id);
+     Task<DigitalSignageDTO?> GetByDeviceIdAsync(Guid deviceId);
+     Task<DigitalSignageDTO?> SaveAsync(DigitalSignageDTO model);
+     Task<DigitalSignageDTO?> DeleteAsync(Guid id);
+}

@@ -1,0 +1,14 @@
+using System.Net.Http.Json;
+using DBModel;
+using DBModel.DTO;
+using DBModel.Models;
+using ShareLibrary.Shared.Services;
+using static System.Net.WebRequestMethods;
+
+namespace ShareServices.ClientServices;
+
+public interface IFileUploadService
+{
+    Task<ApiResponseDTO<AttachmentTB>> UploadFileAsync(UploadModel model);
+    Task<ApiResponse> DeleteFileAsync(AttachmentTB data);
+}

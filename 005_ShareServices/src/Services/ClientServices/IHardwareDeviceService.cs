@@ -1,0 +1,15 @@
+using DBModel;
+using DBModel.Models;
+using ShareLibrary.Shared.Services;
+
+namespace ShareServices.ClientServices;
+
+public interface IHardwareDeviceService
+{
+    Task<GenericModel<HardwareDeviceDTO>> SearchAsync(GenericModel<HardwareDeviceDTO> model);
+     Task<HardwareDeviceDTO?> GetAsync(Guid id);
+     Task<List<HardwareDeviceDTO>> GetByHubDeviceIdAsync(Guid hubDeviceId);
+     Task<List<HardwareDeviceDTO>> GetForLocationAsync(Guid? locationId);
+     Task<HardwareDeviceDTO?> SaveAsync(HardwareDeviceDTO model);
+     Task<HardwareDeviceDTO?> DeleteAsync(Guid id);
+}

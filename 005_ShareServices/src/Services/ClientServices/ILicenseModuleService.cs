@@ -1,0 +1,14 @@
+using DBModel;
+using DBModel.Models;
+using ShareLibrary.Shared.Services;
+
+namespace ShareServices.ClientServices;
+
+public interface ILicenseModuleService 
+{
+     Task<GenericModel<LicenseModuleTB>> SearchAsync(GenericModel<LicenseModuleTB> LicenseModule);
+     Task<LicenseModuleTB?> GetAsync(Guid id);
+     Task<List<LicenseModuleTB>> GetAllAsync();
+     Task<LicenseModuleTB?> SaveAsync(LicenseModuleTB model);
+     Task<LicenseModuleTB?> DeleteAsync(Guid id);
+}

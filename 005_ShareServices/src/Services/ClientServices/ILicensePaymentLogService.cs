@@ -1,0 +1,15 @@
+using DBModel;
+using DBModel.Models;
+using ShareLibrary.Shared.Services;
+
+namespace ShareServices.ClientServices;
+
+public interface ILicensePaymentLogService 
+{
+     Task<GenericModel<LicensePaymentLogTB>> SearchAsync(GenericModel<LicensePaymentLogTB> LicensePaymentLog);
+     Task<LicensePaymentLogTB?> GetAsync(Guid id);
+     Task<List<LicensePaymentLogTB>> GetAllAsync();
+     Task<LicensePaymentLogTB?> SaveAsync(LicensePaymentLogTB model);
+     Task<LicensePaymentLogTB?> DeleteAsync(Guid id);
+     Task<List<LicensePaymentLogTB>> GetAllByBusinessAsync(Guid id);
+}

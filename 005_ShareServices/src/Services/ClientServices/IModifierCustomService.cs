@@ -1,0 +1,13 @@
+using DBModel;
+using DBModel.Models;
+using ShareLibrary.Shared.Services;
+
+namespace ShareServices.ClientServices;
+
+public interface IModifierCustomService
+{
+    Task<GenericModel<ModifierCustomDTO>> SearchAsync(GenericModel<ModifierCustomDTO> ModifierCustom);
+    Task<ModifierCustomDTO?> GetAsync(Guid id);
+    Task<ModifierCustomDTO?> SaveAsync(ModifierCustomDTO model);
+    Task<ModifierCustomDTO?> DeleteAsync(Guid id);
+}

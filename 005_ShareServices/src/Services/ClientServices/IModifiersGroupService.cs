@@ -1,0 +1,13 @@
+using DBModel;
+using DBModel.Models;
+using ShareLibrary.Shared.Services;
+
+namespace ShareServices.ClientServices;
+
+public interface IModifiersGroupService
+{
+    Task<GenericModel<ModifiersGroupDTO>> SearchAsync(GenericModel<ModifiersGroupDTO> ModifiersGroup);
+    Task<ModifiersGroupDTO?> GetAsync(Guid id);
+    Task<ModifiersGroupDTO?> SaveAsync(ModifiersGroupDTO model);
+    Task<ModifiersGroupDTO?> DeleteAsync(Guid id);
+}

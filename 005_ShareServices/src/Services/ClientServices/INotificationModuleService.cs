@@ -1,0 +1,14 @@
+using DBModel;
+using DBModel.Models;
+using ShareLibrary.Shared.Services;
+
+namespace ShareServices.ClientServices;
+
+public interface INotificationModuleService 
+{
+    Task<GenericModel<NotificationModuleTB>> SearchAsync(GenericModel<NotificationModuleTB> NotificationModule);
+    Task<NotificationModuleTB?> GetAsync(Guid id);
+    Task<List<NotificationModuleTB>> GetAllAsync();
+    Task<NotificationModuleTB?> SaveAsync(NotificationModuleTB model);
+    Task<NotificationModuleTB?> DeleteAsync(Guid id);
+}
