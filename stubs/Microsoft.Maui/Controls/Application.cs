@@ -1,0 +1,32 @@
+// Stand-in for Microsoft.Maui.Controls.Application (Microsoft.Maui.Controls). The program that hosts the app drives
+// the lifecycle through SendStart/SendResume/SendSleep (MAUI's own host does the same through internal methods of
+// those names) and sets QuitHandler to stop itself; Quit() calls it (nothing happens while none is set).
+namespace Microsoft.Maui.Controls;
+
+public class Application
+{
+    public Application()
+    {
+        Current = this;
+    }
+
+    public static Application? Current { get; set; }
+
+    public static Action? QuitHandler { get; set; }
+
+    public Page? MainPage { get; set; }
+
+    protected virtual void OnStart() { }
+
+    protected virtual void OnResume() { }
+
+    protected virtual void OnSleep() { }
+
+    public void SendStart() => OnStart();
+
+    public void SendResume() => OnResume();
+
+    public void SendSleep() => OnSleep();
+
+    public void Quit() => QuitHandler?.Invoke();
+}
