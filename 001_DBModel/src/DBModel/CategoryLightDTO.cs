@@ -1,0 +1,10 @@
+namespace DBModel
+{
+    public class CategoryLightDTO : SystemId
+    {
+        public CategoryLightDTO()
+        {
+        }
+        public String Name { get; set; }
+    }
+}

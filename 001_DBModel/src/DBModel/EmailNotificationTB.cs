@@ -1,0 +1,9 @@
+namespace DBModel
+{
+    public class EmailNotificationTB : SystemId
+    {
+        public EmailNotificationTB()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DBModel
+{
+    public class LicenseClientTB : SystemId
+    {
+        public LicenseClientTB()
+        {
+        }
+    }
+}

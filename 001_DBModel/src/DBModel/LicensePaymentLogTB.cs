@@ -1,0 +1,9 @@
+namespace DBModel
+{
+    public class LicensePaymentLogTB : SystemId
+    {
+        public LicensePaymentLogTB()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DBModel.Models
+{
+    /// <summary>
+    /// Uber Direct OAuth access token answer
+    /// </summary>
+    public class UberAccessTokenModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DBModel.Models
+{
+    /// <summary>
+    /// Uber Direct answer to a delivery cancellation
+    /// </summary>
+    public class UberCancelDeliveryResponseModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DBModel
+{
+    public class NotificationModuleTB : SystemId
+    {
+        public NotificationModuleTB()
+        {
+        }
+    }
+}

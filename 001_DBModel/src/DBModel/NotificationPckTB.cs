@@ -1,0 +1,9 @@
+namespace DBModel
+{
+    public class NotificationPckTB : SystemId
+    {
+        public NotificationPckTB()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace DBModel
+{
+    public class VirtualPrinterDTO : SystemId
+    {
+        public VirtualPrinterDTO()
+        {
+        }
+        public String Name { get; set; }
+        public String Description { get; set; }
+    }
+}
