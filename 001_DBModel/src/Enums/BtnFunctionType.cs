@@ -37,6 +37,26 @@ namespace DBModel.Enums
         InstantPO = 59,
         [Description("Cash PickUp")]
         CashPickUp = 60,
+        [Description("Category")]
+        SearchProductByKeyword = Category,
+        [Description("Last Invoice")]
+        InvoiceHistory = LastInvoice,
+        [Description("Url Btn")]
+        OpenUrl = UrlBtn,
+        [Description("Change Cart Item Qty")]
+        ChangeQty = ChangeQtyCartItem,
+        [Description("Apply Cart Item Discount")]
+        DiscountPrice = DiscountCartItem,
+        [Description("Apply Order Discount")]
+        DiscountInvoice = OrderDiscount,
+        [Description("Reorder Line")]
+        ReprintLine = ReorderLine,
+        [Description("Delete Cart Item")]
+        DeleteLine = DeleteCartItem,
+        [Description("Instant PO")]
+        InstantPo = InstantPO,
+        [Description("Cash PickUp")]
+        CashPickup = CashPickUp
     }
 
     public enum BtnSectionType
@@ -49,6 +69,8 @@ namespace DBModel.Enums
         Section3 = 3,
         [Description("Section 4")]
         Section4 = 4,
+        [Description("Section 1")]
+        Menu = Section1
     }
 
     public enum DiscountModuleType
@@ -67,6 +89,10 @@ namespace DBModel.Enums
         Percent = 0,
         [Description("Fixed")]
         Fixed = 1,
+        [Description("Percent")]
+        PERCENTAGE = Percent,
+        [Description("Fixed")]
+        AMOUNT = Fixed
     }
 
     public enum PaymentMethodType
@@ -84,7 +110,11 @@ namespace DBModel.Enums
         [Description("EBT")]
         EBT = 7,
         [Description("WIC")]
-        WIC = 8
+        WIC = 8,
+        [Description("Credit Card")]
+        VisaMastercardCard = CreditCard,
+        [Description("EBT")]
+        ChildCare = EBT
     }
 
     public enum PaymentGatewayType
@@ -93,6 +123,8 @@ namespace DBModel.Enums
         CardConnect = 0,
         [Description("DataCap")]
         DataCap = 1,
+        [Description("CardConnect")]
+        CardPointe = CardConnect
     }
 
     public enum GenderType
@@ -153,7 +185,11 @@ namespace DBModel.Enums
         [Description("ASAP")]
         Asap = 0,
         [Description("LATER")]
-        Later = 1
+        Later = 1,
+        [Description("ASAP")]
+        XMinutesLater = Asap,
+        [Description("LATER")]
+        AtCustomTime = Later
     }
 
     public enum EventNotificationType
@@ -210,6 +246,24 @@ namespace DBModel.Enums
         OnLicenseExpiringSoon = 24,
         [Description("On License Grace Period")]
         OnLicenseGracePeriod = 25,
+        [Description("Order Reception")]
+        NewOrder = OrderReceived,
+        [Description("Order on Preparation")]
+        StartPreparationTime = OrderPreparation,
+        [Description("Order Ready")]
+        ReadyToPickupTime = OrderReady,
+        [Description("Order Out for delivery")]
+        DeliveringTime = OrderOutForDelivery,
+        [Description("Order Delivered")]
+        CompleteTime = OrderDelivered,
+        [Description("Order Canceled")]
+        CancelOrder = OrderCanceled,
+        [Description("Confirmation Code")]
+        CONFIRMATION = ConfirmationCode,
+        [Description("New Order At Counter")]
+        NewOrderAtCounter = 26,
+        [Description("Order Status Changed")]
+        OrderStatusChanged = 27
     }
 
     public enum NotificationStatus
@@ -251,7 +305,11 @@ namespace DBModel.Enums
         [Description("Refunded")]
         Refund = 2,
         [Description("Voided")]
-        Void = 3
+        Void = 3,
+        [Description("Refunded")]
+        FoodReturned = Refund,
+        [Description("Voided")]
+        VOIDED = Void
     }
 
     public enum ShiftEmployeeType
@@ -259,7 +317,11 @@ namespace DBModel.Enums
         [Description("Open")]
         Open = 0,
         [Description("Close")]
-        Close = 1
+        Close = 1,
+        [Description("Open")]
+        ShiftOpeningByEmployee = Open,
+        [Description("Open")]
+        PointOfSale = Open
     }
 
     public enum LicensePaymentLogType
@@ -285,7 +347,35 @@ namespace DBModel.Enums
         [Description("ONLINE")]
         ONLINE = 6,
         [Description("MONITOR")]
-        MONITOR = 7
+        MONITOR = 7,
+        [Description("RETAIL")]
+        Control = POS,
+        [Description("RETAIL")]
+        Elite = POS,
+        [Description("RETAIL")]
+        ModulePOS = POS,
+        [Description("KIOSK")]
+        Kiosk = KIOSK,
+        [Description("ADS")]
+        ORDERSQUEUE = ADS,
+        [Description("MONITOR")]
+        ORDERSMONITOR = MONITOR,
+        [Description("SERVER")]
+        Server = 8,
+        [Description("UNDEFINED")]
+        Undefined = 9,
+        [Description("POS PREMIUM")]
+        ModulePOSPremium = 10,
+        [Description("NOT WAITER OR ORDER")]
+        ModuleNotWaiterOrOrder = 11,
+        [Description("WAREHOUSE ASSISTANT")]
+        WarehouseAssistant = 12,
+        [Description("WAREHOUSE MOBILE ASSISTANT")]
+        WarehouseMovileAssistant = 13,
+        [Description("WAREHOUSE MOBILE CHAIN ASSISTANT")]
+        WarehouseMovileChainAssistant = 14,
+        [Description("WAREHOUSE MOBILE EDITOR ASSISTANT")]
+        WarehouseMovileEditorAssistant = 15
     }
 
     public enum LicenseStatus
@@ -398,6 +488,20 @@ namespace DBModel.Enums
         Restaurant_Access,
         [Description("KDS Access")]
         KDS_Access,
+        [Description("Refund Invoices")]
+        OrderRefund = RefundInvoices,
+        [Description("Void Invoices")]
+        OrderVoid = VoidInvoices,
+        [Description("Add Customers")]
+        CreateCustomer = AddCustomers,
+        [Description("Required Drawer Count")]
+        OpenCloseCash = RequiredDrawerCount,
+        [Description("Cancel Orders")]
+        CancelB4PRINT = CancelOrders,
+        [Description("Restaurant Access")]
+        boardOrders = Restaurant_Access,
+        [Description("KDS Access")]
+        KitchenDisplay = KDS_Access
     }
 
     public enum PromotionLogStatus
@@ -464,7 +568,11 @@ namespace DBModel.Enums
         [Description("Special Dates Price")]
         SpecialDates = 1,
         [Description("Time Base Price")]
-        TimeBase = 2
+        TimeBase = 2,
+        [Description("Special Dates Price")]
+        DATE = SpecialDates,
+        [Description("Time Base Price")]
+        EVERYDAY = TimeBase
     }
 
     public enum TimeAmtType
@@ -478,7 +586,17 @@ namespace DBModel.Enums
         [Description("Months")]
         Months = 3,
         [Description("Years")]
-        Years = 4
+        Years = 4,
+        [Description("Minutes")]
+        Minute = Minutes,
+        [Description("Hours")]
+        Hour = Hours,
+        [Description("Days")]
+        Day = Days,
+        [Description("Months")]
+        Month = Months,
+        [Description("Years")]
+        Year = Years
     }
 
     public enum SaleProductByType
@@ -496,7 +614,9 @@ namespace DBModel.Enums
         [Description("Combo")]
         Combo = 1,
         [Description("Bogo")]
-        Bogo = 2
+        Bogo = 2,
+        [Description("Combo")]
+        Menu = Combo
     }
 
     public enum OrderType
@@ -512,7 +632,31 @@ namespace DBModel.Enums
         [Description("Eats-In")]
         EatsIn = 4,
         [Description("Retail")]
-        Retail = 5
+        Retail = 5,
+        [Description("PickUp")]
+        pickup = PickUp,
+        [Description("PickUp")]
+        CarSide = PickUp,
+        [Description("PickUp")]
+        DoDelivery = PickUp,
+        [Description("Delivery")]
+        delivery = Delivery,
+        [Description("Delivery")]
+        ToCarry = Delivery,
+        [Description("Delivery")]
+        CarryForward = Delivery,
+        [Description("Take Out")]
+        takeOut = TakeOut,
+        [Description("Take Out")]
+        InContainer = TakeOut,
+        [Description("Dine-In")]
+        OnSite = DineIn,
+        [Description("Dine-In")]
+        InMyRestaurant = DineIn,
+        [Description("Dine-In")]
+        Normal = DineIn,
+        [Description("Order Schedule")]
+        OrderSchedule = 6
     }
 
     public enum OrderStatus
@@ -540,7 +684,87 @@ namespace DBModel.Enums
         [Description("Failed")]
         Failed = 11,
         [Description("Canceled")]
-        Canceled = 12
+        Canceled = 12,
+        [Description("Paid")]
+        Paid = 7,
+        [Description("Rejected")]
+        Rejected = 13,
+        [Description("Return")]
+        Return = 14,
+        [Description("Refund Request")]
+        RefundRequest = 15,
+        [Description("Cash")]
+        Cash = 16,
+        [Description("Pending")]
+        Undefined = Pending,
+        [Description("Pending")]
+        Draft = Pending,
+        [Description("Pending")]
+        NewOrder = Pending,
+        [Description("Pending")]
+        Register = Pending,
+        [Description("Pending")]
+        Open = Pending,
+        [Description("Pending")]
+        placed = Pending,
+        [Description("Pending")]
+        Accept = Pending,
+        [Description("Received")]
+        Waiting = Received,
+        [Description("On Hold")]
+        Suspended = OnHold,
+        [Description("On Hold")]
+        Delayed = OnHold,
+        [Description("On Hold")]
+        WaitingCashierConfirmation = OnHold,
+        [Description("Preparing")]
+        Cooking = Preparing,
+        [Description("Preparing")]
+        InPreparation = Preparing,
+        [Description("Preparing")]
+        InProgress = Preparing,
+        [Description("Preparing")]
+        WIP = Preparing,
+        [Description("Preparing")]
+        accepted = Preparing,
+        [Description("Ready for Pickup")]
+        Ready = ReadyPickup,
+        [Description("Ready for Pickup")]
+        ReadyForPickup = ReadyPickup,
+        [Description("Ready for Pickup")]
+        ReadyForPickUP = ReadyPickup,
+        [Description("Ready for Pickup")]
+        ready = ReadyPickup,
+        [Description("Served")]
+        Delivered = Served,
+        [Description("Served")]
+        ReadyToPay = Served,
+        [Description("Out for Delivery")]
+        OutForDelivery = OutDelivery,
+        [Description("Out for Delivery")]
+        Delivery = OutDelivery,
+        [Description("Out for Delivery")]
+        Delivering = OutDelivery,
+        [Description("Out for Delivery")]
+        InRoute = OutDelivery,
+        [Description("Out for Delivery")]
+        Ontheway = OutDelivery,
+        [Description("Out for Delivery")]
+        outForDelivery = OutDelivery,
+        [Description("Completed")]
+        Closed = Completed,
+        [Description("Completed")]
+        completed = Completed,
+        [Description("Refunded")]
+        Refund = Refunded,
+        [Description("Canceled")]
+        Cancel = Canceled,
+        [Description("Canceled")]
+        Cancelled = Canceled,
+        [Description("Canceled")]
+        cancelled = Canceled,
+        [Description("Canceled")]
+        Dispose = Canceled
     }
 
     public enum BusinessType
@@ -558,7 +782,9 @@ namespace DBModel.Enums
         [Description("Image")]
         Image = 0,
         [Description("Video")]
-        Video = 1
+        Video = 1,
+        [Description("Video")]
+        Embed = Video
     }
 
     public enum FieldType
@@ -600,7 +826,11 @@ namespace DBModel.Enums
         [Description("Busy")]
         Busy = 1,
         [Description("Disabled")]
-        Disabled = 2
+        Disabled = 2,
+        [Description("Disabled")]
+        OutOfService = Disabled,
+        [Description("Busy")]
+        closed = Busy
     }
 
     public enum TableType
@@ -632,7 +862,9 @@ namespace DBModel.Enums
         [Description("Portrait only")]
         Portrait = 1,
         [Description("Landscape only")]
-        Landscape = 2
+        Landscape = 2,
+        [Description("Auto (rotate freely)")]
+        Automatic = Auto
     }
 
     public enum DeviceEnrollmentState
@@ -669,7 +901,9 @@ namespace DBModel.Enums
         [Description("Open Drawer")]        OpenDrawer = 4,
         [Description("Read Weight")]        ReadWeight = 5,
         [Description("Read Barcode")]       ReadBarcode = 6,
-        [Description("Print Job")]          PrintJob = 7
+        [Description("Print Job")]          PrintJob = 7,
+        [Description("Ping")]               GetDeviceStatus = Ping,
+        [Description("Test Connection")]    TestDevice = TestConnection
     }
 
     public enum PrintJobKind
@@ -680,6 +914,10 @@ namespace DBModel.Enums
         [Description("Kitchen Products")]           KitchenProducts = 3,
         [Description("Order Number")]               OrderNumber = 4,
         [Description("Shift Report")]               ShiftReport = 5,
-        [Description("Receipt Test")]               ReceiptTest = 6
+        [Description("Receipt Test")]               ReceiptTest = 6,
+        [Description("Order Receipt")]              Receipt = OrderReceipt,
+        [Description("Order Receipt (no totals)")]  ReceiptNoTotals = OrderReceiptNoTotals,
+        [Description("Shift Report")]               ShiftMovement = ShiftReport,
+        [Description("Receipt Test")]               TestPage = ReceiptTest
     }
 }

@@ -23,4 +23,10 @@ public enum enumUserRoleType
     Employee = 0,
     [Description("Admin")]
     Admin = 1,
+    [Description("Admin")]
+    ADMIN = Admin,
+    [Description("Admin")]
+    Administrador = Admin,
+    [Description("Employee")]
+    General = Employee
 }

@@ -1,0 +1,5 @@
+namespace DBModel.DTO;
+
+public class BusinessRegistrationStatusDTO
+{
+}

@@ -1,0 +1,15 @@
+using DBModel.Enums;
+
+namespace DBModel.DTO;
+
+/// <summary>
+/// Command for a hardware device (printer, drawer, scale, scanner) run by a hardware hub
+/// </summary>
+public class HardwareCommandDTO
+{
+    public Guid CorrelationId { get; set; } = Guid.NewGuid();
+    public HardwareActionType Action { get; set; }
+    public HardwarePrintData? Print { get; set; }
+    public HardwarePrintJob? PrintJob { get; set; }
+    public HardwareReadOptions? Scale { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace DBModel
+{
+    public class DashboardDTO : SystemId
+    {
+        public DashboardDTO()
+        {
+        }
+    }
+}

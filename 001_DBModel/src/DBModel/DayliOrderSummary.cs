@@ -1,0 +1,6 @@
+namespace DBModel
+{
+    public class DayliOrderSummary
+    {
+    }
+}

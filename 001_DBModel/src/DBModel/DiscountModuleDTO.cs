@@ -1,0 +1,9 @@
+namespace DBModel
+{
+    public class DiscountModuleDTO : SystemId
+    {
+        public DiscountModuleDTO()
+        {
+        }
+    }
+}

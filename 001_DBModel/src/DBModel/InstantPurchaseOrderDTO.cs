@@ -1,0 +1,9 @@
+namespace DBModel
+{
+    public class InstantPurchaseOrderDTO : SystemId
+    {
+        public InstantPurchaseOrderDTO()
+        {
+        }
+    }
+}
