@@ -10,6 +10,11 @@ namespace DBModel
         public String Name { get; set; }
         public String DeviceId { get; set; }
         public String ApiUrl { get; set; }
+        /// <summary>
+        /// Business activation code the station was enrolled with
+        /// </summary>
+        public String BusinessCode { get; set; }
+        public DateTime? EnrolledUtc { get; set; }
         public Guid? LocationId { get; set; }
         public LicenseModuleType? ModuleType { get; set; }
         /// <summary>

@@ -6,6 +6,10 @@ namespace DBModel
         {
         }
         public String UserId { get; set; }
+        /// <summary>
+        /// Session token of the logged user
+        /// </summary>
+        public String Token { get; set; }
         public virtual RoleDTO? SelectedRole { get; set; }
     }
 }

@@ -1,0 +1,10 @@
+namespace DBModel
+{
+    /// <summary>
+    /// Business API address registered for a business code
+    /// </summary>
+    public class BusinessEndpointDTO
+    {
+        public string ApiUrl { get; set; }
+    }
+}
