@@ -1,4 +1,3 @@
-using DBModel.DAO;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
 using DBModel.DTO;

@@ -2,7 +2,6 @@ using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
 using DBModel;
-using DBModel.DAO;
 using DBModel.DTO;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;

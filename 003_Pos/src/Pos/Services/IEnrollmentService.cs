@@ -1,4 +1,3 @@
-using DBModel.DAO;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
 
