@@ -1,5 +1,4 @@
 using AutoMapper;
-using Aqua.Newtonsoft.Json;
 using DBModel;
 using DBModel.Enums;
 using DBModel.Extensions;
@@ -392,6 +391,14 @@ namespace ShareLibrary
             var timeToPickUpUTC = order.ReceivedDateTimeUtC ?? ((SystemId)order).CreatedDate.ToUniversalTime();
             timeToPickUpUTC = timeToPickUpUTC.AddMinutes(order.PreparationTime);
             return timeToPickUpUTC.ToLocalTime();
+        }
+
+        /// <summary>
+        /// Texto del [Description] de un valor de enum (su nombre si no lo tiene).
+        /// </summary>
+        public static string GetDescription(Enum value)
+        {
+            return DBModel.Extensions.EnumExtensions.GetDescription(value);
         }
 
         public static OrderDTO UpdateOrder(OrderDTO item)
