@@ -43,7 +43,7 @@ namespace ShareLibrary
                         }    
                     }
 
-                    rules = grp.First().Product.DateTimePriceInfo.FindAll(r => r.DateTimePriceType == DateTimePriceType.EVERYDAY && r.Day == DateTime.Now.DayOfWeek && IsTimeInRange(DateTime.Now.TimeOfDay,r.OpeningTime, r.ClosingTime));
+                    rules = grp.First().Product.DateTimePriceInfo.FindAll(r => r.DateTimePriceType == DateTimePriceType.EVERYDAY && r.Day == DateTime.Now.DayOfWeek && IsTimeInRange(DateTime.Now.TimeOfDay,r.OpeningTime, r.ClosingTime) && (r.Qty ?? 0) == 0);
                     if (rules?.Count > 0)
                     {
                         foreach (OrderItemDTO item in grp)
