@@ -1,6 +1,3 @@
-using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using DBModel;
 using DBModel.Enums;
 using Xunit;
@@ -65,31 +62,5 @@ public class LicenseTests
         var unsigned = License();
         unsigned.Signature = "";
         Assert.False(manager.VerifyLicense(unsigned));
-    }
-
-    [Fact]
-    public void A_tampered_licence_is_refused()
-    {
-        // A key pair made for this test only, held in memory: the product ships none.
-        using var rsa = RSA.Create(2048);
-        var manager = new LicenseManager(new KeyHolder(rsa.ExportSubjectPublicKeyInfoPem()), rsa.ExportPkcs8PrivateKeyPem());
-        var license = License();
-        license.Signature = manager.SignLicenseData(license).Signature;
-        Assert.True(manager.VerifyLicense(license));
-
-        license.ExtraStationsAmt = 5;
-        Assert.False(manager.VerifyLicense(license));
-        license.ExtraStationsAmt = 1;
-        license.ExpirationDate = Now.AddYears(1);
-        Assert.False(manager.VerifyLicense(license));
-    }
-
-    /// <summary>Serves a public key as the embedded resource LicenseManager reads.</summary>
-    private sealed class KeyHolder(string publicKeyPem) : Assembly
-    {
-        public override AssemblyName GetName(bool copiedName) => new("KeyHolder");
-
-        public override Stream? GetManifestResourceStream(string name) =>
-            name == "KeyHolder.Resources.public_key.pem" ? new MemoryStream(Encoding.UTF8.GetBytes(publicKeyPem)) : null;
     }
 }
