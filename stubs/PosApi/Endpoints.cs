@@ -1,0 +1,421 @@
+// Stands in for the business server's controllers (api/<Controller>/<Method>, answers in the ApiResponseDTO<T> envelope
+// { Result, Message, Data }), and for the services it fronts: the enrolment registry (Business/ResolveAsync), the
+// licence server (always "not licensed") and the card gateway (declined unless a test's own call sets an approval).
+// Every controller gets the common Search/Get/GetAll/GetFirst/GetLast/GetBy/GetFor/Save/Delete family over the store;
+// the typed handlers below add what the jobs need beyond it.
+using System.Security.Claims;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using DBModel.Enums;
+using DBModel.Models;
+using Microsoft.AspNetCore.SignalR;
+using ShareLibrary;
+using static PosApi.Store;
+
+namespace PosApi;
+
+public static class Endpoints
+{
+    private const string NotLicensed = "This device is not licensed.";
+    private record Envelope(bool Result, string? Message, object? Data);
+
+    private static IResult Ok(object? data, string? message = null) => Results.Json(new Envelope(true, message, data), Json);
+    private static IResult Fail(string message, object? data = null, int status = 200) => Results.Json(new Envelope(false, message, data), Json, statusCode: status);
+    private static IResult Found(JsonObject? d) => d == null ? Fail("Not found") : Ok(d);
+    private static IResult Plain(bool result, string? message = null) => Results.Json(new ApiResponse { Result = result, Message = message }, Json);
+    private static IResult PdfFile(byte[] pdf) => Results.File(pdf, "application/pdf");
+
+    private static async Task<T> Body<T>(HttpContext c) where T : class, new()
+    {
+        try { return await JsonSerializer.DeserializeAsync<T>(c.Request.Body, Json) ?? new T(); }
+        catch (JsonException) { return new T(); }
+    }
+
+    private static async Task<JsonObject> Body(HttpContext c)
+    {
+        try { return await JsonSerializer.DeserializeAsync<JsonObject>(c.Request.Body, Json) ?? new JsonObject(NodeOptions); }
+        catch (JsonException) { return new JsonObject(NodeOptions); }
+    }
+
+    public static void Map(WebApplication app)
+    {
+        var store = app.Services.GetRequiredService<Store>();
+        var hub = app.Services.GetRequiredService<IHubContext<PosHub>>();
+        var devices = app.Services.GetRequiredService<HubDevices>();
+        var config = app.Configuration;
+        var codes = config.GetSection("Registry:Codes").Get<string[]>() ?? [];
+        string PublicUrl(HttpContext c) => config["PublicUrl"] ?? $"{c.Request.Scheme}://{c.Request.Host}";
+        Task Raise(string name, JsonNode? id) => hub.Clients.All.SendAsync(name, Guid.Parse(Text(id)!));
+
+        // ---- accounts: logins issue a JWT-form token ----
+        string Token(JsonObject user)
+        {
+            var claims = new JsonObject
+            {
+                [ClaimTypes.NameIdentifier] = Text(user["Id"]), [ClaimTypes.Name] = Text(user["UserName"]), [ClaimTypes.Email] = Text(user["Email"]),
+                [ClaimTypes.Role] = Same(user["UserRoleType"], 1) ? "Admin" : "Employee", ["exp"] = DateTimeOffset.UtcNow.AddHours(12).ToUnixTimeSeconds(),
+            };
+            // Base64 without padding, in the alphabet JwtParser decodes (Convert.FromBase64String).
+            static string B64(byte[] b) => Convert.ToBase64String(b).TrimEnd('=');
+            var unsigned = B64("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"u8.ToArray()) + "." + B64(Encoding.UTF8.GetBytes(claims.ToJsonString()));
+            var key = Encoding.UTF8.GetBytes(config["Jwt:Key"] ?? "posapi-development-signing-key");
+            return unsigned + "." + B64(HMACSHA256.HashData(key, Encoding.UTF8.GetBytes(unsigned)));
+        }
+        static bool PasswordOk(JsonObject u, string? password) => !string.IsNullOrEmpty(password) && Text(u["PasswordSalt"]) is { } salt
+            && PasswordHelper.HashPassword(password, Convert.FromBase64String(salt)) == Text(u["PasswordHash"]);
+        IResult Login(string set, JsonObject body, bool byName, bool checkPassword)
+        {
+            var name = Text(body["UserName"]);
+            var id = Text(body["UserId"]);
+            var user = byName
+                ? store.Find(set, u => !string.IsNullOrEmpty(name) && (Same(u["UserName"], name) || Same(u["Email"], name) || Same(u["Contact"]?["Email"], name)))
+                : store.Find(set, u => !string.IsNullOrEmpty(id) && (Same(u["Id"], id) || Same(u["UserID"], id)));
+            if (user == null || Same(user["Disabled"], true) || (checkPassword && !PasswordOk(user, Text(body["Password"]))))
+                return Results.Json(new { Result = false, Message = "Invalid user name or password." }, Json, statusCode: 400);
+            return Results.Json(new { Result = true, Token = Token(user), UserId = Text(user["Id"]) }, Json);
+        }
+        // A user saved with a Password gets it hashed (PasswordHelper); saved without one it keeps the stored hash.
+        JsonObject WithPassword(JsonObject u, string? password)
+        {
+            var old = store.Get("User", Text(u["Id"]));
+            if (!string.IsNullOrEmpty(password))
+            {
+                var salt = PasswordHelper.GenerateSalt();
+                u["PasswordSalt"] = Convert.ToBase64String(salt);
+                u["PasswordHash"] = PasswordHelper.HashPassword(password, salt);
+            }
+            else if (old != null)
+            {
+                u["PasswordSalt"] = old["PasswordSalt"]?.DeepClone();
+                u["PasswordHash"] = old["PasswordHash"]?.DeepClone();
+            }
+            foreach (var f in new[] { "Password", "ConfirmPassword", "PasswordConfirm" }) u.Remove(f);
+            return u;
+        }
+        static JsonObject Public(string set, JsonObject d)
+        {
+            if (Key(set) == "user") { d.Remove("PasswordHash"); d.Remove("PasswordSalt"); }
+            return d;
+        }
+
+        var accounts = app.MapGroup("api/accounts");
+        accounts.MapGet("ping", () => Plain(true, "pong"));
+        accounts.MapPost("login", async (HttpContext c) => Login("User", await Body(c), true, true));
+        accounts.MapPost("LoginUserId", async (HttpContext c) => { var b = await Body(c); return Login("User", b, false, Text(b["Password"]) != null); });
+        accounts.MapPost("logindevices", async (HttpContext c) => Login("User", await Body(c), false, false));
+        accounts.MapPost("loginCustomer", async (HttpContext c) => Login("Customer", await Body(c), true, true));
+        accounts.MapPost("logout", () => Plain(true));
+        accounts.MapPost("register", async (HttpContext c) =>
+        {
+            var b = await Body(c);
+            var name = Text(b["UserName"]);
+            if (string.IsNullOrWhiteSpace(name) || store.Find("User", u => Same(u["UserName"], name)) != null)
+                return Results.Json(new ApiResponse { Result = false, Message = "UserNameTaken" }, Json, statusCode: 400);
+            if (string.IsNullOrEmpty(Text(b["Password"])) || Text(b["Password"]) != Text(b["PasswordConfirm"]))
+                return Results.Json(new ApiResponse { Result = false, Message = "PasswordsDoNotMatch" }, Json, statusCode: 400);
+            store.Save("User", WithPassword(new JsonObject { ["UserName"] = name, ["Email"] = name, ["UserRoleType"] = 0 }, Text(b["Password"])));
+            return Plain(true);
+        });
+        IResult ChangePassword(JsonObject b)
+        {
+            var password = Text(b["Password"]) ?? Text(b["NewPassword"]);
+            var confirm = Text(b["PasswordConfirm"]) ?? Text(b["ConfirmPassword"]) ?? password;
+            var user = store.Get("User", Text(b["Id"]) ?? Text(b["UserId"]));
+            if (user == null || string.IsNullOrEmpty(password) || password != confirm) return Plain(false, user == null ? "UserNotFound" : "PasswordsDoNotMatch");
+            store.Save("User", WithPassword(user, password));
+            return Plain(true);
+        }
+        accounts.MapPost("ChangePassword", async (HttpContext c) => ChangePassword(await Body(c)));
+        accounts.MapPost("RequestTwoFactorAuthCode", async (HttpContext c) =>
+        {
+            // The code goes out by e-mail: the outbox is the EmailNotification list.
+            var b = await Body(c);
+            var user = store.Get("User", Text(b["Id"])) ?? store.Find("User", u => Same(u["UserName"], Text(b["UserName"])));
+            if (user == null || string.IsNullOrEmpty(Text(b["Code"]))) return Results.Json(new { Result = false, Message = "UserNotFound" }, Json);
+            store.Save("EmailNotification", new JsonObject { ["UserId"] = Text(user["Id"]), ["To"] = Text(user["Email"]), ["Subject"] = "Authentication code", ["Body"] = $"Your authentication code is {Text(b["Code"])}" });
+            return Results.Json(new { Result = true, UserId = Text(user["Id"]) }, Json);
+        });
+
+        // ---- enrolment: the registry resolves known business codes to this server; the business side issues secrets ----
+        bool Known(string? code) => code != null && codes.Contains(code.Trim().ToUpperInvariant());
+        app.MapGet("api/Business/ResolveAsync", (string? code, HttpContext c) => Known(code) ? Ok(new { ApiUrl = PublicUrl(c) }) : Fail("ActivationCodeNotFound"));
+        IResult Enroll(HttpContext c, JsonObject req, string code)
+        {
+            var deviceId = Text(req["DeviceId"]);
+            var old = IsEmptyId(deviceId) ? null : store.Find("DeviceEnrollment", d => Same(d["DeviceId"], deviceId));
+            var location = store.All("Location").FirstOrDefault();
+            var secret = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
+            store.Save("DeviceEnrollment", new JsonObject
+            {
+                ["Id"] = Text(old?["Id"]), ["DeviceId"] = deviceId, ["DeviceName"] = Text(req["DeviceName"]), ["Platform"] = Text(req["Platform"]),
+                ["AppVersion"] = Text(req["AppVersion"]), ["BusinessCode"] = code, ["DeviceSecret"] = secret,
+            });
+            return Ok(new { ApiUrl = PublicUrl(c), BusinessCode = code, LocationId = Text(location?["Id"]), StationName = Text(req["DeviceName"]), DeviceSecret = secret });
+        }
+        app.MapPost("api/DeviceEnrollment/RedeemAsync", async (HttpContext c) =>
+        {
+            var req = await Body(c);
+            return Known(Text(req["Code"])) ? Enroll(c, req, Text(req["Code"])!.Trim().ToUpperInvariant()) : Fail("InvalidActivationCode");
+        });
+        app.MapPost("api/DeviceEnrollment/AdoptAsync", async (HttpContext c) =>
+        {
+            var req = await Body(c);
+            var known = IsEmptyId(Text(req["DeviceId"])) ? null : store.Find("DeviceEnrollment", d => Same(d["DeviceId"], Text(req["DeviceId"])));
+            return known == null ? Fail("DeviceNotEnrolled") : Enroll(c, req, Text(known["BusinessCode"])!);
+        });
+
+        // ---- licence server: always refuses ----
+        app.MapPost("api/DeviceRegistration/RegisterDeviceAsync", () => Plain(false, NotLicensed));
+        foreach (var licence in new[] { "License", "LicenseClient", "LicenseModule", "LicensePaymentLog" })
+            app.Map($"api/{licence}/{{**rest}}", () => Fail(NotLicensed));
+        app.MapPost("api/DeviceRegistration/UpdateStationInfoAsync", async (HttpContext c) =>
+        {
+            var info = await Body(c);
+            info["Id"] = Text(store.Find("StationInfo", d => Same(d["DeviceId"], Text(info["DeviceId"])))?["Id"]);
+            store.Save("StationInfo", info);
+            return Plain(true);
+        });
+
+        // ---- card gateway: declined unless a test's own call set ApproveCardPayments ----
+        app.MapPost("api/PaymentGateway/{action:regex(^(Api|Device)_)}", async (string action, HttpContext c) =>
+        {
+            var payment = await Body(c);
+            if (!store.ApproveCardPayments)
+                return action == "Device_Ping" ? Fail("The card terminal is not connected.", new { connected = false }) : Fail("Declined");
+            if (action == "Device_Ping") return Ok(new { connected = true });
+            payment["ApiGateWayResponse"] = new JsonObject { ["Approved"] = true, ["Action"] = action, ["AuthCode"] = RandomNumberGenerator.GetInt32(100000, 999999).ToString() };
+            return Ok(payment, "Approved");
+        });
+
+        // ---- hardware commands: relayed over the hub to the hardware hub that announced itself ----
+        app.MapPost("api/HardwareCommand/{method}", async (HttpContext c) =>
+        {
+            var cmd = await Body(c);
+            var target = Text(cmd["HubDeviceId"]) ?? Text(cmd["DeviceId"]);
+            var hubId = Text(store.Get("HardwareDevice", target)?["HubDeviceId"]) ?? target;
+            object Failed(string error) => new { CorrelationId = cmd["CorrelationId"]?.DeepClone(), Success = false, Error = error };
+            if (hubId == null || !devices.TryGetValue(hubId, out var connection)) return Fail("The hardware hub is not connected.", Failed("The hardware hub is not connected."));
+            try
+            {
+                using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+                return Ok(await hub.Clients.Client(connection).InvokeAsync<JsonObject>("HardwareCommand", cmd, timeout.Token));
+            }
+            catch (Exception ex) { return Fail(ex.Message, Failed(ex.Message)); }
+        });
+
+        // ---- orders: numbering, print claims, status/item changes raised on the hub ----
+        var numbering = new object();
+        static IEnumerable<JsonObject> ItemsOf(JsonObject o) => (o["Items"] as JsonArray ?? []).OfType<JsonObject>();
+        static string ItemsKey(JsonObject o) => string.Join(",", ItemsOf(o).Select(i => $"{Text(i["Id"])}:{Text(i["Qty"])}:{Text(i["Status"])}:{Text(i["Ready"])}:{Text(i["Deleted"])}"));
+        async Task<JsonObject> SaveOrder(JsonObject order)
+        {
+            JsonObject? old;
+            JsonObject saved;
+            lock (numbering)
+            {
+                old = store.Get("Order", Text(order["Id"]));
+                if (old == null)
+                {
+                    if (string.IsNullOrWhiteSpace(Text(order["OrderNumber"])))
+                        order["OrderNumber"] = (store.All("Order").Select(o => long.TryParse(Text(o["OrderNumber"]), out var n) ? n : 0).DefaultIfEmpty(1000).Max() + 1).ToString();
+                    order["ReceivedDateTimeUtC"] ??= DateTime.UtcNow;
+                }
+                foreach (var item in ItemsOf(order))
+                {
+                    if (IsEmptyId(Text(item["Id"]))) item["Id"] = Guid.NewGuid().ToString();
+                    if (old != null && ItemsOf(old).FirstOrDefault(i => Same(i["Id"], Text(item["Id"]))) is { } before)
+                        item["KitchenPrinted"] = before["KitchenPrinted"]?.DeepClone();
+                }
+                if (order["Location"] == null && store.Get("Location", Text(order["LocationId"])) is { } location) order["Location"] = location;
+                if (order["Customer"] == null && store.Get("Customer", Text(order["CustomerId"])) is { } customer) order["Customer"] = customer;
+                saved = store.Save("Order", order);
+            }
+            if (old == null) await Raise("NewOrderNotification", saved["Id"]);
+            else
+            {
+                if (Text(old["Status"]) != Text(saved["Status"])) await Raise("ChangeOrderStatusNotification", saved["Id"]);
+                if (ItemsKey(old) != ItemsKey(saved)) await Raise("ChangeOrderItemNotification", saved["Id"]);
+            }
+            return saved;
+        }
+        bool CardPaid(JsonObject o) => (o["LPayments"] as JsonArray ?? []).Any(p => Same(p?["PaymentMethodType"], PaymentMethodType.CreditCard) || Same(p?["PaymentMethodType"], PaymentMethodType.DebitCard));
+        async Task<IResult> Close(JsonObject? order, OrderStatus status, OrderItemStatus itemStatus, Func<JsonObject, bool> which)
+        {
+            if (order == null) return Fail("Order not found");
+            if (Same(order["Status"], OrderStatus.Voided) || Same(order["Status"], OrderStatus.Refunded)) return Fail($"The order is already {Enum.GetName((OrderStatus)int.Parse(Text(order["Status"])!))}.", order);
+            if (CardPaid(order) && !store.ApproveCardPayments) return Fail("Declined", order);
+            foreach (var item in ItemsOf(order).Where(which)) { item["Status"] = (int)itemStatus; item["Selected"] = false; }
+            if (!ItemsOf(order).Any(i => Same(i["Status"], OrderItemStatus.Done))) order["Status"] = (int)status;
+            return Ok(await SaveOrder(order));
+        }
+        var orders = app.MapGroup("api/Order");
+        foreach (var save in new[] { "SaveAsync", "ProcessOrderFromPosSystem", "ProcessOnlineOrderAsync" })
+            orders.MapPost(save, async (HttpContext c) => Ok(await SaveOrder(await Body(c))));
+        orders.MapPost("VoidOrderAsync/{id:guid}", (Guid id) => Close(store.Get("Order", id.ToString()), OrderStatus.Voided, OrderItemStatus.Void, _ => true));
+        orders.MapPost("RefundOrderAsync", async (HttpContext c) => await Close(await Body(c), OrderStatus.Refunded, OrderItemStatus.Refund, i => Same(i["Selected"], true) && Same(i["Status"], OrderItemStatus.Done)));
+        orders.MapPost("StartCancelProcessOrderAsync/{id:guid}", async (Guid id) =>
+        {
+            var order = store.Get("Order", id.ToString());
+            if (order == null) return Fail("Order not found");
+            order["Status"] = (int)OrderStatus.Canceled;
+            return Ok(await SaveOrder(order));
+        });
+        orders.MapPost("TryClaimOrderPrintAsync/{id:guid}", (Guid id) =>
+        {
+            var claimed = false;
+            store.Update("Order", id.ToString(), o => { if (!Same(o["ReceivedAndPrinter"], true)) { o["ReceivedAndPrinter"] = claimed = true; } });
+            return Plain(claimed, claimed ? null : "Already claimed");
+        });
+        orders.MapPost("ReleaseOrderPrintAsync/{id:guid}", (Guid id) => Plain(store.Update("Order", id.ToString(), o => o["ReceivedAndPrinter"] = false) != null));
+        orders.MapPost("ReleaseKitchenPrintAsync", async (HttpContext c) =>
+        {
+            var ids = (await Body<List<Guid>>(c)).Select(g => g.ToString()).ToHashSet();
+            foreach (var o in store.All("Order").Where(o => ItemsOf(o).Any(i => ids.Contains(Text(i["Id"])!))))
+                store.Update("Order", Text(o["Id"]), live => { foreach (var i in ItemsOf(live).Where(i => ids.Contains(Text(i["Id"])!))) i["KitchenPrinted"] = false; });
+            return Plain(ids.Count > 0);
+        });
+        static bool KdsVisible(JsonObject o) => Pdf.Items(o).Any(i => !Same(i["Product"]?["RequiresPreparation"], false));
+        orders.MapPost("GetOrdersAmoutByStatusAsync", async (HttpContext c) =>
+            Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["Status"])).Select(g => new { OrderStatus = int.Parse(g.Key!), Total = g.Count() })));
+        orders.MapPost("GetOrdersAmoutByTypeAsync", async (HttpContext c) =>
+            Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["OrderType"])).Select(g => new { OrderType = int.Parse(g.Key!), Total = g.Count() })));
+
+        // ---- PDFs of what the store holds ----
+        (JsonObject? Business, JsonObject? Location) Place(JsonObject order) => (store.All("Business").FirstOrDefault(), store.Get("Location", Text(order["LocationId"])));
+        IResult OrderPdf(Guid id, Func<JsonObject, IResult> write) => store.Get("Order", id.ToString()) is { } order ? write(order) : Results.NotFound("Order not found");
+        IResult Receipt(Guid id, JsonObject printer, bool totals) => OrderPdf(id, o => PdfFile(Pdf.Receipt(o, Place(o).Business, Place(o).Location, Pdf.Dec(printer["PaperWidth"]), totals)));
+        var pdf = app.MapGroup("api/PdfGeneration");
+        pdf.MapPost("PrintOrderReceiptTestAsync", async (HttpContext c) =>
+        {
+            var p = await Body(c);
+            return PdfFile(new Pdf(Pdf.Dec(p["PaperWidth"])).Line("PRINTER TEST", 12).Rule().Line(Text(p["Name"])).Line(Text(p["PrinterPath"]))
+                .Line($"Paper width: {Pdf.Dec(p["PaperWidth"])} in").Line(DateTime.Now.ToString("g")).Rule().Line(Text(store.All("Business").FirstOrDefault()?["Name"])).Build());
+        });
+        pdf.MapPost("PrintOrderReceiptAsync/{id:guid}", async (Guid id, HttpContext c) => Receipt(id, await Body(c), true));
+        pdf.MapGet("PrintOrderReceiptAsync/{id:guid}", (Guid id) => Receipt(id, new JsonObject(), true));
+        pdf.MapPost("PrintOrderReceiptNoTotalsAsync/{id:guid}", async (Guid id, HttpContext c) => Receipt(id, await Body(c), false));
+        pdf.MapPost("PrintOrderNumber/{id:guid}", async (Guid id, HttpContext c) =>
+        {
+            var p = await Body(c);
+            return OrderPdf(id, o => PdfFile(new Pdf(Pdf.Dec(p["PaperWidth"])).Line(Text(Place(o).Business?["Name"])).Rule().Line("ORDER", 12)
+                .Line(Text(o["OrderNumber"]), 28).Line(Text(o["IdentifierName"])).Line(DateTime.Now.ToString("g")).Build()));
+        });
+        pdf.MapPost("PrintSelectedLabelsReceipt/{id:guid}", async (Guid id, HttpContext c) =>
+        {
+            var p = await Body(c);
+            return OrderPdf(id, o =>
+            {
+                var items = Pdf.Items(o).Where(i => Same(i["Selected"], true)).ToList();
+                if (items.Count == 0) items = Pdf.Items(o).ToList();
+                var doc = new Pdf(Pdf.Dec(p["PaperWidth"]));
+                foreach (var (item, n) in items.Select((x, n) => (x, n)))
+                    (n > 0 ? doc.Page() : doc).Line($"#{Text(o["OrderNumber"])}  {Text(o["IdentifierName"])}", 10).Item(item, false);
+                return PdfFile(doc.Build(Pdf.Dec(p["PaperHeight"])));
+            });
+        });
+        pdf.MapPost("PrintKitchenProducts/{id:guid}", async (Guid id, HttpContext c) =>
+        {
+            var p = await Body(c);
+            var route = Text(p["VirtualPrinterId"]);
+            var claimed = new List<JsonObject>();
+            // Claims the items routed to this printer that no kitchen ticket has printed yet.
+            var order = store.Update("Order", id.ToString(), o =>
+            {
+                claimed = Pdf.Items(o).Where(i => (route == null ? Text(i["VirtualPrinterId"]) != null : Same(i["VirtualPrinterId"], route)) && !Same(i["KitchenPrinted"], true)).ToList();
+                foreach (var i in claimed) i["KitchenPrinted"] = true;
+                claimed = claimed.Select(Clone).ToList();
+            });
+            if (order == null) return Results.NotFound("Order not found");
+            if (claimed.Count == 0) return Results.NotFound("Nothing left to print on this kitchen printer");
+            var doc = new Pdf(Pdf.Dec(p["PaperWidth"])).Line("KITCHEN", 12).Header(order, null, null);
+            foreach (var item in claimed) doc.Item(item, false);
+            c.Response.Headers["X-Kitchen-Claimed-Items"] = string.Join(",", claimed.Select(i => Text(i["Id"])));
+            return PdfFile(doc.Build());
+        });
+        IResult Shift(RptRequest req, bool closing)
+        {
+            var shifts = store.All("ShiftEmployee").Where(s => Same(s["EmployeeId"], req.UserId)).OrderBy(s => Date(s["CreatedDate"])).ToList();
+            var open = shifts.LastOrDefault(s => Same(s["ShiftType"], 0));
+            var close = closing ? shifts.LastOrDefault(s => !Same(s["ShiftType"], 0) && Date(s["CreatedDate"]) >= Date(open?["CreatedDate"])) : null;
+            var (from, to) = (Date(open?["CreatedDate"]) ?? DateTime.UtcNow.Date, Date(close?["CreatedDate"]) ?? DateTime.UtcNow);
+            var sold = store.All("Order").Where(o => Date(o["CreatedDate"]) >= from && Date(o["CreatedDate"]) <= to).ToList();
+            var payments = sold.Where(o => !Same(o["Status"], OrderStatus.Voided)).SelectMany(o => (o["LPayments"] as JsonArray ?? []).OfType<JsonObject>()).ToList();
+            var user = store.Get("User", req.UserId);
+            var doc = new Pdf(req.Printer?.PaperWidth ?? 0).Line(closing ? "CLOSE SHIFT" : "OPEN SHIFT", 12).Line(Text(store.All("Business").FirstOrDefault()?["Name"])).Rule()
+                .Line($"Employee: {Text(user?["Person"]?["FirstName"])} {Text(user?["Person"]?["LastName"])} ({Text(user?["UserName"])})")
+                .Line($"From: {from.ToLocalTime():g}").Line($"To:   {to.ToLocalTime():g}").Rule()
+                .Pair("Opening drawer", Pdf.Money(open?["DrawerAmt"])).Pair("Transactions", sold.Count.ToString());
+            foreach (var g in payments.GroupBy(p => Text(p["PaymentMethodType"])))
+                doc.Pair($"  {(Enum.TryParse<PaymentMethodType>(g.Key, out var t) ? t.ToString() : g.Key)}", g.Sum(p => Pdf.Dec(p["Amount"])).ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")));
+            foreach (var (label, status) in new[] { ("Voided", OrderStatus.Voided), ("Refunded", OrderStatus.Refunded) })
+                doc.Pair(label, sold.Where(o => Same(o["Status"], status)).Sum(o => Pdf.Dec(o["TotalAmt"])).ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")));
+            var expected = Pdf.Dec(open?["DrawerAmt"]) + payments.Where(p => Same(p["PaymentMethodType"], PaymentMethodType.Cash)).Sum(p => Pdf.Dec(p["Amount"]));
+            doc.Rule().Pair("Expected cash", expected.ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")));
+            if (close != null) doc.Pair("Counted cash", Pdf.Money(close["DrawerAmt"])).Pair("Difference", (Pdf.Dec(close["DrawerAmt"]) - expected).ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")));
+            return PdfFile(doc.Build());
+        }
+        pdf.MapPost("PrintRptCloseShiftAsync", async (HttpContext c) => Shift(await Body<RptRequest>(c), true));
+        pdf.MapPost("PrintRptOpenShiftAsync", async (HttpContext c) => Shift(await Body<RptRequest>(c), false));
+
+        // ---- the common family, for every controller ----
+        app.Map("api/{controller}/{method}/{id?}", async (string controller, string method, string? id, HttpContext c) =>
+        {
+            var set = controller;
+            var query = c.Request.Query;
+            var arg = id ?? query.Select(q => (string?)q.Value).FirstOrDefault();
+            var verb = c.Request.Method;
+            var name = method.EndsWith("Async") ? method[..^5] : method;
+            if (verb == "POST" && name.StartsWith("Search"))
+            {
+                var model = await Body<GenericModel<JsonObject>>(c);
+                var found = store.Search(set, model, Key(set) == "order" && model.KdsOnly ? KdsVisible : null);
+                found.Ldata = found.Ldata.Select(d => Public(set, d)).ToList();
+                return Ok(found);
+            }
+            if (verb == "POST" && name.StartsWith("Save"))
+            {
+                var doc = await Body(c);
+                return Ok(Public(set, store.Save(set, Key(set) == "user" ? WithPassword(doc, Text(doc["Password"])) : doc)));
+            }
+            if (verb == "POST" && Key(set) == "user" && name.StartsWith("ChangeP")) return ChangePassword(await Body(c));
+            if (verb == "DELETE" && name.StartsWith("Delete")) return Found(store.Delete(set, arg) is { } gone ? Public(set, gone) : null);
+            if (verb != "GET") return Fail($"Unknown endpoint {controller}/{method}", status: 404);
+            var all = store.All(set).Select(d => Public(set, d)).ToList();
+            if (name.StartsWith("GetAll"))
+                return Ok(name.Contains("ByParent") ? all.Where(d => Refers(d, arg)).ToList() : all);
+            if (name.StartsWith("GetFirst")) return Found(all.FirstOrDefault());
+            if (name.Contains("Last"))
+                return Found(all.Where(d => string.IsNullOrEmpty(arg) || Refers(d, arg)).OrderBy(d => Date(d["CreatedDate"])).LastOrDefault());
+            if (name.StartsWith("GetFor"))
+                return Ok(all.Where(d => string.IsNullOrEmpty(arg) || Refers(d, arg)).ToList());
+            if (name.StartsWith("GetBy"))
+            {
+                // GetByUpc?upc=, GetByPhoneNumber?phoneNumber=, GetByNumber?number= (OrderNumber), GetByCode (a user's UserID) ...
+                var fields = query.Keys.Append(name[5..]).Concat(Key(set) == "user" && name == "GetByCode" ? ["UserID"] : []).ToList();
+                var matches = all.Where(d => !string.IsNullOrEmpty(arg) && Values(d).Any(p => fields.Any(f => p.Key.EndsWith(f, StringComparison.OrdinalIgnoreCase)) && Same(p.Value, arg))).ToList();
+                return name == "GetByHubDeviceId" ? Ok(matches) : Found(matches.LastOrDefault());
+            }
+            if (name.StartsWith("Get")) return Found(string.IsNullOrEmpty(arg) ? null : all.FirstOrDefault(d => Same(d["Id"], arg)));
+            return Fail($"Unknown endpoint {controller}/{method}", status: 404);
+        });
+    }
+
+    private static bool Refers(JsonObject d, string? id) => id != null && Values(d).Any(p => p.Key != "Id" && Same(p.Value, id));
+
+    /// <summary>The document's fields and those of the objects inside it (Contact.PhoneNumber, ...).</summary>
+    private static IEnumerable<KeyValuePair<string, JsonNode?>> Values(JsonObject d) =>
+        d.SelectMany(p => p.Value is JsonObject o ? o.AsEnumerable() : [p]);
+
+    private class RptRequest
+    {
+        public string? UserId { get; set; }
+        public PrinterSize? Printer { get; set; }
+    }
+
+    private class PrinterSize
+    {
+        public decimal PaperWidth { get; set; }
+    }
+}
