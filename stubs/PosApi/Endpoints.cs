@@ -102,12 +102,12 @@ public static class Endpoints
 
         var accounts = app.MapGroup("api/accounts");
         accounts.MapGet("ping", () => Plain(true, "pong"));
-        accounts.MapPost("login", async (HttpContext c) => Login("User", await Body(c), true, true));
-        accounts.MapPost("LoginUserId", async (HttpContext c) => { var b = await Body(c); return Login("User", b, false, Text(b["Password"]) != null); });
-        accounts.MapPost("logindevices", async (HttpContext c) => Login("User", await Body(c), false, false));
-        accounts.MapPost("loginCustomer", async (HttpContext c) => Login("Customer", await Body(c), true, true));
+        accounts.MapPost("login", async Task<IResult> (HttpContext c) => Login("User", await Body(c), true, true));
+        accounts.MapPost("LoginUserId", async Task<IResult> (HttpContext c) => { var b = await Body(c); return Login("User", b, false, Text(b["Password"]) != null); });
+        accounts.MapPost("logindevices", async Task<IResult> (HttpContext c) => Login("User", await Body(c), false, false));
+        accounts.MapPost("loginCustomer", async Task<IResult> (HttpContext c) => Login("Customer", await Body(c), true, true));
         accounts.MapPost("logout", () => Plain(true));
-        accounts.MapPost("register", async (HttpContext c) =>
+        accounts.MapPost("register", async Task<IResult> (HttpContext c) =>
         {
             var b = await Body(c);
             var name = Text(b["UserName"]);
@@ -127,8 +127,8 @@ public static class Endpoints
             store.Save("User", WithPassword(user, password));
             return Plain(true);
         }
-        accounts.MapPost("ChangePassword", async (HttpContext c) => ChangePassword(await Body(c)));
-        accounts.MapPost("RequestTwoFactorAuthCode", async (HttpContext c) =>
+        accounts.MapPost("ChangePassword", async Task<IResult> (HttpContext c) => ChangePassword(await Body(c)));
+        accounts.MapPost("RequestTwoFactorAuthCode", async Task<IResult> (HttpContext c) =>
         {
             // The code goes out by e-mail: the outbox is the EmailNotification list.
             var b = await Body(c);
@@ -154,12 +154,12 @@ public static class Endpoints
             });
             return Ok(new { ApiUrl = PublicUrl(c), BusinessCode = code, LocationId = Text(location?["Id"]), StationName = Text(req["DeviceName"]), DeviceSecret = secret });
         }
-        app.MapPost("api/DeviceEnrollment/RedeemAsync", async (HttpContext c) =>
+        app.MapPost("api/DeviceEnrollment/RedeemAsync", async Task<IResult> (HttpContext c) =>
         {
             var req = await Body(c);
             return Known(Text(req["Code"])) ? Enroll(c, req, Text(req["Code"])!.Trim().ToUpperInvariant()) : Fail("InvalidActivationCode");
         });
-        app.MapPost("api/DeviceEnrollment/AdoptAsync", async (HttpContext c) =>
+        app.MapPost("api/DeviceEnrollment/AdoptAsync", async Task<IResult> (HttpContext c) =>
         {
             var req = await Body(c);
             var known = IsEmptyId(Text(req["DeviceId"])) ? null : store.Find("DeviceEnrollment", d => Same(d["DeviceId"], Text(req["DeviceId"])));
@@ -170,7 +170,7 @@ public static class Endpoints
         app.MapPost("api/DeviceRegistration/RegisterDeviceAsync", () => Plain(false, NotLicensed));
         foreach (var licence in new[] { "License", "LicenseClient", "LicenseModule", "LicensePaymentLog" })
             app.Map($"api/{licence}/{{**rest}}", () => Fail(NotLicensed));
-        app.MapPost("api/DeviceRegistration/UpdateStationInfoAsync", async (HttpContext c) =>
+        app.MapPost("api/DeviceRegistration/UpdateStationInfoAsync", async Task<IResult> (HttpContext c) =>
         {
             var info = await Body(c);
             info["Id"] = Text(store.Find("StationInfo", d => Same(d["DeviceId"], Text(info["DeviceId"])))?["Id"]);
@@ -190,7 +190,7 @@ public static class Endpoints
         });
 
         // ---- hardware commands: relayed over the hub to the hardware hub that announced itself ----
-        app.MapPost("api/HardwareCommand/{method}", async (HttpContext c) =>
+        app.MapPost("api/HardwareCommand/{method}", async Task<IResult> (HttpContext c) =>
         {
             var cmd = await Body(c);
             var target = Text(cmd["HubDeviceId"]) ?? Text(cmd["DeviceId"]);
@@ -252,9 +252,9 @@ public static class Endpoints
         }
         var orders = app.MapGroup("api/Order");
         foreach (var save in new[] { "SaveAsync", "ProcessOrderFromPosSystem", "ProcessOnlineOrderAsync" })
-            orders.MapPost(save, async (HttpContext c) => Ok(await SaveOrder(await Body(c))));
+            orders.MapPost(save, async Task<IResult> (HttpContext c) => Ok(await SaveOrder(await Body(c))));
         orders.MapPost("VoidOrderAsync/{id:guid}", (Guid id) => Close(store.Get("Order", id.ToString()), OrderStatus.Voided, OrderItemStatus.Void, _ => true));
-        orders.MapPost("RefundOrderAsync", async (HttpContext c) => await Close(await Body(c), OrderStatus.Refunded, OrderItemStatus.Refund, i => Same(i["Selected"], true) && Same(i["Status"], OrderItemStatus.Done)));
+        orders.MapPost("RefundOrderAsync", async Task<IResult> (HttpContext c) => await Close(await Body(c), OrderStatus.Refunded, OrderItemStatus.Refund, i => Same(i["Selected"], true) && Same(i["Status"], OrderItemStatus.Done)));
         orders.MapPost("StartCancelProcessOrderAsync/{id:guid}", async (Guid id) =>
         {
             var order = store.Get("Order", id.ToString());
@@ -269,7 +269,7 @@ public static class Endpoints
             return Plain(claimed, claimed ? null : "Already claimed");
         });
         orders.MapPost("ReleaseOrderPrintAsync/{id:guid}", (Guid id) => Plain(store.Update("Order", id.ToString(), o => o["ReceivedAndPrinter"] = false) != null));
-        orders.MapPost("ReleaseKitchenPrintAsync", async (HttpContext c) =>
+        orders.MapPost("ReleaseKitchenPrintAsync", async Task<IResult> (HttpContext c) =>
         {
             var ids = (await Body<List<Guid>>(c)).Select(g => g.ToString()).ToHashSet();
             foreach (var o in store.All("Order").Where(o => ItemsOf(o).Any(i => ids.Contains(Text(i["Id"])!))))
@@ -277,9 +277,9 @@ public static class Endpoints
             return Plain(ids.Count > 0);
         });
         static bool KdsVisible(JsonObject o) => Pdf.Items(o).Any(i => !Same(i["Product"]?["RequiresPreparation"], false));
-        orders.MapPost("GetOrdersAmoutByStatusAsync", async (HttpContext c) =>
+        orders.MapPost("GetOrdersAmoutByStatusAsync", async Task<IResult> (HttpContext c) =>
             Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["Status"])).Select(g => new { OrderStatus = int.Parse(g.Key!), Total = g.Count() })));
-        orders.MapPost("GetOrdersAmoutByTypeAsync", async (HttpContext c) =>
+        orders.MapPost("GetOrdersAmoutByTypeAsync", async Task<IResult> (HttpContext c) =>
             Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["OrderType"])).Select(g => new { OrderType = int.Parse(g.Key!), Total = g.Count() })));
 
         // ---- PDFs of what the store holds ----
@@ -287,7 +287,7 @@ public static class Endpoints
         IResult OrderPdf(Guid id, Func<JsonObject, IResult> write) => store.Get("Order", id.ToString()) is { } order ? write(order) : Results.NotFound("Order not found");
         IResult Receipt(Guid id, JsonObject printer, bool totals) => OrderPdf(id, o => PdfFile(Pdf.Receipt(o, Place(o).Business, Place(o).Location, Pdf.Dec(printer["PaperWidth"]), totals)));
         var pdf = app.MapGroup("api/PdfGeneration");
-        pdf.MapPost("PrintOrderReceiptTestAsync", async (HttpContext c) =>
+        pdf.MapPost("PrintOrderReceiptTestAsync", async Task<IResult> (HttpContext c) =>
         {
             var p = await Body(c);
             return PdfFile(new Pdf(Pdf.Dec(p["PaperWidth"])).Line("PRINTER TEST", 12).Rule().Line(Text(p["Name"])).Line(Text(p["PrinterPath"]))
@@ -356,8 +356,8 @@ public static class Endpoints
             if (close != null) doc.Pair("Counted cash", Pdf.Money(close["DrawerAmt"])).Pair("Difference", (Pdf.Dec(close["DrawerAmt"]) - expected).ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")));
             return PdfFile(doc.Build());
         }
-        pdf.MapPost("PrintRptCloseShiftAsync", async (HttpContext c) => Shift(await Body<RptRequest>(c), true));
-        pdf.MapPost("PrintRptOpenShiftAsync", async (HttpContext c) => Shift(await Body<RptRequest>(c), false));
+        pdf.MapPost("PrintRptCloseShiftAsync", async Task<IResult> (HttpContext c) => Shift(await Body<RptRequest>(c), true));
+        pdf.MapPost("PrintRptOpenShiftAsync", async Task<IResult> (HttpContext c) => Shift(await Body<RptRequest>(c), false));
 
         // ---- the common family, for every controller ----
         app.Map("api/{controller}/{method}/{id?}", async (string controller, string method, string? id, HttpContext c) =>

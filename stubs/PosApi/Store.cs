@@ -33,7 +33,7 @@ public class Store
 
     public static string Key(string name) => name.ToLowerInvariant().TrimEnd('s');
     public static JsonObject Clone(JsonObject d) => (JsonObject)d.DeepClone();
-    public static string? Text(JsonNode? n) => n is JsonValue ? n.ToString() : null;
+    public static string? Text(JsonNode? n) => n is JsonValue v ? (v.TryGetValue<string>(out var s) ? s : v.ToJsonString().Trim('"')) : null;
     public static DateTime? Date(JsonNode? n) => DateTime.TryParse(Text(n), null, System.Globalization.DateTimeStyles.RoundtripKind, out var d) ? d : null;
     public static bool IsEmptyId(string? id) => string.IsNullOrWhiteSpace(id) || id == Guid.Empty.ToString();
     public static bool Same(JsonNode? n, object? v) => v != null && string.Equals(Text(n), v is Enum e ? Convert.ToInt64(e).ToString() : v is bool b ? (b ? "true" : "false") : v.ToString(), StringComparison.OrdinalIgnoreCase);
