@@ -16,6 +16,9 @@ namespace Pos.Services
 	/// </summary>
 	public class EnrollmentService : IEnrollmentService
 	{
+		/// <summary>The enrolment registry; the host sets it from the setting "RegistryUrl" so runs point at this machine.</summary>
+		public static string RegistryUrl { get; set; } = "https://license.registry.example/";
+
 		private readonly IStationSettingsService stationSettingsService;
 		private readonly JsonSerializerOptions _options;
 
@@ -44,7 +47,7 @@ namespace Pos.Services
 			try
 			{
 				using var client = CreateClient();
-				var url = ShareLibrary.Helper.NormalizeUrl("https://license.registry.example//api/Business/ResolveAsync?code=" + Uri.EscapeDataString(businessCode));
+				var url = ShareLibrary.Helper.NormalizeUrl(RegistryUrl + "/api/Business/ResolveAsync?code=" + Uri.EscapeDataString(businessCode));
 				var response = await client.GetAsync(url);
 				var content = await response.Content.ReadAsStringAsync();
 				var result = JsonSerializer.Deserialize<ApiResponseDTO<BusinessEndpointDTO>>(content, _options);
