@@ -282,6 +282,28 @@ public static class Endpoints
         orders.MapPost("GetOrdersAmoutByTypeAsync", async Task<IResult> (HttpContext c) =>
             Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["OrderType"])).Select(g => new { OrderType = int.Parse(g.Key!), Total = g.Count() })));
 
+        // ---- promotions in force, and event notifications (kept in the EventNotification outbox) ----
+        foreach (var active in new[] { "GetActivePromotionsAsync", "GetActiveQtyPromotionsAsync" })
+            app.MapPost($"api/ProductPromotion/{active}", async Task<IResult> (HttpContext c) =>
+            {
+                var m = await Body<GenericModel<JsonObject>>(c);
+                var (at, trigger, amount) = (m.LocalDate ?? DateTime.Now, m.PromotionTrigger, m.OrderAmt);
+                m.PromotionTrigger = null;
+                return Ok(store.Search("ProductPromotion", m, d => !Same(d["Disabled"], true) && (trigger == null || Same(d["Trigger"], trigger))
+                    && !(Date(d["DateTimeInfo"]?["StartDate"]) > at) && !(Date(d["DateTimeInfo"]?["EndDate"]) < at) && (amount <= 0 || Pdf.Dec(d["MinOrderAmount"]) <= amount)));
+            });
+        app.MapPost("api/EventNotificationSettings/SendEventNotificationAsync", async Task<IResult> (HttpContext c) =>
+        {
+            var e = await Body(c);
+            var contact = e["order"]?["Customer"]?["Contact"] ?? e["order"]?["DeliveryContact"];
+            store.Save("EventNotification", new JsonObject
+            {
+                ["EventNotificationType"] = e["EventNotificationType"]?.DeepClone(), ["OrderId"] = Text(e["order"]?["Id"]), ["OrderNumber"] = Text(e["order"]?["OrderNumber"]),
+                ["Email"] = Text(contact?["Email"]), ["PhoneNumber"] = Text(contact?["PhoneNumber"]),
+            });
+            return Plain(true);
+        });
+
         // ---- PDFs of what the store holds ----
         (JsonObject? Business, JsonObject? Location) Place(JsonObject order) => (store.All("Business").FirstOrDefault(), store.Get("Location", Text(order["LocationId"])));
         IResult OrderPdf(Guid id, Func<JsonObject, IResult> write) => store.Get("Order", id.ToString()) is { } order ? write(order) : Results.NotFound("Order not found");
@@ -370,7 +392,7 @@ public static class Endpoints
             if (verb == "POST" && name.StartsWith("Search"))
             {
                 var model = await Body<GenericModel<JsonObject>>(c);
-                var found = store.Search(set, model, Key(set) == "order" && model.KdsOnly ? KdsVisible : null);
+                var found = store.Search(set, model, Key(set) == "order" && model.KdsOnly ? KdsVisible : name.Contains("Front") ? d => !Same(d["Disabled"], true) : null);
                 found.Ldata = found.Ldata.Select(d => Public(set, d)).ToList();
                 return Ok(found);
             }
