@@ -10,7 +10,8 @@ public class RawPrinter(IConfiguration config, ILogger<RawPrinter> log) : Backgr
     private readonly TcpListener listener = new(IPAddress.Loopback, config.GetValue("Printer:Port", 9100));
     private int jobs;
 
-    public string OutputFolder { get; } = Path.GetFullPath(config["Printer:OutputFolder"] ?? "printer-out");
+    public string OutputFolder { get; } = Path.GetFullPath(string.IsNullOrWhiteSpace(config["Printer:OutputFolder"])
+        ? Path.Combine(Path.GetTempPath(), "posapi-printer") : config["Printer:OutputFolder"]!);
 
     /// <summary>The port it listens on (the setting, or the one given when the setting is 0).</summary>
     public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
