@@ -1,6 +1,5 @@
 using DBModel.DTO;
 using DBModel.Models;
-using ShareLibrary.Shared.Services;
 
 namespace ShareServices.ClientServices;
 

@@ -1,6 +1,5 @@
 using DBModel;
 using DBModel.Models;
-using ShareLibrary.Shared.Services;
 
 namespace ShareServices.ClientServices;
 

@@ -2,7 +2,6 @@ using System.Net.Http.Json;
 using DBModel;
 using DBModel.DTO;
 using DBModel.Models;
-using ShareLibrary.Shared.Services;
 using static System.Net.WebRequestMethods;
 
 namespace ShareServices.ClientServices;

@@ -1,7 +1,6 @@
 using DBModel;
 using DBModel.DTO;
 using DBModel.Models;
-using ShareLibrary.Shared.Services;
 
 namespace ShareServices.ClientServices;
 

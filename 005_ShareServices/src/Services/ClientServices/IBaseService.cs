@@ -1,0 +1,8 @@
+namespace ShareServices.ClientServices;
+
+/// <summary>
+/// Base (marker) interface of the client services
+/// </summary>
+public interface IBaseService
+{
+}
