@@ -8,6 +8,8 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using DBModel;
+using DBModel.DTO;
 using DBModel.Enums;
 using DBModel.Models;
 using Microsoft.AspNetCore.SignalR;
@@ -19,10 +21,8 @@ namespace PosApi;
 public static class Endpoints
 {
     private const string NotLicensed = "This device is not licensed.";
-    private record Envelope(bool Result, string? Message, object? Data);
-
-    private static IResult Ok(object? data, string? message = null) => Results.Json(new Envelope(true, message, data), Json);
-    private static IResult Fail(string message, object? data = null, int status = 200) => Results.Json(new Envelope(false, message, data), Json, statusCode: status);
+    private static IResult Ok(object? data, string? message = null) => Results.Json(new ApiResponseDTO<object?> { Result = true, Message = message!, Data = data }, Json);
+    private static IResult Fail(string message, object? data = null, int status = 200) => Results.Json(new ApiResponseDTO<object?> { Result = false, Message = message!, Data = data }, Json, statusCode: status);
     private static IResult Found(JsonObject? d) => d == null ? Fail("Not found") : Ok(d);
     private static IResult Plain(bool result, string? message = null) => Results.Json(new ApiResponse { Result = result, Message = message }, Json);
     private static IResult PdfFile(byte[] pdf) => Results.File(pdf, "application/pdf");
@@ -276,11 +276,13 @@ public static class Endpoints
                 store.Update("Order", Text(o["Id"]), live => { foreach (var i in ItemsOf(live).Where(i => ids.Contains(Text(i["Id"])!))) i["KitchenPrinted"] = false; });
             return Plain(ids.Count > 0);
         });
-        static bool KdsVisible(JsonObject o) => Pdf.Items(o).Any(i => !Same(i["Product"]?["RequiresPreparation"], false));
+        static bool KdsVisible(JsonObject o) => o.Deserialize<OrderDTO>(Json)?.KdsTotalItems > 0;
         orders.MapPost("GetOrdersAmoutByStatusAsync", async Task<IResult> (HttpContext c) =>
             Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["Status"])).Select(g => new { OrderStatus = int.Parse(g.Key!), Total = g.Count() })));
         orders.MapPost("GetOrdersAmoutByTypeAsync", async Task<IResult> (HttpContext c) =>
             Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["OrderType"])).Select(g => new { OrderType = int.Parse(g.Key!), Total = g.Count() })));
+
+        app.MapGet("api/Location/GetTaxexAsync", (Guid id) => store.Get("Location", id.ToString()) is { } l ? Ok(Pdf.Dec(l["TaxPercent"])) : Fail("Not found"));
 
         // ---- promotions in force, and event notifications (kept in the EventNotification outbox) ----
         foreach (var active in new[] { "GetActivePromotionsAsync", "GetActiveQtyPromotionsAsync" })
