@@ -120,7 +120,7 @@ public static class Endpoints
         });
         IResult ChangePassword(JsonObject b)
         {
-            var password = Text(b["Password"]) ?? Text(b["NewPassword"]);
+            var password = Text(b["NewPassword"]) ?? Text(b["Password"]);
             var confirm = Text(b["PasswordConfirm"]) ?? Text(b["ConfirmPassword"]) ?? password;
             var user = store.Get("User", Text(b["Id"]) ?? Text(b["UserId"]));
             if (user == null || string.IsNullOrEmpty(password) || password != confirm) return Plain(false, user == null ? "UserNotFound" : "PasswordsDoNotMatch");
