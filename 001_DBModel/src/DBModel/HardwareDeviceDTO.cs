@@ -14,7 +14,7 @@ namespace DBModel
         public String Name { get; set; }
         public HardwareDeviceType DeviceType { get; set; }
         /// <summary>
-        /// Transport path of the device (Ex: net:192.168.1.20:9100)
+        /// Transport path of the device, as HardwareShared.AndroidPrinterPath writes it (Ex: NET|192.168.1.20:9100|Bar)
         /// </summary>
         public String ConnectionPath { get; set; }
         public decimal PaperWidthInch { get; set; }
