@@ -37,13 +37,20 @@ namespace Pos.Tests.HardwareShared
             => Resolver(pdf).Resolve(type)!.ExecuteAsync(
                 new HardwareDeviceDTO { DeviceType = type, ConnectionPath = path, PaperWidthInch = 2m, Config = config! }, cmd);
 
-        [Fact]
-        public async Task PrintJob_ReceiptFromServer_IsRasterisedAndSentToNetworkPrinter()
+        // A receipt the server builds as PDF (PrintJob), or a PDF handed in whole (PrintPdf), printed on a network printer.
+        [Theory]
+        [InlineData(HardwareActionType.PrintJob)]
+        [InlineData(HardwareActionType.PrintPdf)]
+        public async Task PrintJob_PdfIsRasterisedAndSentToNetworkPrinter(HardwareActionType action)
         {
             var pdf = Pdf(144, 144, 36, 36, 72, 36);
             using var peer = new Peer(null);
-            var resp = await Run(HardwareDeviceType.Printer, peer.Path,
-                new HardwareCommandDTO { Action = HardwareActionType.PrintJob, PrintJob = new HardwarePrintJob { Kind = PrintJobKind.Receipt, OrderId = Guid.NewGuid() } }, pdf);
+            var resp = await Run(HardwareDeviceType.Printer, peer.Path, new HardwareCommandDTO
+            {
+                Action = action,
+                PrintJob = new HardwarePrintJob { Kind = PrintJobKind.Receipt, OrderId = Guid.NewGuid() },
+                Print = new HardwarePrintData { PdfBytes = pdf }
+            }, action == HardwareActionType.PrintJob ? pdf : null);
 
             Assert.True(resp.Success, resp.Error);
             var sent = await peer.Received;
