@@ -399,13 +399,13 @@ namespace Pos.Components.Components
 
                             if (item.OrderType == OrderType.Delivery)
                             {
-                                RenderOrderTypeRow(stack, 117, DeliveryIcon, item.OrderType, Helper.GetOrderTimeToPickup(item).ToString(DateFormat));
+                                RenderOrderTypeRow(stack, 117, DeliveryIcon, item.OrderType, ShareLibrary.Helper.GetOrderTimeToPickup(item).ToString(DateFormat));
                             }
                             else
                             {
                                 var time = item.DesiredDateTimeUtC.HasValue
                                     ? item.DesiredDateTimeUtC.Value.ToLocalTime()
-                                    : Helper.GetOrderTimeToPickup(item);
+                                    : ShareLibrary.Helper.GetOrderTimeToPickup(item);
                                 RenderOrderTypeRow(stack, 143, TakeoutIcon, item.OrderType, time.ToString(DateFormat));
                             }
 
@@ -416,7 +416,7 @@ namespace Pos.Components.Components
                                 RenderInfoRow(stack, 187, "Prepared by:", item.PreparerPerson?.FullName ?? "");
                             }
 
-                            RenderInfoRow(stack, 205, "Status:", Helper.GetDescription(item.Status));
+                            RenderInfoRow(stack, 205, "Status:", ShareLibrary.Helper.GetDescription(item.Status));
                         }));
                         content.CloseComponent();
                     }));
@@ -486,7 +486,7 @@ namespace Pos.Components.Components
 
                     typeStack.OpenComponent<MudText>(14);
                     typeStack.AddComponentParameter(15, "Typo", Typo.body1);
-                    typeStack.AddAttribute(16, "ChildContent", (RenderFragment)(text => text.AddContent(17, Helper.GetDescription(orderType))));
+                    typeStack.AddAttribute(16, "ChildContent", (RenderFragment)(text => text.AddContent(17, ShareLibrary.Helper.GetDescription(orderType))));
                     typeStack.CloseComponent();
                 }));
                 row.CloseComponent();
