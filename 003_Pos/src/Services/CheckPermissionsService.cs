@@ -2,7 +2,6 @@ using DBModel;
 using DBModel.DTO;
 using DBModel.Enums;
 using DBModel.Models;
-using HardwareShared.Printer;
 using MudBlazor;
 using Pos.Components.Components;
 using ShareServices.ClientServices;

@@ -21,13 +21,16 @@ public class SettingsTests
         });
         saved.Name = "Counter";
         await stations.SaveAsync(saved);
+        await new PosTerminalSettingsService(db.Open()).SaveAsync(new PosTerminalSettingsTB { HSN = "C032UQ", ApiKey = "key" });
 
         var station = await new StationSettingsService(db.Open()).GetFirstAsync();
+        var terminal = await new PosTerminalSettingsService(db.Open()).GetFirstAsync();
 
         Assert.Equal(deviceId, await stations.GetDeviceIdNumber());
         Assert.Single(await new StationSettingsService(db.Open()).GetAllAsync());
         Assert.Equal(("Counter", deviceId, "http://127.0.0.1:5080", LicenseModuleType.KDS, ScreenOrientationMode.Landscape, true),
             (station.Name, station.DeviceId, station.ApiUrl, station.ModuleType, station.ScreenOrientation, station.DisableCheck));
         Assert.Equal([OrderType.DineIn, OrderType.TakeOut], station.OrderTypes);
+        Assert.Equal(("C032UQ", "key"), (terminal.HSN, terminal.ApiKey));
     }
 }

@@ -2,7 +2,6 @@ using DBModel;
 using DBModel.DTO;
 using DBModel.Enums;
 using DBModel.Models;
-using ShareServices.Remote;
 using System.Threading.Tasks;
 
 namespace Pos.Services

@@ -1,7 +1,6 @@
 using DBModel;
 using DBModel.DTO;
 using DBModel.Enums;
-using DBModel.LocalModels;
 using Pos.Helper;
 using System;
 using System.Threading.Tasks;
