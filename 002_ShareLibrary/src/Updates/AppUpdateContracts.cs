@@ -13,7 +13,11 @@ namespace HardwareShared.Updates
         Downloading,
         Verifying,
         Installing,
-        Failed
+        Failed,
+        /// <summary>No update known (nothing to show).</summary>
+        None,
+        /// <summary>Installed; the app restarts into the new version.</summary>
+        ReadyToRestart
     }
 
     public interface IAppUpdateService

@@ -6,8 +6,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using MudBlazor;
-using Pos.Data;
-using Pos.Data.Dto;
 
 namespace Pos.Components.Components
 {

@@ -9,8 +9,6 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using Pos.Components.Components;
 using Pos.Components.Layout;
-using Pos.Interfaces;
-using Pos.Notification;
 using Pos.Services;
 using ShareLibrary;
 using ShareServices.ClientServices;

@@ -7,9 +7,9 @@ using FluentValidation;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using Pos.Components.Layout;
-using Pos.Components.Pages.Teminal;
 using Pos.Services;
 using ShareServices.ClientServices;
+using Severity = MudBlazor.Severity;
 
 namespace Pos.Components.Pages.PosTerminalSettings
 {

@@ -4,7 +4,6 @@ using Blazored.FluentValidation;
 using DBModel;
 using DBModel.DTO;
 using DBModel.Enums;
-using HardwareShared.ViewModels;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -12,11 +11,9 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
-using Microsoft.Maui.ApplicationModel.Communication;
 using MudBlazor;
 using Pos.Components.Components;
 using Pos.Components.Layout;
-using Pos.Components.Pages.Database;
 using Pos.Services;
 using ShareLibrary;
 
@@ -498,7 +495,7 @@ public class Index : ComponentBase, IDisposable
             {
                 options.OpenComponent<MudSelectItem<TEnum>>(10);
                 options.AddComponentParameter(11, "Value", option);
-                options.AddComponentParameter(12, "ChildContent", (RenderFragment)(text => text.AddContent(13, ShareLibrary.Helper.GetDescription<TEnum>(option))));
+                options.AddComponentParameter(12, "ChildContent", (RenderFragment)(text => text.AddContent(13, ShareLibrary.Helper.GetDescription(option))));
                 options.CloseComponent();
             }
         }));
