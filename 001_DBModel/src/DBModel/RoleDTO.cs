@@ -8,9 +8,5 @@ namespace DBModel
         public String Name { get; set; }
         public String Description { get; set; }
         public List<RolePermissionDTO> Permissions { get; set; }
-        /// <summary>
-        /// Marked in the role choice (RolesDialog)
-        /// </summary>
-        public bool Selected { get; set; }
     }
 }
