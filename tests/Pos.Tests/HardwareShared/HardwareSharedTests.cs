@@ -9,6 +9,8 @@ using DBModel.Models;
 using HardwareShared;
 using HardwareShared.Drivers;
 using HardwareShared.Platforms.Android;
+using Pos.Tests.PosApiTests;
+using Pos.Tests.ShareServicesTests;
 using ShareServices.ClientServices;
 using UglyToad.PdfPig.Core;
 using UglyToad.PdfPig.Writer;
@@ -17,40 +19,43 @@ using Xunit;
 namespace Pos.Tests.HardwareShared
 {
 
-    public class HardwareSharedTests
+    public class HardwareSharedTests(PosApiServer server) : IClassFixture<PosApiServer>
     {
         static readonly byte[] Preamble = [.. new byte[512], 0x18, 0x1B, 0x40];
 
-        // The drivers as a hub joins them: real transport, renderer and PDF service (server answered by the handler).
-        static HardwareDriverResolver Resolver(byte[]? pdf = null)
+        // The drivers as a hub joins them: real transport, renderer and PDF service (against the server replacement).
+        HardwareDriverResolver Resolver()
         {
             var transport = new RawHardwareTransport();
-            var http = new HttpClient(new PdfServer(pdf)) { BaseAddress = new Uri("http://pos.test/") };
             return new HardwareDriverResolver(new IHardwareDeviceDriver[]
             {
-                new PrinterDriver(transport, new EscPosRenderer(), new PdfGenerationService(http)),
+                new PrinterDriver(transport, new EscPosRenderer(), new PdfGenerationService(server.Client())),
                 new CashDrawerDriver(transport), new ScaleDriver(), new ScannerDriver()
             });
         }
 
-        static Task<HardwareResponseDTO> Run(HardwareDeviceType type, string path, HardwareCommandDTO cmd, byte[]? pdf = null, HardwareDeviceConfig? config = null)
-            => Resolver(pdf).Resolve(type)!.ExecuteAsync(
+        Task<HardwareResponseDTO> Run(HardwareDeviceType type, string path, HardwareCommandDTO cmd, HardwareDeviceConfig? config = null)
+            => Resolver().Resolve(type)!.ExecuteAsync(
                 new HardwareDeviceDTO { DeviceType = type, ConnectionPath = path, PaperWidthInch = 2m, Config = config! }, cmd);
 
-        // A receipt the server builds as PDF (PrintJob), or a PDF handed in whole (PrintPdf), printed on a network printer.
+        // The receipt of an order the server holds (PrintJob), or a PDF handed in whole (PrintPdf), printed on a network printer.
         [Theory]
         [InlineData(HardwareActionType.PrintJob)]
         [InlineData(HardwareActionType.PrintPdf)]
         public async Task PrintJob_PdfIsRasterisedAndSentToNetworkPrinter(HardwareActionType action)
         {
-            var pdf = Pdf(144, 144, 36, 36, 72, 36);
+            var order = await new OrderService(server.Client(), BrowserStorage.Service()).SaveAsync(new OrderDTO
+            {
+                OrderType = OrderType.DineIn, Status = OrderStatus.Pending, LocationId = PosApiServer.Location, SubtotalAmt = 9.5m, TotalAmt = 9.5m,
+                Items = [new OrderItemDTO { Qty = 1, SubtotalAmt = 9.5m, Product = new ProductDTO { Name = "Veggie Wrap" } }],
+            });
             using var peer = new Peer(null);
             var resp = await Run(HardwareDeviceType.Printer, peer.Path, new HardwareCommandDTO
             {
                 Action = action,
-                PrintJob = new HardwarePrintJob { Kind = PrintJobKind.Receipt, OrderId = Guid.NewGuid() },
-                Print = new HardwarePrintData { PdfBytes = pdf }
-            }, action == HardwareActionType.PrintJob ? pdf : null);
+                PrintJob = new HardwarePrintJob { Kind = PrintJobKind.Receipt, OrderId = order.Id },
+                Print = new HardwarePrintData { PdfBytes = Pdf(144, 144, 36, 36, 72, 36) }
+            });
 
             Assert.True(resp.Success, resp.Error);
             var sent = await peer.Received;
@@ -85,8 +90,10 @@ namespace Pos.Tests.HardwareShared
             Assert.InRange(dark[^1], 72 * scale - 2, 72 * scale);
             Assert.Equal(dark[^1] + 1 + 16, rows.Count);          // trimmed: last dark row + 16 blank rows
             Assert.Equal(dark[^1] - dark[0] + 1, dark.Count);     // the bar is solid
-            int dots = rows[dark[dark.Count / 2]].Sum(b => System.Numerics.BitOperations.PopCount(b));
-            Assert.InRange(dots, 72 * scale - 2, 72 * scale + 2); // bar is half the page wide
+            var mid = rows[dark[dark.Count / 2]];
+            int first = Enumerable.Range(0, mid.Length * 8).First(x => (mid[x / 8] & 0x80 >> x % 8) != 0);
+            Assert.InRange(first, 36 * scale - 1, 36 * scale + 1); // bar starts a quarter in (leftmost dot = high bit)
+            Assert.InRange(mid.Sum(b => System.Numerics.BitOperations.PopCount(b)), 72 * scale - 2, 72 * scale + 2); // half the page wide
         }
 
         [Fact]
@@ -279,15 +286,6 @@ namespace Pos.Tests.HardwareShared
             }
 
             public void Dispose() => listener.Stop();
-        }
-
-        /// <summary>The business server's PDF endpoints: answers every PdfGeneration call with the PDF.</summary>
-        sealed class PdfServer(byte[]? pdf) : HttpMessageHandler
-        {
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken ct)
-                => Task.FromResult(pdf != null && request.RequestUri!.AbsolutePath.StartsWith("/api/PdfGeneration/")
-                    ? new HttpResponseMessage(HttpStatusCode.OK) { Content = new ByteArrayContent(pdf) }
-                    : new HttpResponseMessage(HttpStatusCode.NotFound));
         }
     }
 }
