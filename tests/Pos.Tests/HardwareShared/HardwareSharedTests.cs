@@ -68,10 +68,10 @@ namespace Pos.Tests.HardwareShared
         [Theory]
         [InlineData(2.0, 50, 400)]
         [InlineData(0.0, 48, 384)] // no width given: 384 dots
-        public void Renderer_RasterMatchesPageSizeAndDarkRows(double paperWidth, int rowBytes, int heightDots)
+        public async Task Renderer_RasterMatchesPageSizeAndDarkRows(double paperWidth, int rowBytes, int heightDots)
         {
             var path = WriteTemp(Pdf(144, 144, 36, 36, 72, 36));
-            var bytes = new EscPosRenderer().RenderPdfToEscPosAsync(path, (decimal)paperWidth).Result!;
+            var bytes = (await new EscPosRenderer().RenderPdfToEscPosAsync(path, (decimal)paperWidth))!;
 
             var rows = new List<byte[]>();
             int at = 2;
@@ -227,16 +227,16 @@ namespace Pos.Tests.HardwareShared
 
         // AppShutdown ends the process, so it runs in a child (this assembly, started with the hook below).
         [Fact]
-        public void AppShutdown_QuitsOnceThenKillsTheProcess()
+        public async Task AppShutdown_QuitsOnceThenKillsTheProcess()
         {
             var dll = typeof(HardwareSharedTests).Assembly.Location;
             var psi = new ProcessStartInfo("dotnet", ["exec", dll]) { RedirectStandardOutput = true };
             psi.Environment["DOTNET_STARTUP_HOOKS"] = dll;
             psi.Environment["POS_TEST_APPSHUTDOWN"] = "1";
             using var child = Process.Start(psi)!;
-            var output = child.StandardOutput.ReadToEndAsync();
-            Assert.True(child.WaitForExit(15000));
-            Assert.Equal("quit\n", output.Result);
+            var output = await child.StandardOutput.ReadToEndAsync().WaitAsync(TimeSpan.FromSeconds(15));
+            await child.WaitForExitAsync();
+            Assert.Equal("quit\n", output);
             Assert.NotEqual(0, child.ExitCode);
         }
 
