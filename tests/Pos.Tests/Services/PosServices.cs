@@ -1,4 +1,4 @@
-using Blazored.LocalStorage;
+using HardwareShared;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
@@ -46,6 +46,16 @@ public static class PosServices
         services.AddScoped<ICheckPermissionsService, CheckPermissionsService>();
         services.AddScoped<IShiftDrawerService, ShiftDrawerService>();
         services.AddScoped<ITimedHostedService, TimedHostedService>();
+        services.AddScoped<ILocalPrinterService, LocalPrinterService>();
+        services.AddScoped<IRemotePrinterService, RemotePrinterService>();
+        services.AddScoped<IPrinterSettingsService, PrinterSettingsService>();
+        services.AddScoped<IRawHardwareTransport, RawHardwareTransport>();
+        services.AddScoped<IRawPrinterTransport, RawPrinterTransport>();
+        services.AddScoped<IEscPosRenderer, EscPosRenderer>();
+        services.AddScoped<IEscPosReceiptRenderer, EscPosReceiptRenderer>();
+        services.AddScoped<IPrintDocumentsService, PrintDocumentsService>();
+        services.AddScoped<ICashDrawerService, CashDrawerService>();
+        services.AddScoped<IOrderProcessService, OrderProcessService>();
         return services;
     }
 }

@@ -1,0 +1,83 @@
+using DBModel;
+using DBModel.Enums;
+using HardwareShared;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Pos.Services;
+using ShareServices.ClientServices;
+using Xunit;
+
+namespace Pos.Tests.Services;
+
+/// <summary>The business server replacement with its stand-in network printer writing each job to a folder of this test class.</summary>
+public sealed class PrintingServer : IAsyncLifetime
+{
+    public static readonly Guid Kitchen = Guid.Parse("5eed0000-0000-4000-8000-000000000005");
+    private WebApplication app = null!;
+    public string Url { get; private set; } = "";
+    public string Jobs { get; } = Path.Combine(Path.GetTempPath(), $"pos-print-{Guid.NewGuid():N}");
+    public string PrinterPath(string name) => AndroidPrinterPath.FormatNetwork("127.0.0.1", app.Services.GetRequiredService<PosApi.RawPrinter>().Port, name);
+
+    public async Task InitializeAsync()
+    {
+        app = PosApi.Server.Build(["--urls", "http://127.0.0.1:0", "--Printer:Port", "0", "--Printer:OutputFolder", Jobs]);
+        await app.StartAsync();
+        Url = app.Urls.First();
+    }
+
+    public async Task DisposeAsync()
+    {
+        await app.DisposeAsync();
+        Directory.Delete(Jobs, true);
+    }
+}
+
+[CollectionDefinition(nameof(PrintingServer))]
+public class PrintingCollection : ICollectionFixture<PrintingServer>;
+
+[Collection(nameof(PrintingServer))]
+public class PrintingTests(PrintingServer server)
+{
+    // The printer writes a job once its connection closes; the transport sends 512 NULs, CAN and ESC @ ahead of the data.
+    private async Task<byte[]> NextJob(int before)
+    {
+        for (var i = 0; i < 100; i++, await Task.Delay(50))
+        {
+            var files = Directory.GetFiles(server.Jobs).Order().ToArray();
+            if (files.Length <= before) continue;
+            var job = await File.ReadAllBytesAsync(files[before]);
+            if (job.Length > 514 && job[512] == 0x18 && job[513..515] is [0x1B, 0x40])
+                return job[515..];
+        }
+        throw new TimeoutException("no print job");
+    }
+
+    private static bool IsEscPosRaster(byte[] data) =>
+        data is [0x1B, 0x40, ..] && data.AsSpan().IndexOf([(byte)0x1D, (byte)0x76, (byte)0x30]) > 0 && data[^4..] is [0x1D, 0x56, 0x42, 0x00];
+
+    [Fact]
+    public async Task Receipt_and_kitchen_ticket_reach_the_network_printer_as_escpos_and_the_drawer_is_kicked()
+    {
+        using var db = new LocalDb();
+        var app = new ServiceCollection().AddPos(server.Url, db).BuildServiceProvider();
+        var printers = app.GetRequiredService<IPrinterSettingsService>();
+        var print = app.GetRequiredService<IPrintDocumentsService>();
+        Assert.Equal("No receipt printer is configured for this station.", (await print.PrintOrderReceipt(Guid.NewGuid())).Error);
+
+        await printers.SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = server.PrinterPath("Receipt"), PaperWidth = 3.14m, PaperHeight = 11 });
+        await printers.SaveAsync(new PrinterTB { Name = "Grill", PrinterPath = server.PrinterPath("Grill"), PaperWidth = 3.14m, PaperHeight = 11, VirtualPrinterId = PrintingServer.Kitchen });
+        var order = await app.GetRequiredService<IOrderService>().SaveAsync(new OrderDTO
+        {
+            OrderType = OrderType.DineIn, Status = OrderStatus.Pending, SubtotalAmt = 9.5m, TotalAmt = 9.5m,
+            Items = [new OrderItemDTO { Qty = 1, SubtotalAmt = 9.5m, VirtualPrinterId = PrintingServer.Kitchen, Product = new ProductDTO { Name = "Burger" } }],
+        });
+
+        var jobs = Directory.GetFiles(server.Jobs).Length;
+        Assert.True(await print.PrintOrderReceipt(order.Id));
+        Assert.True(IsEscPosRaster(await NextJob(jobs++)));
+        Assert.True(await print.PrintKitchenProducts(order));
+        Assert.True(IsEscPosRaster(await NextJob(jobs++)));
+        Assert.True(await app.GetRequiredService<ICashDrawerService>().OpenAsync());
+        Assert.Equal([27, 112, 0, 50, 250], await NextJob(jobs));
+    }
+}
