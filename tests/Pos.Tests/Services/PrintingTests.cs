@@ -12,6 +12,7 @@ namespace Pos.Tests.Services;
 /// <summary>The business server replacement with its stand-in network printer writing each job to a folder of this test class.</summary>
 public sealed class PrintingServer : IAsyncLifetime
 {
+    public static readonly Guid Location = Guid.Parse("5eed0000-0000-4000-8000-000000000002");
     public static readonly Guid Kitchen = Guid.Parse("5eed0000-0000-4000-8000-000000000005");
     private WebApplication app = null!;
     public string Url { get; private set; } = "";
@@ -79,5 +80,69 @@ public class PrintingTests(PrintingServer server)
         Assert.True(IsEscPosRaster(await NextJob(jobs++)));
         Assert.True(await app.GetRequiredService<ICashDrawerService>().OpenAsync());
         Assert.Equal([27, 112, 0, 50, 250], await NextJob(jobs));
+    }
+}
+
+[Collection(nameof(PrintingServer))]
+public class OrderProcessTests(PrintingServer server)
+{
+    private const string Admin = "5eed0000-0000-4000-8000-00000000001e";
+
+    private async Task<(IServiceProvider, IOrderService, IOrderProcessService)> SignedInAdmin(LocalDb db)
+    {
+        var app = new ServiceCollection().AddPos(server.Url, db).BuildServiceProvider();
+        await app.GetRequiredService<IUserAuthenticationService>().SaveAsync(new UserAuthenticationTB { UserId = Admin });
+        return (app, app.GetRequiredService<IOrderService>(), app.GetRequiredService<IOrderProcessService>());
+    }
+
+    [Theory]
+    [InlineData(OrderType.DineIn, "Preparing,Ready,Closed")]
+    [InlineData(OrderType.Delivery, "Preparing,Ready,Delivering,Closed")]
+    [InlineData(OrderType.TakeOut, "Preparing,Ready,Completed")]
+    public async Task An_order_advances_through_its_flow_and_goes_back_a_step(OrderType type, string flow)
+    {
+        using var db = new LocalDb();
+        var (_, orders, process) = await SignedInAdmin(db);
+        var order = await orders.SaveAsync(new OrderDTO { OrderType = type, Status = OrderStatus.Pending, Items = [] });
+
+        var expected = flow.Split(',').Select(Enum.Parse<OrderStatus>).ToList();
+        var steps = new List<OrderStatus>();
+        foreach (var _ in expected)
+        {
+            order = await process.ContinueOrderFlow(order.Id);
+            steps.Add((await orders.GetAsync(order.Id)).Status);
+        }
+        Assert.Equal(expected, steps);
+
+        var started = await process.ContinueOrderFlow(await orders.SaveAsync(new OrderDTO { OrderType = type, Status = OrderStatus.Pending, Items = [] }));
+        Assert.Equal((Admin, "Ada"), (started.PreparerUserId, started.PreparerPerson?.FirstName));
+        var ready = await process.ContinueOrderFlow(started);
+        var back = await process.BackOrderFlow(ready);
+        Assert.Equal((OrderStatus.Preparing, null), (back.Status, back.ReadyForPickupTimeUtC));
+        back = await process.BackOrderFlow(back);
+        Assert.Equal((OrderStatus.Pending, null), (back.Status, back.StartPreparationTimeUtC));
+        Assert.Equal(OrderStatus.Pending, (await process.BackOrderFlow(back)).Status);
+    }
+
+    [Fact]
+    public async Task A_new_order_prints_its_receipt_once_and_not_for_another_location()
+    {
+        using var db = new LocalDb();
+        var (app, orders, process) = await SignedInAdmin(db);
+        await app.GetRequiredService<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = server.PrinterPath("Receipt"), PaperWidth = 3.14m, PaperHeight = 11 });
+        await app.GetRequiredService<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Front", LocationId = PrintingServer.Location });
+        OrderItemDTO[] items = [new OrderItemDTO { Qty = 1, Product = new ProductDTO { Name = "Soup" } }];
+        var here = await orders.SaveAsync(new OrderDTO { OrderType = OrderType.DineIn, Status = OrderStatus.Pending, LocationId = PrintingServer.Location, Items = [.. items] });
+        var elsewhere = await orders.SaveAsync(new OrderDTO { OrderType = OrderType.DineIn, Status = OrderStatus.Pending, LocationId = Guid.NewGuid(), Items = [.. items] });
+        var jobs = Directory.GetFiles(server.Jobs).Length;
+
+        await process.NewOrderProcess(elsewhere.Id);
+        await process.NewOrderProcess(here.Id);
+        await process.NewOrderProcess(here.Id);
+        await Task.Delay(500);
+
+        Assert.Equal(jobs + 1, Directory.GetFiles(server.Jobs).Length);
+        Assert.True((await orders.GetAsync(here.Id)).ReceivedAndPrinter);
+        Assert.False((await orders.GetAsync(elsewhere.Id)).ReceivedAndPrinter);
     }
 }
