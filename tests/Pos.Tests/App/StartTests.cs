@@ -1,0 +1,226 @@
+using AKSoftware.Localization.MultiLanguages;
+using AngleSharp.Dom;
+using Bunit;
+using DBModel;
+using DBModel.Enums;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Pos.Components.Layout;
+using Pos.Components.Pages;
+using Pos.Components.Pages.Authentication;
+using Pos.Helper;
+using Pos.Services;
+using Pos.Tests.PosApiTests;
+using ShareServices.ClientServices;
+using Xunit;
+
+namespace Pos.Tests.App;
+
+// The start and the terminal's set-up as the program joins them (AddPos), on the server replacement and a local database
+// of their own; each page inside the layouts the router puts it in.
+public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsyncLifetime
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+    private readonly PosApiServer server;
+    private readonly string db = Path.Combine(Path.GetTempPath(), $"pos-start-{Guid.NewGuid():N}.db3");
+
+    public StartTests(PosApiServer server)
+    {
+        this.server = server;
+        var settings = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ApiUrl"] = server.Url, ["RegistryUrl"] = server.Url }).Build();
+        Services.AddSingleton<IConfiguration>(settings).AddPos(settings);
+        Services.ConfigureDbContext<ApplicationDbContext>(o => o.UseSqlite($"Data Source={db};Pooling=False"));
+        JSInterop.Mode = JSRuntimeMode.Loose;
+    }
+
+    private T Get<T>() where T : notnull => Services.GetRequiredService<T>();
+
+    private string Text(string key) => Get<ILanguageContainerService>().Keys[key];
+
+    private string Location => Get<NavigationManager>().Uri;
+
+    // What the local database holds, read afresh (the page's own context may hold unsaved changes).
+    private T? Stored<T>() where T : class
+    {
+        using var context = new ApplicationDbContext(new DbContextOptionsBuilder<ApplicationDbContext>().UseSqlite($"Data Source={db};Pooling=False").Options);
+        return context.Set<T>().AsNoTracking().FirstOrDefault();
+    }
+
+    private IRenderedComponent<BlankLayout> Page<TPage>(string route, bool screenLayout = true) where TPage : IComponent
+    {
+        Get<NavigationManager>().NavigateTo(route);
+        RenderFragment page = b => { b.OpenComponent<TPage>(0); b.CloseComponent(); };
+        RenderFragment body = !screenLayout ? page : b => { b.OpenComponent<PosScreenLayout>(0); b.AddAttribute(1, "Body", page); b.CloseComponent(); };
+        return Render<BlankLayout>(p => p.Add(l => l.Body, body));
+    }
+
+    private static IElement Input(IRenderedComponent<BlankLayout> cut, string label) =>
+        cut.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent == label).QuerySelector("input")!;
+
+    private static void Click(IRenderedComponent<BlankLayout> cut, string text) =>
+        cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public async Task The_start_sends_a_fresh_terminal_to_enrolment_and_an_enrolled_one_to_the_licence_refusal(bool enrolled)
+    {
+        if (enrolled)
+            await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Till 1", ApiUrl = server.Url });
+
+        var cut = Page<Home>("", screenLayout: false);
+
+        if (enrolled)
+        {
+            cut.WaitForAssertion(() => Assert.Contains("Your station could not be registered", cut.Markup), Wait);
+            Assert.Equal("http://localhost/", Location);
+            Click(cut, Text("Accept"));
+        }
+        cut.WaitForAssertion(() => Assert.Equal("http://localhost/connectionsettingsmain", Location), Wait);
+    }
+
+    [Theory]
+    [InlineData("DEM001", null)]
+    [InlineData("", "EmptyActivationCode")]
+    [InlineData("ZZZ999", "ActivationCodeNotFound")]
+    public async Task Enrolment_takes_a_known_activation_code_and_refuses_an_empty_or_unknown_one(string code, string? refusal)
+    {
+        var stations = Get<IStationSettingsService>();
+        await stations.SaveAsync(new StationSettingsTB { Name = "Till 1", ModuleType = LicenseModuleType.POS });
+        var cut = Page<Pos.Components.Pages.ConnectionSettings.Index>("connectionsettings");
+
+        Input(cut, Text("ActivationCode")).Change(code);
+        cut.Find("form").Submit();
+
+        if (refusal != null)
+        {
+            cut.WaitForAssertion(() => Assert.Contains(Text(refusal), cut.Find(".mud-alert").TextContent), Wait);
+            Assert.Null(Stored<StationSettingsTB>()!.BusinessCode);
+            return;
+        }
+        // A POS station reconnects to its server's hub and starts again.
+        cut.WaitForAssertion(() => Assert.Equal("http://localhost/", Location), Wait);
+        var station = Stored<StationSettingsTB>()!;
+        Assert.Equal(("DEM001", server.Url), (station.BusinessCode, station.ApiUrl));
+        Assert.Equal(HubConnectionState.Connected, Get<ISignalRNotificationsService>().HubConnection!.State);
+    }
+
+    [Theory]
+    [InlineData("Till 2")]
+    [InlineData("")]
+    public async Task Station_settings_are_saved_through_their_form_and_a_missing_name_refused(string name)
+    {
+        var cut = Page<Pos.Components.Pages.DeviceSettings.Index>("stationsettings");
+
+        cut.WaitForAssertion(() => Input(cut, Text("Name")).Change(name), Wait);
+        cut.Find("form").Submit();
+
+        if (name == "")
+        {
+            cut.WaitForAssertion(() => Assert.Contains(Text("RequiredField"), cut.Find(".validation-message, .mud-input-error").TextContent), Wait);
+            Assert.Null(Stored<StationSettingsTB>());
+            return;
+        }
+        cut.WaitForAssertion(() => Assert.Contains(Text("DataSaveSuccessfully"), cut.Markup), Wait);
+        var station = Stored<StationSettingsTB>()!;
+        Assert.Equal((name, await Get<IStationSettingsService>().GetDeviceIdNumber()), (station.Name, station.DeviceId));
+    }
+
+    [Theory]
+    [InlineData("HSN-1", "key-1")]
+    [InlineData("HSN-1", "")]
+    public async Task Terminal_settings_are_saved_through_their_form_and_a_missing_api_key_refused(string hsn, string apiKey)
+    {
+        var cut = Page<Pos.Components.Pages.PosTerminalSettings.Index>("posterminalsettings");
+
+        cut.WaitForAssertion(() => Input(cut, Text("HSN")).Change(hsn), Wait);
+        Input(cut, Text("ApiKey")).Change(apiKey);
+        cut.Find("form").Submit();
+
+        var saved = Stored<PosTerminalSettingsTB>();
+        if (apiKey == "")
+        {
+            cut.WaitForAssertion(() => Assert.Contains(Text("RequiredField"), cut.Find(".mud-input-error").TextContent), Wait);
+            Assert.Null(saved);
+            return;
+        }
+        Assert.Equal((hsn, apiKey), (saved!.HSN, saved.ApiKey));
+    }
+
+    [Theory]
+    [InlineData("Receipt 2")]
+    [InlineData("")]
+    public async Task Printer_settings_are_saved_through_their_form_and_a_missing_name_refused(string name)
+    {
+        await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = "NET|127.0.0.1:9100|Receipt", PaperWidth = 3, PaperHeight = 11 });
+        var cut = Page<Pos.Components.Pages.PrinterSettings.Index2>("printersettings");
+
+        cut.WaitForElement(".mud-table .mud-menu button", Wait).Click();
+        cut.WaitForAssertion(() => cut.FindAll(".mud-menu-item").First(i => i.TextContent.Contains(Text("Edit"))).Click(), Wait);
+        cut.WaitForAssertion(() => Input(cut, Text("FriendlyName")).Change(name), Wait);
+        cut.Find("form").Submit();
+
+        if (name == "")
+            cut.WaitForAssertion(() => Assert.Contains(Text("RequiredField"), cut.Find(".mud-input-error").TextContent), Wait);
+        else
+            cut.WaitForAssertion(() => Assert.Contains(Text("DataSaveSuccessfully"), cut.Markup), Wait);
+        Assert.Equal(name == "" ? "Receipt" : name, Stored<PrinterTB>()!.Name);
+    }
+
+    [Theory]
+    [InlineData("admin123", true)]
+    [InlineData("wrong-password", false)]
+    public async Task Sign_in_keeps_the_user_and_starts_again_and_a_wrong_password_is_refused(string password, bool accepted)
+    {
+        var cut = Page<Login>("login", screenLayout: false);
+
+        Input(cut, Text("UserName")).Change("admin");
+        Input(cut, Text("Password")).Change(password);
+        cut.Find("form").Submit();
+
+        if (!accepted)
+        {
+            cut.WaitForAssertion(() => Assert.Contains("Invalid user name or password", cut.Find(".mud-alert").TextContent), Wait);
+            Assert.Null(Stored<UserAuthenticationTB>());
+            return;
+        }
+        cut.WaitForAssertion(() => Assert.Equal("http://localhost/", Location), Wait);
+        var user = Stored<UserAuthenticationTB>()!;
+        Assert.Equal("admin", (await Get<IUserService>().Get(user.UserId)).UserName);
+        Assert.False(string.IsNullOrEmpty(user.Token));
+    }
+
+    [Fact]
+    public async Task Sign_out_forgets_the_user_and_starts_again()
+    {
+        await Get<IUserAuthenticationService>().SaveAsync(new UserAuthenticationTB { UserId = "u-1", Token = "t-1" });
+
+        var cut = Page<Logout>("logout", screenLayout: false);
+
+        cut.WaitForAssertion(() => Assert.Equal("http://localhost/", Location), Wait);
+        Assert.Null(Stored<UserAuthenticationTB>());
+    }
+
+    [Fact]
+    public void The_app_connects_to_the_server_hub_when_the_start_is_ready()
+    {
+        using var app = ActivatorUtilities.CreateInstance<Pos.App>(Services);
+        var hub = Get<ISignalRNotificationsService>();
+        Assert.Null(hub.HubConnection);
+
+        Get<INotificationService>().StartUpReady();
+
+        Assert.True(SpinWait.SpinUntil(() => hub.HubConnection?.State == HubConnectionState.Connected, Wait));
+    }
+
+    public Task InitializeAsync() => Task.CompletedTask;
+
+    async Task IAsyncLifetime.DisposeAsync()
+    {
+        await DisposeAsync();
+        File.Delete(db);
+    }
+}
