@@ -1,27 +1,16 @@
 using System.Security.Claims;
 using AKSoftware.Localization.MultiLanguages;
 using DBModel;
-using DBModel.Content;
 using DBModel.Enums;
 using DBModel.Models;
-using DBModel.Models.Payments;
-using HardwareShared.Serial.PaxST80;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
 using ShareServices.ClientServices;
-using Pos.Startup;
 using System.Timers;
 using Microsoft.Extensions.Configuration;
-using DBModel.Models.Settings;
-using DBModel.Utility;
-using DBModel.Enums.Settings;
-using PrintService.PrintManagers;
-using PrintService.Models;
-using PrintService.PrintManagers.Epsons;
-using PrintService.PrintManagers.Epsons.Models;
 
 namespace Pos.Components.Components
 {

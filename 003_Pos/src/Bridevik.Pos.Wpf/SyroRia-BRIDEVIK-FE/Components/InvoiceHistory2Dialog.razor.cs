@@ -498,7 +498,7 @@ namespace Pos.Components.Components
 
                                 pager.OpenComponent<MudText>(273);
                                 pager.AddComponentParameter(274, "Align", Align.Center);
-                                pager.AddComponentParameter(275, "Typo", Typo.input);
+                                pager.AddComponentParameter(275, "Typo", Typo.body1);
                                 pager.AddAttribute(276, "ChildContent", (RenderFragment)(text => text.AddContent(277, $"{model.PagIdx + 1} / {model?.PagesCount}")));
                                 pager.CloseComponent();
 

@@ -12,6 +12,7 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using ShareServices.ClientServices;
 using System.Linq.Expressions;
+using Severity = MudBlazor.Severity;
 
 namespace Pos.Components.Components
 {

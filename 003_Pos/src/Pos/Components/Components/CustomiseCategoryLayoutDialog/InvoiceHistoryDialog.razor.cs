@@ -9,7 +9,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using MudBlazor;
 using DBModel.Models;
-using DBModel.Filters;
 using Pos.Services;
 using ShareLibrary;
 using ShareServices.ClientServices;
@@ -423,15 +422,15 @@ public class InvoiceHistoryDialog : ComponentBase, IDisposable
             orderTypes = e;
             OnFilter();
         }));
-        select.AddComponentParameter(126, "ToStringFunc", new Func<OrderType, string>(e => Helper.GetDescription(e)));
+        select.AddComponentParameter(126, "ToStringFunc", new Func<OrderType, string>(e => ShareLibrary.Helper.GetDescription(e)));
         select.AddComponentParameter(127, "Comparer", new GenericEqualityComparer<OrderType, OrderType>(x => x));
         select.AddAttribute(128, "ChildContent", (RenderFragment)(items =>
         {
-            foreach (OrderType dt in Enum.GetValues(typeof(OrderType)))
+            foreach (OrderType dt in Enum.GetValues(typeof(OrderType)).Cast<OrderType>().Distinct())
             {
                 items.OpenComponent<MudSelectItem<OrderType>>(129);
                 items.AddComponentParameter(130, "Value", dt);
-                items.AddAttribute(131, "ChildContent", (RenderFragment)(text => text.AddContent(132, Helper.GetDescription(dt))));
+                items.AddAttribute(131, "ChildContent", (RenderFragment)(text => text.AddContent(132, ShareLibrary.Helper.GetDescription(dt))));
                 items.CloseComponent();
             }
         }));
@@ -453,9 +452,9 @@ public class InvoiceHistoryDialog : ComponentBase, IDisposable
     {
         AddCell(row, 176, "Number", contextData.OrderNumber);
         AddCell(row, 181, "Date", contextData.CreatedDate.ToString("MM/dd/yy hh:mm tt"));
-        AddCell(row, 186, "Status", Helper.GetDescription(contextData.Status));
+        AddCell(row, 186, "Status", ShareLibrary.Helper.GetDescription(contextData.Status));
         AddCell(row, 191, "Customer", contextData.DeliveryPerson?.FullName);
-        AddCell(row, 196, "Type", Helper.GetDescription(contextData.OrderType));
+        AddCell(row, 196, "Type", ShareLibrary.Helper.GetDescription(contextData.OrderType));
         AddCell(row, 201, "PaymentType", contextData.PaymentsType);
         AddCell(row, 206, "Total", contextData.TotalAmt.ToString("C2"));
     }
@@ -514,7 +513,7 @@ public class InvoiceHistoryDialog : ComponentBase, IDisposable
 
                 stack.OpenComponent<MudText>(248);
                 stack.AddComponentParameter(249, "Align", Align.Center);
-                stack.AddComponentParameter(250, "Typo", Typo.input);
+                stack.AddComponentParameter(250, "Typo", Typo.body1);
                 stack.AddAttribute(251, "ChildContent", (RenderFragment)(text => text.AddContent(252, $"{model.PagIdx + 1} / {model?.PagesCount}")));
                 stack.CloseComponent();
 

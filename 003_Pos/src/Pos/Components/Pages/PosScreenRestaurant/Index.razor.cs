@@ -6,9 +6,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.EntityFrameworkCore;
 using MudBlazor;
 using Pos.Components.Components;
-using Pos.Data.LocalDB.Entities;
 using Pos.Helper;
-using Pos.PosExtension.Services;
 using Pos.Services;
 using ShareServices.ClientServices;
 

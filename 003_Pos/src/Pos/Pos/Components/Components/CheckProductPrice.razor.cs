@@ -2,7 +2,6 @@ using AKSoftware.Localization.MultiLanguages;
 using DBModel;
 using DBModel.Enums;
 using DBModel.Models;
-using DBModel.Parameters;
 using HardwareShared;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -10,13 +9,11 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
-using Pos.Components.Dialog;
 using Pos.Components.Layout;
 using Pos.Helper;
 using Pos.Services;
 using ShareLibrary;
 using ShareServices.ClientServices;
-using ShareServices.Permissions;
 using System.Timers;
 
 namespace Pos.Components.Components

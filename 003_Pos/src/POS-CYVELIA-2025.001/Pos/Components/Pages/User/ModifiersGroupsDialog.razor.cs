@@ -10,7 +10,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using MudBlazor;
 using Pos.Components.Components;
-using Service;
 using ShareServices;
 using System.Diagnostics.CodeAnalysis;
 

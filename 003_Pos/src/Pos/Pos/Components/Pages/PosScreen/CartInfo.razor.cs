@@ -6,16 +6,9 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
-using Pos.Damages;
-using Pos.Dialogs.Customer;
 using Pos.Services;
-using Pos.Translators;
-using Quartz.Util;
 using Radzen;
 using ShareServices.ClientServices;
-using ShareServices.Dialogs;
-using ShareServices.Dialogs.Customer;
-using ShareServices.Dialogs.PosScreen;
 using System.Net.Http.Json;
 
 namespace Pos.Components.Pages.PosScreen;
@@ -182,13 +175,13 @@ public class CartInfo : ComponentBase , IDisposable
         if (order?.Customer != null)
         {
             AddDivider(builder, 8);
-            AddSummaryRow(builder, 9, "Customer", order.Customer.Person?.FullName ?? "", MudBlazor.Typo.input);
+            AddSummaryRow(builder, 9, "Customer", order.Customer.Person?.FullName ?? "", MudBlazor.Typo.body1);
         }
 
         if (order?.GuestAmt > 1)
         {
             AddDivider(builder, 10);
-            AddSummaryRow(builder, 11, "Guest Amount", $"{order.GuestAmt}", MudBlazor.Typo.input);
+            AddSummaryRow(builder, 11, "Guest Amount", $"{order.GuestAmt}", MudBlazor.Typo.body1);
         }
     }
 

@@ -1,0 +1,16 @@
+using DBModel.Enums;
+using Microsoft.AspNetCore.Components;
+
+namespace Pos.Components.Pages.PosScreen
+{
+    /// <summary>
+    /// The POS (retail) selling screen that Home and the order detail page open: the selling screen of
+    /// PosScreenRestaurant (cart, button sections, button functions, payment), for a retail order.
+    /// (/posscreen/{BottomNavigationIndex} is the orders board the order detail returns to.)
+    /// </summary>
+    [Route("/posscreen")]
+    public class Index : PosScreenRestaurant.Index
+    {
+        protected override OrderType NewOrderType => OrderType.Retail;
+    }
+}

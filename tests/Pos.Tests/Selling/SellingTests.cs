@@ -1,0 +1,266 @@
+using AngleSharp.Dom;
+using Bunit;
+using DBModel;
+using DBModel.Enums;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+using Pos.Services;
+using AKSoftware.Localization.MultiLanguages;
+using Pos.Tests.Services;
+using ShareServices.ClientServices;
+using Xunit;
+using PosScreen = Pos.Components.Pages.PosScreen.Index;
+
+namespace Pos.Tests.Selling;
+
+/// <summary>The selling screen as the program joins it, signed in on a station of the seed location, with the server
+/// replacement and its stand-in receipt printer.</summary>
+[Collection(nameof(PrintingServer))]
+public class SellingTests(PrintingServer server) : IAsyncLifetime
+{
+    private static readonly Guid Manager = Guid.Parse("5eed0000-0000-4000-8000-00000000000a"), Cashier = Guid.Parse("5eed0000-0000-4000-8000-00000000000b");
+    private readonly LocalDb db = new();
+    private readonly BunitContext ctx = new();
+    private IRenderedComponent<MudDialogProvider> dialogs = null!;
+
+    public Task InitializeAsync() => Task.CompletedTask;
+
+    public async Task DisposeAsync()
+    {
+        await ctx.DisposeAsync();
+        db.Dispose();
+    }
+
+    private T Get<T>() where T : notnull => ctx.Services.GetRequiredService<T>();
+
+    private async Task<IRenderedComponent<T>> Open<T>(Guid role, string? id = null) where T : IComponent
+    {
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        var config = new ConfigurationBuilder().Build();
+        Pos.PosServices.AddPos(ctx.Services, config);
+        ctx.Services.AddSingleton<IConfiguration>(config);
+        ctx.Services.AddSingleton(new HttpClient { BaseAddress = new Uri(server.Url + "/") });
+        ctx.Services.AddScoped<IDalService>(_ => db.Open());
+        await Get<IUserAuthenticationService>().SaveAsync(new UserAuthenticationTB { UserId = "5eed0000-0000-4000-8000-00000000001e", SelectedRole = new RoleDTO { Id = role } });
+        await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "POS 1", LocationId = PrintingServer.Location, ModuleType = LicenseModuleType.POS });
+        await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = server.PrinterPath("Receipt"), PaperWidth = 3.14m, PaperHeight = 11 });
+        Get<NavigationManager>().NavigateTo("sale");
+        ctx.Render<MudPopoverProvider>();
+        dialogs = ctx.Render<MudDialogProvider>();
+        ctx.Render<MudSnackbarProvider>();
+        var page = ctx.Render<T>(b => { b.OpenComponent<T>(0); b.AddAttribute(1, "id", id); b.CloseComponent(); });
+        await WaitFor(() => Assert.NotEmpty(page.FindAll("button.pos-btn")));
+        return page;
+    }
+
+    private static IElement Element<T>(IRenderedComponent<T> cut, string text, string selector = "button") where T : IComponent =>
+        cut.FindAll(selector).First(b => selector == "button" ? b.TextContent.Trim() == text : b.TextContent.Contains(text));
+
+    private async Task Click<T>(IRenderedComponent<T> cut, params string[] texts) where T : IComponent
+    {
+        foreach (var text in texts)
+            await WaitFor(() => Element(cut, text).Click());
+    }
+
+    private ShoppingCartTB Cart => Get<IShoppingCartLocalService>().myShoppingCart;
+
+    private string Text(string key) => Get<ILanguageContainerService>().Keys[key];
+
+    private Task Keypad(string keys) => Click(dialogs, [.. keys.Select(k => k.ToString()), Text("Accept")]);
+
+    private Task Tap<T>(IRenderedComponent<T> cut, string selector) where T : IComponent => WaitFor(() => cut.Find(selector).Click());
+
+    // Adds a product by its section button or by scanning its UPC, once the cart holds what was added before.
+    private async Task Add<T>(IRenderedComponent<T> page, string button, string? upc = null) where T : IComponent
+    {
+        var count = Cart?.Order?.Items?.Count ?? 0;
+        await WaitFor(() =>
+        {
+            if (upc == null) Element(page, button).Click();
+            else { page.Find("input").Change(upc); page.Find("form").Submit(); }
+        });
+        await WaitFor(() => Assert.Equal(count + 1, Cart.Order.Items.Count));
+    }
+
+    // Opens the tender screen once it shows the amount due.
+    private async Task Pay<T>(IRenderedComponent<T> page, decimal due) where T : IComponent
+    {
+        await Tap(page, "button.sale-pay");
+        await WaitFor(() => Assert.Equal(due.ToString("F2"), dialogs.Find("input").GetAttribute("value")));
+    }
+
+    // Retries the step on the renderer's dispatcher until it passes (the screen works on after each click).
+    private async Task WaitFor(Action step)
+    {
+        for (var tries = 0; ; tries++)
+            try { await dialogs.InvokeAsync(step); return; }
+            catch (Exception) when (tries < 100) { await Task.Delay(100); }
+    }
+
+    [Fact]
+    public async Task Products_are_added_by_button_scan_search_and_look_up_and_the_cart_shows_them_with_totals()
+    {
+        var page = await Open<PosScreen>(Manager);
+
+        await Add(page, "COLA");
+        await Add(page, "", "000000000441");
+        await Click(page, "DRINKS");
+        await WaitFor(() => Element(dialogs, "Coffee", "a").Click());
+        await WaitFor(() => Assert.Equal(3, Cart.Order.Items.Count));
+        await Tap(page, "button.btn-lookup");
+        await WaitFor(() => Element(dialogs, "Brownie", "p").Click());
+
+        await WaitFor(() => Assert.Equal(["Cola", "Lemonade", "Coffee", "Brownie"], Cart.Order.Items.Select(i => i.Product.Name)));
+        await WaitFor(() => Assert.Equal(4, page.FindAll(".cart-line").Count));
+        Assert.Contains(11.50m.ToString("C2"), page.Markup);
+        Assert.Equal((11.50m, 0.92m, 12.42m), (Cart.Order.SubtotalAmt, Cart.Order.TaxesAmt, Cart.Order.TotalAmt));
+    }
+
+    [Fact]
+    public async Task Two_items_sold_for_cash_show_the_change_and_the_order_is_saved_with_its_totals_and_its_receipt_printed()
+    {
+        var page = await Open<PosScreen>(Manager);
+        var station = await Get<IStationSettingsService>().GetFirstAsync();
+        await Add(page, "COLA");
+        await Add(page, "", "000000000441");
+        var jobs = Directory.GetFiles(server.Jobs).Length;
+
+        await Pay(page, 5.94m);
+        await Click(dialogs, 20m.ToString("C2"), "Cash");
+        await WaitFor(() => Assert.Contains(14.06m.ToString("C2"), dialogs.Find(".pos-price").TextContent));
+        await Click(dialogs, "Accept");
+
+        await WaitFor(() => Assert.Empty(Cart.Order.Items));
+        var order = await Get<IOrderService>().GetLastAsync(station.Id);
+        Assert.Equal((2, 5.50m, 0.44m, 5.94m, 20m), (order.Items.Count, order.SubtotalAmt, order.TaxesAmt, order.TotalAmt, order.AmountPaid));
+        Assert.Equal((PaymentMethodType.Cash, PrintingServer.Location), (order.LPayments.Single().PaymentMethodType, order.LocationId));
+        await WaitFor(() => Assert.Contains(Directory.GetFiles(server.Jobs).Skip(jobs), f => File.ReadAllBytes(f).AsSpan().IndexOf([(byte)0x1D, (byte)0x76, (byte)0x30]) > 0));
+    }
+
+    [Fact]
+    public async Task A_card_payment_declined_by_the_gateway_adds_no_payment()
+    {
+        var page = await Open<PosScreen>(Manager);
+        await Add(page, "COLA");
+        await Pay(page, 2.70m);
+        await Click(dialogs, "Credit Card", "Accept");
+        await WaitFor(() => Assert.Contains("Payment Notification: Declined", dialogs.Markup));
+        await Click(dialogs, "Accept", "Close");
+
+        await WaitFor(() => Assert.Empty(dialogs.FindAll(".mud-dialog")));
+        Assert.Equal((1, 2.70m), (Cart.Order.Items.Count, Cart.Order.AmountDue));
+        Assert.Empty(Cart.Order.LPayments ?? []);
+    }
+
+    [Fact]
+    public async Task Quantity_and_price_are_changed_on_the_numeric_keyboard()
+    {
+        var page = await Open<PosScreen>(Manager);
+        await Add(page, "COLA");
+        await Click(page, "QTY");
+        await Keypad("3");
+        await WaitFor(() => Assert.Equal(3, Cart.Order.Items.Single().Qty));
+        await Tap(page, "button.sale-price");
+        await Keypad("2");
+
+        await WaitFor(() => Assert.Equal((2m, 6m, 6.48m), (Cart.Order.Items.Single().UnitPrice, Cart.Order.SubtotalAmt, Cart.Order.TotalAmt)));
+    }
+
+    [Fact]
+    public async Task A_line_and_the_order_are_discounted()
+    {
+        var page = await Open<PosScreen>(Manager);
+        await Add(page, "COLA");
+        await Add(page, "", "000000000441");
+        await Tap(page, ".cart-line");
+        await Click(page, "DISCOUNT");
+        await Keypad("10");
+        await WaitFor(() => Assert.Equal(0.25m, Cart.Order.Items[0].DiscountAmt));
+        await Click(page, "ORDER DISCOUNT");
+        await Keypad("5");
+
+        await WaitFor(() => Assert.Equal((0.53m, 5.41m), (Cart.Order.DiscountAmt, Cart.Order.TotalAmt)));
+    }
+
+    [Fact]
+    public async Task A_note_is_written_on_the_order()
+    {
+        var page = await Open<PosScreen>(Manager);
+        await Tap(page, "button.sale-note");
+        await WaitFor(() => dialogs.Find("textarea").Change("No ice"));
+        await Click(dialogs, Text("Submit"));
+
+        await WaitFor(() => Assert.Contains("No ice", page.Find(".order-note").TextContent));
+        Assert.Equal("No ice", Cart.Order.OrderNote);
+    }
+
+    [Fact]
+    public async Task A_customer_is_created_an_empty_required_field_refused_and_chosen_for_the_order()
+    {
+        var page = await Open<PosScreen>(Manager);
+        var name = $"Ann{Guid.NewGuid():N}"[..12];
+        await Tap(page, "button.sale-customer");
+        await Click(dialogs, "Add New", Text("Save"));
+        await WaitFor(() => Assert.Contains(Text("RequiredField"), dialogs.Markup));
+
+        foreach (var (label, value) in new[] { ("FirstName", name), ("LastName", "Lee"), ("PhoneNumber", "5550199"), ("Email", "ann@demo.local") })
+            await WaitFor(() => dialogs.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent == Text(label)).QuerySelector("input")!.Change(value));
+        await Click(dialogs, Text("Save"));
+        await WaitFor(() => dialogs.FindAll("tr").First(r => r.TextContent.Contains(name)).Click());
+        await Click(dialogs, Text("Select"));
+
+        await WaitFor(() => Assert.Equal(name, Cart.Order.Customer?.Person.FirstName));
+        Assert.Equal(Cart.Order.CustomerId, (await Get<ICustomerService>().GetAsync(Cart.Order.CustomerId!.Value))?.Id);
+    }
+
+    [Fact]
+    public async Task An_invoice_is_held_and_recalled()
+    {
+        var page = await Open<PosScreen>(Manager);
+        await Add(page, "COLA");
+        await Tap(page, "button.sale-hold");
+        await WaitFor(() => Assert.Empty(Cart.Order.Items));
+        var held = await Get<IOrderService>().GetLastAsync((await Get<IStationSettingsService>().GetFirstAsync()).Id);
+        Assert.Equal((OrderStatus.OnHold, 2.70m), (held.Status, held.TotalAmt));
+
+        await Tap(page, "button.sale-recall");
+        await WaitFor(() => dialogs.FindAll("tr").First(r => r.TextContent.Contains(held.OrderNumber)).Click());
+        await Click(dialogs, Text("Recall"));
+
+        await WaitFor(() => Assert.Equal((held.Id, "Cola"), (Cart.Order.Id, Cart.Order.Items.Single().Product.Name)));
+    }
+
+    [Fact]
+    public async Task The_price_check_shows_a_scanned_product_and_adds_it()
+    {
+        var page = await Open<PosScreen>(Manager);
+        await Tap(page, "button.btn-pricecheck");
+        await WaitFor(() => dialogs.Find("input").Change("000000000461"));
+        await Click(dialogs, Text("Scan"));
+        await WaitFor(() => Assert.Contains(4m.ToString("C2"), dialogs.Markup));
+        await Click(dialogs, Text("Select"));
+
+        await WaitFor(() => Assert.Equal("Brownie", Cart.Order.Items.Single().Product.Name));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task The_restaurant_screen_cancels_a_sent_order_only_with_the_permission(bool permitted)
+    {
+        var page = await Open<Pos.Components.Pages.PosScreenRestaurant.Index>(permitted ? Manager : Cashier);
+        await Add(page, "COLA");
+        await Click(page, "SEND TO KITCHEN");
+        await WaitFor(() => Assert.NotEqual(Guid.Empty, Cart.Order.Id));
+        var sent = Cart.Order.Id;
+
+        await Click(page, "CANCEL ORDER");
+        await Click(dialogs, Text(permitted ? "Accept" : "Cancel"));
+
+        await WaitFor(() => Assert.Equal(permitted ? "http://localhost/" : "http://localhost/sale", Get<NavigationManager>().Uri));
+        Assert.Equal(permitted ? 0 : 1, Cart.Order.Items.Count);
+        Assert.Equal(permitted ? OrderStatus.Canceled : OrderStatus.Pending, (await Get<IOrderService>().GetAsync(sent)).Status);
+    }
+}
