@@ -297,13 +297,24 @@ public static class Endpoints
         app.MapPost("api/EventNotificationSettings/SendEventNotificationAsync", async Task<IResult> (HttpContext c) =>
         {
             var e = await Body(c);
-            var contact = e["order"]?["Customer"]?["Contact"] ?? e["order"]?["DeliveryContact"];
+            var contact = e["order"]?["Customer"]?["Contact"] ?? e["order"]?["DeliveryContact"] ?? e["confirmationCode"]?["Contact"];
             store.Save("EventNotification", new JsonObject
             {
                 ["EventNotificationType"] = e["EventNotificationType"]?.DeepClone(), ["OrderId"] = Text(e["order"]?["Id"]), ["OrderNumber"] = Text(e["order"]?["OrderNumber"]),
-                ["Email"] = Text(contact?["Email"]), ["PhoneNumber"] = Text(contact?["PhoneNumber"]),
+                ["Email"] = Text(contact?["Email"]), ["PhoneNumber"] = Text(contact?["PhoneNumber"]), ["OtpCode"] = Text(e["confirmationCode"]?["OtpCode"]),
             });
             return Plain(true);
+        });
+
+        // ---- digital signage: the device's own playlist, else the one for every device (no DeviceId); media kept among
+        // this server's own files (a path) is given with its address ----
+        app.MapGet("api/DigitalSignage/GetByDeviceIdAsync", (string? deviceId, HttpContext c) =>
+        {
+            var playlist = store.Find("DigitalSignage", d => Same(d["DeviceId"], deviceId)) ?? store.Find("DigitalSignage", d => Text(d["DeviceId"]) == null);
+            foreach (var item in (playlist?["Items"] as JsonArray ?? []).OfType<JsonObject>())
+                foreach (var (owner, field) in new[] { (item, "VideoUrl"), (item["Attachment"] as JsonObject, "FullUrl") })
+                    if (owner != null && Text(owner[field]) is { } url && url.StartsWith('/')) owner[field] = PublicUrl(c) + url;
+            return Found(playlist);
         });
 
         // ---- PDFs of what the store holds ----

@@ -18,6 +18,7 @@ namespace PosApi
             builder.Services.AddSingleton<RawPrinter>();
             builder.Services.AddHostedService(s => s.GetRequiredService<RawPrinter>());
             var app = builder.Build();
+            app.UseStaticFiles();
             app.MapHub<PosHub>("/signalRHub");
             Endpoints.Map(app);
             return app;

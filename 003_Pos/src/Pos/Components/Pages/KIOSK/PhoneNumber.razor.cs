@@ -16,7 +16,6 @@ using DBModel.Models;
 using MudBlazor;
 using Pos.Services;
 
-using ShareLibrary.Extensions;
 using static ShareLibrary.Helper;
 
 using Microsoft.Extensions.Configuration;
