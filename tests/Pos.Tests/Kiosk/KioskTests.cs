@@ -1,0 +1,211 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using AKSoftware.Localization.MultiLanguages;
+using AngleSharp.Dom;
+using Bunit;
+using DBModel;
+using DBModel.Enums;
+using Microsoft.AspNetCore.Components;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Pos.Components.Layout;
+using Pos.Components.Pages.KIOSK;
+using Pos.Helper;
+using Pos.Services;
+using Pos.Tests.Services;
+using Radzen.Blazor;
+using ShareServices.ClientServices;
+using ShareServices.Helper;
+using Xunit;
+
+namespace Pos.Tests.Kiosk;
+
+// The kiosk's self-service steps as the program joins them (AddPos), each inside the kiosk layout, on the server replacement
+// with its stand-in network printer and a local database of their own.
+[Collection(nameof(PrintingServer))]
+public sealed class KioskTests : BunitContext, IAsyncLifetime
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+    private readonly PrintingServer server;
+    private readonly string db = Path.Combine(Path.GetTempPath(), $"pos-kiosk-{Guid.NewGuid():N}.db3");
+
+    public KioskTests(PrintingServer server)
+    {
+        this.server = server;
+        var settings = new ConfigurationBuilder().Build();
+        Services.AddSingleton<IConfiguration>(settings).AddPos(settings);
+        Services.ConfigureDbContext<ApplicationDbContext>(o => o.UseSqlite($"Data Source={db};Pooling=False"));
+        // This server, not the one the shared ShareLibrary.Helper.BaseAddress names.
+        Services.AddScoped(sp => new HttpClient(sp.GetRequiredService<AuthMessageHandler>()) { BaseAddress = new Uri(server.Url + "/") });
+        JSInterop.Mode = JSRuntimeMode.Loose;
+    }
+
+    private T Get<T>() where T : notnull => Services.GetRequiredService<T>();
+    private string Text(string key) => Get<ILanguageContainerService>().Keys[key];
+    private string Location => Get<NavigationManager>().Uri;
+    private IShoppingCartLocalService Cart => Get<IShoppingCartLocalService>();
+
+    private async Task<IRenderedComponent<BlankLayout>> Page<TPage>(string route) where TPage : IComponent
+    {
+        await DisposeComponentsAsync(); // one page on the screen at a time
+        Get<NavigationManager>().NavigateTo(route);
+        RenderFragment page = b => { b.OpenComponent<TPage>(0); b.CloseComponent(); };
+        RenderFragment body = b => { b.OpenComponent<Pos.Components.Layout.KIOSK.MainLayout>(0); b.AddAttribute(1, "Body", page); b.CloseComponent(); };
+        return Render<BlankLayout>(p => p.Add(l => l.Body, body));
+    }
+
+    private static void Click(IRenderedComponent<BlankLayout> cut, string text, string selector = "button") =>
+        cut.WaitForAssertion(() => cut.FindAll(selector).First(b => b.TextContent.Trim().Contains(text)).Click(), Wait);
+
+    // The server's outbox of event notifications (what went out by e-mail or SMS).
+    private async Task<List<JsonNode>> Sent() =>
+        (await new HttpClient().GetFromJsonAsync<JsonObject>($"{server.Url}/api/EventNotification/GetAllAsync"))!["Data"]!.AsArray().ToList()!;
+
+    private async Task<ShoppingCartTB> CartWith(params string[] products)
+    {
+        var cart = await Cart.GetShoppingCartAsync();
+        foreach (var name in products)
+        {
+            var found = await Get<IProductService>().SearchAllFrontAsync(new() { Filter = name });
+            var product = await Get<IProductService>().GetFrontAsync(found.Ldata[0].Id);
+            cart = await Cart.AddOrderProduct(cart, new OrderItemDTO { currentId = Guid.NewGuid(), ProductId = product.Id, Product = product, Qty = 1 });
+        }
+        return cart;
+    }
+
+    [Fact]
+    public async Task A_product_is_chosen_with_its_options_and_a_required_one_is_asked_for()
+    {
+        var cut = await Page<Step1>("kiosk");
+        cut.WaitForAssertion(() => cut.FindAll(".kiosk-product").First(p => p.TextContent.Contains("Classic Burger")).Click(), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Item #1: Classic Burger", cut.Markup), Wait);
+
+        Click(cut, Text("AddToOrder"));
+        cut.WaitForAssertion(() => Assert.Contains(Text("SelectRequiredOptions"), cut.Markup), Wait);
+        Assert.Empty(Cart.myShoppingCart.Order.Items);
+
+        foreach (var group in cut.FindAll(".mud-expand-panel-header").ToList()) group.Click();
+        cut.WaitForAssertion(() => cut.FindAll(".mud-radio").First(r => r.TextContent.Contains("Medium")).QuerySelector("input")!.Click(), Wait);
+        cut.FindAll(".mud-checkbox").First(c => c.TextContent.Contains("Cheese")).QuerySelector("input")!.Change(true);
+        Click(cut, Text("AddToOrder"));
+
+        cut.WaitForAssertion(() => cut.FindAll(".kiosk-product").First(p => p.TextContent.Contains("Burger Meal")).Click(), Wait);
+        cut.WaitForAssertion(() => cut.FindAll(".mud-radio").First(r => r.TextContent.Contains("Lemonade")).QuerySelector("input")!.Click(), Wait);
+        Click(cut, Text("AddToOrder"));
+
+        // 9.50 with cheese (1.00) and medium; the meal 11.50 with the lemonade (0.50) in its slot.
+        cut.WaitForAssertion(() => Assert.Equal(2, Cart.myShoppingCart.Order.Items.Count), Wait);
+        var items = (await Cart.GetShoppingCartAsync()).Order.Items;
+        Assert.Equal([("Classic Burger", 10.50m), ("Burger Meal", 12.00m)], items.Select(i => (i.Product!.Name, i.SubtotalAmt)));
+        Assert.Equal(["Medium", "Cheese"], items[0].Product!.ModifiersGroups.SelectMany(g => g.ModifiersGroup.CustomModifiers).Where(m => m.Selected).Select(m => m.Modifier.Name));
+        Assert.Equal("Lemonade", items[1].Product!.SelectedSubProducts.Single().SelectedSubProduct!.SubProduct.Name);
+    }
+
+    [Theory]
+    [InlineData(KioskIdentificationType.CustomerName, "button.keyboard-key", "tom")]
+    [InlineData(KioskIdentificationType.IdentificationNumber, "button.numpad-key", "12")]
+    public async Task The_cart_is_reviewed_and_the_order_is_named_and_an_empty_name_refused(KioskIdentificationType type, string keys, string name)
+    {
+        await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Kiosk 1", KioskIdentificationType = type });
+        await CartWith("Cola");
+        var cut = await Page<Step2>("kiosk/step2");
+
+        cut.WaitForAssertion(() => cut.Find(".kiosk-cart-item button:nth-of-type(2)").Click(), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("5.00", cut.Find(".kiosk-cart-item").TextContent), Wait);
+        Click(cut, Text("Continue"));
+        Click(cut, Text("Accept"));
+        Assert.EndsWith("/kiosk/step2", Location);
+
+        foreach (var key in name) cut.FindAll(keys).First(k => k.TextContent.Trim() == key.ToString()).Click();
+        Click(cut, Text("Accept"));
+        cut.WaitForAssertion(() => Assert.EndsWith("/kiosk/step4", Location), Wait);
+        Assert.Equal((name, 2m), (Cart.myShoppingCart.Order.IdentifierName, Cart.myShoppingCart.Order.Items[0].Qty));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task The_phone_number_is_confirmed_with_the_code_sent_to_it_and_a_wrong_code_refused(bool rightCode)
+    {
+        await CartWith("Brownie");
+        var step4 = await Page<Step4>("kiosk/step4");
+        Click(step4, Text("ContAsGuest"));
+        Assert.EndsWith("/kiosk/phonenumber", Location);
+
+        var cut = await Page<PhoneNumber>("kiosk/phonenumber");
+        foreach (var digit in "5551239876") cut.FindAll("button.numpad-key").First(k => k.TextContent.Trim() == digit.ToString()).Click();
+        Click(cut, Text("Accept"));
+        Click(cut, Text("Confirm"));
+        cut.WaitForAssertion(() => cut.FindComponent<RadzenSecurityCode>(), Wait);
+
+        var sent = (await Sent()).Last(n => (int)n["EventNotificationType"]! == (int)EventNotificationType.CONFIRMATION);
+        Assert.Equal("5551239876", (string?)sent["PhoneNumber"]);
+        var otp = (string)sent["OtpCode"]!;
+        var code = rightCode ? otp : otp == "0000" ? "1111" : "0000";
+        await cut.InvokeAsync(() => cut.FindComponent<RadzenSecurityCode>().Instance.ValueChanged.InvokeAsync(code));
+        Click(cut, Text("Accept"));
+
+        if (rightCode)
+            cut.WaitForAssertion(() => Assert.EndsWith("/kiosk/paymentmethod", Location), Wait);
+        else
+        {
+            cut.WaitForAssertion(() => Assert.Contains(Text("InvalidVerificationCode"), cut.Markup), Wait);
+            Assert.EndsWith("/kiosk/phonenumber", Location);
+        }
+        Assert.Equal(("Guest", "5551239876"), (Cart.myShoppingCart.Order.DeliveryPerson.FirstName, Cart.myShoppingCart.Order.DeliveryContact.PhoneNumber));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task Paying_at_the_counter_puts_the_order_on_the_server_and_the_final_ticket_shows_and_prints_its_number(bool printer)
+    {
+        if (printer)
+            await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = server.PrinterPath("Receipt"), PaperWidth = 3.14m, PaperHeight = 11 });
+        await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Kiosk 1", LocationId = PrintingServer.Location });
+        await CartWith("Lemonade");
+        var jobs = Directory.GetFiles(server.Jobs).Length;
+
+        var cut = await Page<PaymentMethod>("kiosk/paymentmethod");
+        Click(cut, Text("AtCounter"), "button.payment-card");
+        cut.WaitForAssertion(() => Assert.Contains("/kiosk/final", Location), Wait);
+
+        var order = await Get<IOrderService>().GetAsync(Cart.myShoppingCart.Order.Id);
+        Assert.Equal((OrderStatus.OnHold, PrintingServer.Location, 3.24m), (order.Status, order.LocationId, order.TotalAmt));
+        Assert.Contains(await Sent(), n => (int)n["EventNotificationType"]! == (int)EventNotificationType.NewOrderAtCounter && (string?)n["OrderId"] == order.Id.ToString());
+        Assert.Equal(printer, !Location.EndsWith("?printed=false"));
+        if (printer)
+            Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(server.Jobs).Length > jobs, Wait));
+
+        var final = await Page<StepFinal>(Location);
+        Assert.Contains(ShareLibrary.Helper.RemoveLeftZeros(order.OrderNumber), final.Find(".order-number-card").TextContent);
+        Assert.Contains(Text(printer ? "AReceiptHasBeenSent" : "WriteDownOrderNumber"), final.Markup);
+        Click(final, Text("FinishReturn"));
+        Assert.EndsWith("/kiosk", Location);
+        Assert.Empty((await Cart.GetShoppingCartAsync()).Order.Items);
+    }
+
+    [Fact]
+    public async Task Paying_by_card_here_is_declined_by_the_gateway_and_no_order_is_made()
+    {
+        await CartWith("Coffee");
+        var cut = await Page<PaymentMethod>("kiosk/paymentmethod");
+        Click(cut, Text("RightHere"), "button.payment-card");
+        Click(cut, Text("PayNow"));
+
+        cut.WaitForAssertion(() => Assert.Contains(Text("PaymentDeclined") + " Declined", cut.Markup), Wait); // the gateway's answer
+        Assert.EndsWith("/kiosk/paymentmethod", Location);
+        Assert.Equal((0, Guid.Empty), (Cart.myShoppingCart.Order.LPayments?.Count ?? 0, Cart.myShoppingCart.Order.Id));
+        Click(cut, Text("Back"));
+        cut.WaitForAssertion(() => Assert.Contains(Text("AskPaymentMethodMsg"), cut.Markup), Wait);
+    }
+
+    public Task InitializeAsync() => Task.CompletedTask;
+
+    async Task IAsyncLifetime.DisposeAsync()
+    {
+        await DisposeAsync();
+        File.Delete(db);
+    }
+}
