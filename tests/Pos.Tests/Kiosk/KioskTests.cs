@@ -16,7 +16,6 @@ using Pos.Services;
 using Pos.Tests.Services;
 using Radzen.Blazor;
 using ShareServices.ClientServices;
-using ShareServices.Helper;
 using Xunit;
 
 namespace Pos.Tests.Kiosk;
@@ -33,11 +32,9 @@ public sealed class KioskTests : BunitContext, IAsyncLifetime
     public KioskTests(PrintingServer server)
     {
         this.server = server;
-        var settings = new ConfigurationBuilder().Build();
+        var settings = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ApiUrl"] = server.Url }).Build();
         Services.AddSingleton<IConfiguration>(settings).AddPos(settings);
         Services.ConfigureDbContext<ApplicationDbContext>(o => o.UseSqlite($"Data Source={db};Pooling=False"));
-        // This server, not the one the shared ShareLibrary.Helper.BaseAddress names.
-        Services.AddScoped(sp => new HttpClient(sp.GetRequiredService<AuthMessageHandler>()) { BaseAddress = new Uri(server.Url + "/") });
         JSInterop.Mode = JSRuntimeMode.Loose;
     }
 

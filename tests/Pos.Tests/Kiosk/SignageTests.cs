@@ -10,7 +10,6 @@ using Pos.Components.Layout;
 using Pos.Helper;
 using Pos.Tests.PosApiTests;
 using ShareServices.ClientServices;
-using ShareServices.Helper;
 using Xunit;
 using SignagePage = Pos.Components.Pages.DigitalSignage.Index;
 
@@ -25,10 +24,9 @@ public sealed class SignageTests : BunitContext, IClassFixture<PosApiServer>, IA
 
     public SignageTests(PosApiServer server)
     {
-        var settings = new ConfigurationBuilder().Build();
+        var settings = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ApiUrl"] = server.Url }).Build();
         Services.AddSingleton<IConfiguration>(settings).AddPos(settings);
         Services.ConfigureDbContext<ApplicationDbContext>(o => o.UseSqlite($"Data Source={db};Pooling=False"));
-        Services.AddScoped(sp => new HttpClient(sp.GetRequiredService<AuthMessageHandler>()) { BaseAddress = new Uri(server.Url + "/") });
         JSInterop.Mode = JSRuntimeMode.Loose;
     }
 
