@@ -278,7 +278,10 @@ public static class Endpoints
         });
         static bool KdsVisible(JsonObject o) => o.Deserialize<OrderDTO>(Json)?.KdsTotalItems > 0;
         orders.MapPost("GetOrdersAmoutByStatusAsync", async Task<IResult> (HttpContext c) =>
-            Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["Status"])).Select(g => new { OrderStatus = int.Parse(g.Key!), Total = g.Count() })));
+        {
+            var m = await Body<GenericModel<JsonObject>>(c); // the KDS counts only the orders it shows
+            return Ok(store.Where("Order", m, m.KdsOnly ? KdsVisible : null).GroupBy(o => Text(o["Status"])).Select(g => new { OrderStatus = int.Parse(g.Key!), Total = g.Count() }));
+        });
         orders.MapPost("GetOrdersAmoutByTypeAsync", async Task<IResult> (HttpContext c) =>
             Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["OrderType"])).Select(g => new { OrderType = int.Parse(g.Key!), Total = g.Count() })));
 

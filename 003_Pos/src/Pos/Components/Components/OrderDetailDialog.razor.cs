@@ -10,7 +10,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using MudBlazor;
 using Pos.Services;
-using Pos.Utils;
 using ShareServices.ClientServices;
 namespace Pos.Components.Components
 {

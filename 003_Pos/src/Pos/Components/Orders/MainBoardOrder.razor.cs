@@ -355,7 +355,7 @@ namespace Pos.Components.Components
 
                                             typeBuilder.OpenComponent<MudText>(81);
                                             typeBuilder.AddComponentParameter(82, "Typo", Typo.body1);
-                                            typeBuilder.AddAttribute(83, "ChildContent", (RenderFragment)(textBuilder => textBuilder.AddContent(84, Helper.GetDescription(item.OrderType))));
+                                            typeBuilder.AddAttribute(83, "ChildContent", (RenderFragment)(textBuilder => textBuilder.AddContent(84, ShareLibrary.Helper.GetDescription(item.OrderType))));
                                             typeBuilder.CloseComponent();
                                         }));
                                         rowBuilder.CloseComponent();
@@ -365,7 +365,7 @@ namespace Pos.Components.Components
                                         rowBuilder.AddComponentParameter(88, "Typo", Typo.body1);
                                         rowBuilder.AddComponentParameter(89, "Color", Color.Secondary);
                                         rowBuilder.AddAttribute(90, "ChildContent", (RenderFragment)(textBuilder =>
-                                            textBuilder.AddContent(91, Helper.GetOrderTimeToPickup(item).ToString("MM/dd hh:mm tt") ?? "")));
+                                            textBuilder.AddContent(91, ShareLibrary.Helper.GetOrderTimeToPickup(item).ToString("MM/dd hh:mm tt") ?? "")));
                                         rowBuilder.CloseComponent();
                                     }));
                                     stackBuilder.CloseComponent();
@@ -392,7 +392,7 @@ namespace Pos.Components.Components
 
                                             typeBuilder.OpenComponent<MudText>(107);
                                             typeBuilder.AddComponentParameter(108, "Typo", Typo.body1);
-                                            typeBuilder.AddAttribute(109, "ChildContent", (RenderFragment)(textBuilder => textBuilder.AddContent(110, Helper.GetDescription(item.OrderType))));
+                                            typeBuilder.AddAttribute(109, "ChildContent", (RenderFragment)(textBuilder => textBuilder.AddContent(110, ShareLibrary.Helper.GetDescription(item.OrderType))));
                                             typeBuilder.CloseComponent();
                                         }));
                                         rowBuilder.CloseComponent();
@@ -405,7 +405,7 @@ namespace Pos.Components.Components
                                         {
                                             var orderTime = item.DesiredDateTimeUtC.HasValue
                                                 ? item.DesiredDateTimeUtC.Value.ToLocalTime()
-                                                : Helper.GetOrderTimeToPickup(item);
+                                                : ShareLibrary.Helper.GetOrderTimeToPickup(item);
 
                                             textBuilder.AddContent(117, orderTime.ToString("MM/dd hh:mm tt") ?? "");
                                         }));

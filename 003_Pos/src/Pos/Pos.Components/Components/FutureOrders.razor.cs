@@ -1,8 +1,6 @@
 using DBModel;
-using DBModel.Dtos;
 using DBModel.Enums;
 using DBModel.Models;
-using DBModel.Models.Base;
 using System.Linq.Expressions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -10,7 +8,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using MudBlazor;
-using Pos.Utils;
 using ShareLibrary;
 using ShareServices.ClientServices;
 using static System.Runtime.InteropServices.JavaScript.JSType;
@@ -203,6 +200,7 @@ public class FutureOrders : ComponentBase, IDisposable
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
+        if (model is null) return; // rendered while OnInitializedAsync awaits the hub, before FetchData sets the model
         builder.OpenComponent<MudCard>(0);
         builder.AddComponentParameter(1, "Elevation", 0);
         builder.AddComponentParameter(2, "Square", true);

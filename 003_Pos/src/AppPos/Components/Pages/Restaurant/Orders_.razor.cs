@@ -3,6 +3,7 @@
 using AKSoftware.Localization.MultiLanguages;
 using DBModel;
 using DBModel.Enums;
+using DBModel.Extensions;
 using DBModel.Models;
 using global::ShareLibrary;
 using HardwareShared;

@@ -121,8 +121,8 @@ namespace Pos.Components.Pages.Monitor
             try
             {
                 return item.OrderType != OrderType.ToCarry
-                    ? item.DesiredDateTimeUtC?.ToLocalTime() ?? Helper.GetOrderTimeToPickup(item)
-                    : Helper.GetOrderTimeToPickup(item);
+                    ? item.DesiredDateTimeUtC?.ToLocalTime() ?? ShareLibrary.Helper.GetOrderTimeToPickup(item)
+                    : ShareLibrary.Helper.GetOrderTimeToPickup(item);
             }
             catch
             {
@@ -181,11 +181,11 @@ namespace Pos.Components.Pages.Monitor
                     OrderStatus.Served => languageContainerService.Keys["Served"],
                     OrderStatus.OnHold => languageContainerService.Keys["OnHold"],
                     OrderStatus.Pending => languageContainerService.Keys["Pending"]?.ToUpper(),
-                    _ => Helper.GetDescription(status)?.ToUpper() ?? ""
+                    _ => ShareLibrary.Helper.GetDescription(status)?.ToUpper() ?? ""
                 };
             }
             catch { }
-            return Helper.GetDescription(status)?.ToUpper() ?? "";
+            return ShareLibrary.Helper.GetDescription(status)?.ToUpper() ?? "";
         }
 
         public string GetStatusAccentColor(OrderStatus status) => status switch

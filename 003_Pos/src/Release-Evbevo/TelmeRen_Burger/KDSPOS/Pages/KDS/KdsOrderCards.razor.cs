@@ -19,7 +19,6 @@ using Newtonsoft.Json;
 using Pos.Components.Components;
 using Pos.Services;
 using ShareLibrary;
-using ShareLibrary.Models;
 using ShareServices.ClientServices;
 
 namespace Pos.Components.Pages.KDS;
@@ -130,7 +129,7 @@ public class KdsOrderCards : ComponentBase, IDisposable
         try
         {
             return (item.OrderType == OrderType.Delivery || item.DesiredDateTimeUtC == null)
-                ? Helper.GetOrderTimeToPickup(item)
+                ? ShareLibrary.Helper.GetOrderTimeToPickup(item)
                 : item.DesiredDateTimeUtC.Value.ToLocalTime();
         }
         catch { return DateTime.Now; }
@@ -354,7 +353,7 @@ public class KdsOrderCards : ComponentBase, IDisposable
                 kind.AddComponentParameter(2, "Color", Color.Primary);
                 kind.AddComponentParameter(3, "Size", Size.Small);
                 kind.CloseComponent();
-                AddText(kind, 4, Typo.body1, Helper.GetDescription(item.OrderType), style: "font-weight:600;text-transform:uppercase;");
+                AddText(kind, 4, Typo.body1, ShareLibrary.Helper.GetDescription(item.OrderType), style: "font-weight:600;text-transform:uppercase;");
             });
             AddText(typeRow, 1, Typo.body1, GetOrderMoment(item).ToString("MM/dd"), color: Color.Secondary);
         });

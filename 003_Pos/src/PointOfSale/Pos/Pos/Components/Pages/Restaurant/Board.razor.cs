@@ -18,6 +18,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using static MudBlazor.CategoryTypes;
 using static MudBlazor.Colors;
+using ComponentBase = Microsoft.AspNetCore.Components.ComponentBase; // CategoryTypes (MudBlazor 8) has its own ComponentBase
 
 namespace Pos.Components.Pages.Restaurant
 {
@@ -91,7 +92,7 @@ namespace Pos.Components.Pages.Restaurant
             {
                 try
                 {
-                    _tabs.ActivatePanel(uiState.RestaurantBoardTabIndex, animate: false);
+                    _tabs.ActivatePanel(uiState.RestaurantBoardTabIndex, false);
                 }
                 catch (Exception)
                 {
