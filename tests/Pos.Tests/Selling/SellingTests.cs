@@ -3,7 +3,6 @@ using Bunit;
 using DBModel;
 using DBModel.Enums;
 using Microsoft.AspNetCore.Components;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using Pos.Services;
@@ -38,11 +37,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     private async Task<IRenderedComponent<T>> Open<T>(Guid role, string? id = null) where T : IComponent
     {
         ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-        var config = new ConfigurationBuilder().Build();
-        Pos.PosServices.AddPos(ctx.Services, config);
-        ctx.Services.AddSingleton<IConfiguration>(config);
-        ctx.Services.AddSingleton(new HttpClient { BaseAddress = new Uri(server.Url + "/") });
-        ctx.Services.AddScoped<IDalService>(_ => db.Open());
+        ctx.Services.AddPos(server.Url, db);
         await Get<IUserAuthenticationService>().SaveAsync(new UserAuthenticationTB { UserId = "5eed0000-0000-4000-8000-00000000001e", SelectedRole = new RoleDTO { Id = role } });
         await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "POS 1", LocationId = PrintingServer.Location, ModuleType = LicenseModuleType.POS });
         await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = server.PrinterPath("Receipt"), PaperWidth = 3.14m, PaperHeight = 11 });
@@ -51,7 +46,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
         dialogs = ctx.Render<MudDialogProvider>();
         ctx.Render<MudSnackbarProvider>();
         var page = ctx.Render<T>(b => { b.OpenComponent<T>(0); b.AddAttribute(1, "id", id); b.CloseComponent(); });
-        await WaitFor(() => Assert.NotEmpty(page.FindAll("button.pos-btn")));
+        await WaitFor(() => Assert.True(page.FindAll("button.pos-btn").Count > 0 && Cart?.Order != null));
         return page;
     }
 
@@ -72,16 +67,17 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
 
     private Task Tap<T>(IRenderedComponent<T> cut, string selector) where T : IComponent => WaitFor(() => cut.Find(selector).Click());
 
-    // Adds a product by its section button or by scanning its UPC, once the cart holds what was added before.
+    // Adds a product by its section button or by scanning its UPC (submitted again until the typed code has reached the
+    // page: a submit clears it), and waits for the cart's new totals.
     private async Task Add<T>(IRenderedComponent<T> page, string button, string? upc = null) where T : IComponent
     {
-        var count = Cart?.Order?.Items?.Count ?? 0;
+        var (count, total) = (Cart?.Order?.Items?.Count ?? 0, Cart?.Order?.TotalAmt ?? 0);
+        await WaitFor(() => { if (upc == null) Element(page, button).Click(); else page.Find("input").Change(upc); });
         await WaitFor(() =>
         {
-            if (upc == null) Element(page, button).Click();
-            else { page.Find("input").Change(upc); page.Find("form").Submit(); }
+            if (upc != null && (Cart?.Order?.Items?.Count ?? 0) == count) page.Find("form").Submit();
+            Assert.True(Cart.Order.Items.Count == count + 1 && Cart.Order.TotalAmt > total);
         });
-        await WaitFor(() => Assert.Equal(count + 1, Cart.Order.Items.Count));
     }
 
     // Opens the tender screen once it shows the amount due.

@@ -17,6 +17,9 @@ public static class PosServices
         var settings = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ApiUrl"] = serverUrl, ["RegistryUrl"] = serverUrl }).Build();
         services.TryAddSingleton<NavigationManager, TestNavigation>();
         services.AddSingleton<IConfiguration>(settings).AddPos(settings);
+        // The program's client reads the process-wide ShareLibrary.Helper.BaseAddress, which test classes running in
+        // parallel set to their own servers: this one keeps to the given server.
+        services.AddScoped(sp => new HttpClient(sp.GetRequiredService<ShareServices.Helper.AuthMessageHandler>()) { BaseAddress = new Uri(serverUrl + "/") });
         services.AddSingleton<ILocalStorageService>(BrowserStorage.Service());
         services.AddScoped<IDalService>(_ => db.Open());
         return services;
