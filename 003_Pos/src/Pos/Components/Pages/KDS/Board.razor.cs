@@ -277,6 +277,9 @@ public class Board : ComponentBase, IDisposable
         builder.AddComponentParameter(16, "Outlined", true);
         builder.AddComponentParameter(17, "ApplyEffectsToContainer", true);
         builder.AddComponentParameter(18, "Style", "height:100%!important;");
+        // The tab of /kds/{tabidx}: OnAfterRenderAsync's first render comes before the tabs exist (they wait for FetchData)
+        builder.AddComponentParameter(30, "ActivePanelIndex", tabidx);
+        builder.AddComponentParameter(31, "ActivePanelIndexChanged", EventCallback.Factory.Create<int>(this, index => tabidx = index));
         builder.AddAttribute(19, "ChildContent", (RenderFragment)BuildTabPanels);
         builder.AddComponentReferenceCapture(29, value => _tabs = (MudTabs)value);
         builder.CloseComponent();

@@ -241,6 +241,7 @@ namespace Pos.Components.Pages.Restaurant
         {
             builder.OpenComponent<MudTabs>(0);
             builder.AddComponentParameter(1, "ActivePanelIndexChanged", EventCallback.Factory.Create<int>(this, OnTabIndexChanged));
+            builder.AddComponentParameter(9, "ActivePanelIndex", uiState.RestaurantBoardTabIndex); // the tabs render after OnAfterRenderAsync's first render
             builder.AddComponentParameter(2, "Elevation", 2);
             builder.AddComponentParameter(3, "Rounded", true);
             builder.AddComponentParameter(4, "Centered", true);

@@ -1,0 +1,235 @@
+using Bunit;
+using Bunit.Rendering;
+using DBModel;
+using DBModel.Enums;
+using DBModel.Models;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+using Pos.Components;
+using Pos.Components.Components;
+using Pos.Services;
+using Pos.Tests.PosApiTests;
+using Pos.Tests.Services;
+using ShareServices.ClientServices;
+using Xunit;
+
+namespace Pos.Tests.Orders;
+
+/// <summary>The order screens as the program joins them: its own registrations and router, on the server replacement
+/// (with its hub and stand-in printer) and a temporary local database, this station at the seed location.</summary>
+[Collection(nameof(PrintingServer))]
+public sealed class OrdersTests(PrintingServer server) : IAsyncLifetime
+{
+    private static readonly Guid Manager = Guid.Parse("5eed0000-0000-4000-8000-00000000000a"), Cashier = Guid.Parse("5eed0000-0000-4000-8000-00000000000b");
+    private readonly LocalDb db = new();
+    private readonly BunitContext ctx = new();
+    private IRenderedComponent<Routes> app = null!;
+
+    private T Get<T>() where T : notnull => ctx.Services.GetRequiredService<T>();
+
+    public async Task InitializeAsync()
+    {
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        ctx.Services.AddPos(new ConfigurationBuilder().Build());
+        ctx.Services.AddScoped(_ => new HttpClient { BaseAddress = new Uri(server.Url + "/") });
+        ctx.Services.AddScoped<IDalService>(_ => db.Open());
+        ctx.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+        await Get<ISignalRNotificationsService>().OnConnectAsync(server.Url + "/signalRHub");
+        await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Kitchen", LocationId = PosApiServer.Location });
+        await SignIn(Manager);
+        app = ctx.Render<Routes>();
+    }
+
+    public async Task DisposeAsync()
+    {
+        if (Get<ISignalRNotificationsService>() is SignalRNotificationsService { HubConnection: { } hub }) await hub.DisposeAsync();
+        await ctx.DisposeAsync();
+        db.Dispose();
+    }
+
+    // The admin, working in the given role.
+    private async Task SignIn(Guid role)
+    {
+        var users = Get<IUserAuthenticationService>();
+        await users.DeleteDefaultAsync();
+        await users.SaveAsync(new UserAuthenticationTB { UserId = "5eed0000-0000-4000-8000-00000000001e", SelectedRole = new RoleDTO { Id = role } });
+    }
+
+    private Task<OrderDTO> NewOrder(string name, OrderType type = OrderType.TakeOut, OrderStatus status = OrderStatus.Pending) =>
+        Get<IOrderService>().SaveAsync(new OrderDTO
+        {
+            OrderType = type, Status = status, LocationId = PosApiServer.Location, DeliveryPerson = new PersonBase { FirstName = name },
+            SubtotalAmt = 9.5m, TotalAmt = 9.5m, AmountPaid = 9.5m,
+            Items = [new OrderItemDTO { Qty = 1, TotalAmt = 9.5m, VirtualPrinterId = PrintingServer.Kitchen, Product = new ProductDTO { Name = "Burger" } }],
+        });
+
+    private Task<OrderStatus> StatusOf(OrderDTO order) => Get<IOrderService>().GetAsync(order.Id).ContinueWith(t => t.Result.Status);
+
+    private void Open(string route)
+    {
+        Get<NavigationManager>().NavigateTo(route);
+        app.WaitForState(() => !app.Markup.Contains("PageNotFound"));
+    }
+
+    // Clicks the last (or first) such element showing the text, once it is there and its handler is current; a handler
+    // still running after a moment (it waits on a dialog) goes on by itself.
+    private async Task Click(string text, string within = "button", bool last = true)
+    {
+        for (var i = 0; ; i++, await Task.Delay(100))
+            try
+            {
+                var found = app.FindAll(within).Where(e => e.TextContent.Contains(text, StringComparison.OrdinalIgnoreCase));
+                var click = (last ? found.Last() : found.First()).ClickAsync(new());
+                await Task.WhenAny(click, Task.Delay(300));
+                if (click.IsFaulted) await click;
+                return;
+            }
+            catch (Exception e) when (i < 100 && e is InvalidOperationException or UnknownEventHandlerIdException) { }
+    }
+
+    private void WaitFor(string text, bool shown = true) =>
+        app.WaitForAssertion(() => Assert.Equal(shown, app.Markup.Contains(text)), TimeSpan.FromSeconds(10));
+
+    private static async Task WaitFor(Func<Task<bool>> condition)
+    {
+        for (var i = 0; i < 100 && !await condition(); i++) await Task.Delay(100);
+        Assert.True(await condition());
+    }
+
+    private string CardsOf<T>() where T : IComponent => string.Concat(app.FindComponents<T>().Select(c => c.Markup));
+
+    [Fact]
+    public async Task Kds_board_lists_orders_per_status_and_an_order_advanced_elsewhere_moves_tab()
+    {
+        var order = await NewOrder("Kds " + Guid.NewGuid().ToString("N")[..6]);
+        Open("/kds");
+        app.WaitForAssertion(() => Assert.Contains(order.OrderNumber, CardsOf<Components.Pages.KDS.KdsOrderCards>()));
+
+        await Get<IOrderProcessService>().ContinueOrderFlow(order.Id); // started on another station: the hub tells the board
+        app.WaitForAssertion(() => Assert.DoesNotContain(order.OrderNumber, CardsOf<Components.Pages.KDS.KdsOrderCards>()), TimeSpan.FromSeconds(10));
+        await Click("Cooking", ".mud-tab");
+        app.WaitForAssertion(() => Assert.Contains(order.OrderNumber, CardsOf<Components.Pages.KDS.KdsOrderCards>()), TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public async Task Kds_order_detail_advances_reverts_and_prints_the_kitchen_ticket()
+    {
+        await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Grill", PrinterPath = server.PrinterPath("Grill"), PaperWidth = 3.14m, PaperHeight = 11, VirtualPrinterId = PrintingServer.Kitchen });
+        var order = await NewOrder("Ticket");
+        Open($"/kds/order/{order.Id}");
+        var jobs = Directory.GetFiles(server.Jobs).Length;
+        await Click("Print to kitchen");
+        app.WaitForAssertion(() => Assert.True(Directory.GetFiles(server.Jobs).Length > jobs), TimeSpan.FromSeconds(10));
+
+        foreach (var (button, status) in new[] { ("Start preparation", OrderStatus.Preparing), ("Ready for pickup", OrderStatus.Ready) })
+        {
+            await Click(button);
+            await Click("Accept", ".mud-dialog button");
+            await WaitFor(async () => await StatusOf(order) == status);
+        }
+        Open($"/kds/order/{order.Id}");
+        await Click("Back to preparation");
+        await Click("Accept", ".mud-dialog button");
+        await WaitFor(async () => await StatusOf(order) == OrderStatus.Preparing);
+    }
+
+    [Fact]
+    public async Task Restaurant_board_counts_per_type_lists_take_outs_and_starts_a_take_out_order()
+    {
+        var order = await NewOrder("Walk " + Guid.NewGuid().ToString("N")[..6]);
+        Open("/mainboard");
+        WaitFor(order.DeliveryPerson.FirstName);
+        Assert.Equal(["TAKE OUT", "DINING", "PICKUP", "DELIVERY"], app.FindAll(".mud-tab").Select(t => t.TextContent.Trim().TrimEnd("0123456789".ToCharArray())));
+        await Click("Dining", ".mud-tab");
+        WaitFor("Table 1");
+
+        await Click("Take out", ".mud-tab");
+        app.WaitForElement(".mud-card-header button").Click(); // new take-out: the customer's name, then the POS screen
+        app.WaitForElement(".mud-dialog input").Change("Nina");
+        await Click("Accept", ".mud-dialog button");
+        app.WaitForAssertion(() => Assert.EndsWith("/posscreenrest", Get<NavigationManager>().Uri));
+        var cart = await Get<IShoppingCartLocalService>().GetShoppingCartAsync();
+        Assert.Equal((OrderType.TakeOut, "Nina"), (cart!.Order.OrderType, cart.Order.DeliveryPerson.FirstName));
+    }
+
+    [Fact]
+    public async Task Orders_monitor_shows_preparing_and_ready_orders_and_follows_them()
+    {
+        var cooking = await NewOrder("Cook", status: OrderStatus.Preparing);
+        var done = await NewOrder("Done", status: OrderStatus.Completed);
+        Open("/ordersmonitor");
+        WaitFor(cooking.OrderNumber);
+        Assert.DoesNotContain(done.OrderNumber, app.Markup);
+
+        await Get<IOrderProcessService>().ContinueOrderFlow(cooking.Id);
+        app.WaitForAssertion(() => Assert.Matches($@"{cooking.OrderNumber}[\s\S]*?>\s*Ready\s*<", app.Markup), TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public async Task History_filters_by_text_dates_and_type()
+    {
+        var tag = Guid.NewGuid().ToString("N")[..8];
+        var delivery = await NewOrder(tag, OrderType.Delivery);
+        var pickup = await NewOrder(tag, OrderType.PickUp);
+        var search = new GenericModel<OrderDTOMini> { Filter = tag, PagAmt = 12 };
+        var orders = Get<IOrderService>();
+
+        Assert.Equal(2, (await orders.SearchMiniAsync(search))!.Total);
+        Open("/futureorders");
+        app.WaitForElement("input").Change(tag);
+        await Click("Search");
+        WaitFor(delivery.OrderNumber);
+        WaitFor(pickup.OrderNumber);
+        Assert.Single((await orders.SearchMiniAsync(new GenericModel<OrderDTOMini> { Filter = tag, OrderTypes = [OrderType.Delivery] }))!.Ldata);
+        Assert.Empty((await orders.SearchMiniAsync(new GenericModel<OrderDTOMini> { Filter = tag, FromDate = DateTime.Today.AddDays(1) }))!.Ldata);
+    }
+
+    [Theory]
+    [InlineData("Manager", "Void Order", OrderStatus.Voided)]
+    [InlineData("Manager", "Refund Order", OrderStatus.Refunded)]
+    [InlineData("Cashier", "Void Order", OrderStatus.Pending)]      // no permission: the supervisor keypad is cancelled
+    [InlineData("Cashier", "Refund Order", OrderStatus.Pending)]
+    public async Task Order_detail_dialog_voids_and_refunds_with_the_permission(string role, string action, OrderStatus expected)
+    {
+        await SignIn(role == "Manager" ? Manager : Cashier);
+        var order = await NewOrder("Dialog " + Guid.NewGuid().ToString("N")[..6]);
+        Open("/futureorders");
+        app.WaitForElement("input").Change(order.DeliveryPerson.FirstName);
+        await Click("Search");
+        await Click(order.OrderNumber, ".mud-link", last: false);
+        var dialog = app.WaitForComponent<OrderDetailDialog>(TimeSpan.FromSeconds(10));
+        if (action.StartsWith("Refund"))
+            dialog.WaitForElement("input[type=checkbox]").Change(true);
+        await Click(action);
+        if (expected == OrderStatus.Pending)
+        {
+            app.WaitForComponent<NumericKeyboardDialog>(TimeSpan.FromSeconds(10));
+            await app.InvokeAsync(() => ((IMudDialogInstance)app.FindComponents<MudDialogContainer>().Last().Instance).Cancel());
+        }
+        else
+            await Click("Confirm", ".mud-dialog button");
+        await WaitFor(async () => await StatusOf(order) == expected);
+    }
+
+    [Theory]
+    [InlineData(true, true)]
+    [InlineData(false, true)]
+    [InlineData(true, false)]
+    public async Task Search_opens_an_order_by_number_or_name_and_finds_nothing_for_an_unknown_number(bool byNumber, bool exists)
+    {
+        var order = await NewOrder("Search " + Guid.NewGuid().ToString("N")[..6]);
+        Open("/posscreen/0");
+        app.WaitForElements(".mud-appbar button")[1].Click(); // the layout's search
+        app.WaitForElement(".mud-dialog input").Change(!exists ? "999999" : byNumber ? order.OrderNumber : order.DeliveryPerson.FirstName);
+        await Click("Search", ".mud-dialog button");
+        if (exists)
+            app.WaitForAssertion(() => Assert.EndsWith($"/orderdetail/{order.Id}", Get<NavigationManager>().Uri), TimeSpan.FromSeconds(10));
+        else
+        {
+            await Task.Delay(500);
+            Assert.DoesNotContain("/orderdetail/", Get<NavigationManager>().Uri);
+        }
+    }
+}
