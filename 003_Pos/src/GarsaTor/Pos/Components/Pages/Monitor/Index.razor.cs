@@ -79,7 +79,7 @@ namespace Pos.Components.Pages.Monitor
                 {
                     if (this.orderStatus.Count <= 0)
                     {
-                        foreach (OrderStatus status in Enum.GetValues(typeof(OrderStatus)))
+                        foreach (OrderStatus status in Enum.GetValues(typeof(OrderStatus)).Cast<OrderStatus>().Distinct())
                         {
                             if ((int)status < 8)
                                 this.orderStatus.Add(status);

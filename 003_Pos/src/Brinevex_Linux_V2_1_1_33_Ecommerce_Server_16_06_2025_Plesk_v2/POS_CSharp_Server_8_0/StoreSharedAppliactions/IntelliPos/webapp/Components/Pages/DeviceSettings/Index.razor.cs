@@ -366,7 +366,7 @@ public class Index : ComponentBase, IDisposable
                 item.AddComponentParameter(8, "ValueChanged", EventCallback.Factory.Create<LicenseModuleType?>(this, value => data.ModuleType = value));
                 item.AddComponentParameter(9, "ChildContent", (RenderFragment)(options =>
                 {
-                    foreach (LicenseModuleType moduleType in Enum.GetValues(typeof(LicenseModuleType)))
+                    foreach (LicenseModuleType moduleType in Enum.GetValues(typeof(LicenseModuleType)).Cast<LicenseModuleType>().Distinct())
                     {
                         if (moduleType == LicenseModuleType.Server)
                             continue;
@@ -404,7 +404,7 @@ public class Index : ComponentBase, IDisposable
                 item.AddComponentParameter(10, "SelectedValuesChanged", EventCallback.Factory.Create<IEnumerable<OrderType>>(this, values => orderTypes = values));
                 item.AddComponentParameter(11, "ChildContent", (RenderFragment)(options =>
                 {
-                    foreach (OrderType orderType in Enum.GetValues(typeof(OrderType)))
+                    foreach (OrderType orderType in Enum.GetValues(typeof(OrderType)).Cast<OrderType>().Distinct())
                     {
                         options.OpenComponent<MudSelectItem<OrderType>>(12);
                         options.AddComponentParameter(13, "Value", orderType);
@@ -491,7 +491,7 @@ public class Index : ComponentBase, IDisposable
         builder.AddComponentParameter(8, "ValueChanged", EventCallback.Factory.Create<TEnum>(this, setValue));
         builder.AddComponentParameter(9, "ChildContent", (RenderFragment)(options =>
         {
-            foreach (TEnum option in Enum.GetValues(typeof(TEnum)))
+            foreach (TEnum option in Enum.GetValues(typeof(TEnum)).Cast<TEnum>().Distinct())
             {
                 options.OpenComponent<MudSelectItem<TEnum>>(10);
                 options.AddComponentParameter(11, "Value", option);
