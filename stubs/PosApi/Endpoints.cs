@@ -24,7 +24,7 @@ public static class Endpoints
     private static IResult Ok(object? data, string? message = null) => Results.Json(new ApiResponseDTO<object?> { Result = true, Message = message!, Data = data }, Json);
     private static IResult Fail(string message, object? data = null, int status = 200) => Results.Json(new ApiResponseDTO<object?> { Result = false, Message = message!, Data = data }, Json, statusCode: status);
     private static IResult Found(JsonObject? d) => d == null ? Fail("Not found") : Ok(d);
-    private static IResult Plain(bool result, string? message = null) => Results.Json(new ApiResponse { Result = result, Message = message }, Json);
+    private static IResult Plain(bool result, string? message = null) => Results.Json(new ApiResponse { Result = result, Message = message! }, Json);
     private static IResult PdfFile(byte[] pdf) => Results.File(pdf, "application/pdf");
 
     private static async Task<T> Body<T>(HttpContext c) where T : class, new()
@@ -65,34 +65,16 @@ public static class Endpoints
         }
         static bool PasswordOk(JsonObject u, string? password) => !string.IsNullOrEmpty(password) && Text(u["PasswordSalt"]) is { } salt
             && PasswordHelper.HashPassword(password, Convert.FromBase64String(salt)) == Text(u["PasswordHash"]);
-        IResult Login(string set, JsonObject body, bool byName, bool checkPassword)
+        // A device logs in by its user's id (or employee code) alone; a person by user name (or e-mail) and password.
+        async Task<IResult> Login(HttpContext c, bool device)
         {
-            var name = Text(body["UserName"]);
-            var id = Text(body["UserId"]);
-            var user = byName
-                ? store.Find(set, u => !string.IsNullOrEmpty(name) && (Same(u["UserName"], name) || Same(u["Email"], name) || Same(u["Contact"]?["Email"], name)))
-                : store.Find(set, u => !string.IsNullOrEmpty(id) && (Same(u["Id"], id) || Same(u["UserID"], id)));
-            if (user == null || Same(user["Disabled"], true) || (checkPassword && !PasswordOk(user, Text(body["Password"]))))
-                return Results.Json(new { Result = false, Message = "Invalid user name or password." }, Json, statusCode: 400);
-            return Results.Json(new { Result = true, Token = Token(user), UserId = Text(user["Id"]) }, Json);
-        }
-        // A user saved with a Password gets it hashed (PasswordHelper); saved without one it keeps the stored hash.
-        JsonObject WithPassword(JsonObject u, string? password)
-        {
-            var old = store.Get("User", Text(u["Id"]));
-            if (!string.IsNullOrEmpty(password))
-            {
-                var salt = PasswordHelper.GenerateSalt();
-                u["PasswordSalt"] = Convert.ToBase64String(salt);
-                u["PasswordHash"] = PasswordHelper.HashPassword(password, salt);
-            }
-            else if (old != null)
-            {
-                u["PasswordSalt"] = old["PasswordSalt"]?.DeepClone();
-                u["PasswordHash"] = old["PasswordHash"]?.DeepClone();
-            }
-            foreach (var f in new[] { "Password", "ConfirmPassword", "PasswordConfirm" }) u.Remove(f);
-            return u;
+            var login = await Body<LoginDTO>(c);
+            var user = device
+                ? store.Find("User", u => !string.IsNullOrEmpty(login.UserId) && (Same(u["Id"], login.UserId) || Same(u["UserID"], login.UserId)))
+                : store.Find("User", u => !string.IsNullOrEmpty(login.UserName) && (Same(u["UserName"], login.UserName) || Same(u["Email"], login.UserName) || Same(u["Contact"]?["Email"], login.UserName)));
+            if (user == null || Same(user["Disabled"], true) || (!device && !PasswordOk(user, login.Password)))
+                return Results.Json(new AuthResponseDto { Result = false, Message = "Invalid user name or password." }, Json, statusCode: 400);
+            return Results.Json(new AuthResponseDto { Result = true, Token = Token(user), UserId = Text(user["Id"])! }, Json);
         }
         static JsonObject Public(string set, JsonObject d)
         {
@@ -102,45 +84,22 @@ public static class Endpoints
 
         var accounts = app.MapGroup("api/accounts");
         accounts.MapGet("ping", () => Plain(true, "pong"));
-        accounts.MapPost("login", async Task<IResult> (HttpContext c) => Login("User", await Body(c), true, true));
-        accounts.MapPost("LoginUserId", async Task<IResult> (HttpContext c) => { var b = await Body(c); return Login("User", b, false, Text(b["Password"]) != null); });
-        accounts.MapPost("logindevices", async Task<IResult> (HttpContext c) => Login("User", await Body(c), false, false));
-        accounts.MapPost("loginCustomer", async Task<IResult> (HttpContext c) => Login("Customer", await Body(c), true, true));
+        accounts.MapPost("login", async Task<IResult> (HttpContext c) => await Login(c, false));
+        accounts.MapPost("logindevices", async Task<IResult> (HttpContext c) => await Login(c, true));
         accounts.MapPost("logout", () => Plain(true));
-        accounts.MapPost("register", async Task<IResult> (HttpContext c) =>
-        {
-            var b = await Body(c);
-            var name = Text(b["UserName"]);
-            if (string.IsNullOrWhiteSpace(name) || store.Find("User", u => Same(u["UserName"], name)) != null)
-                return Results.Json(new ApiResponse { Result = false, Message = "UserNameTaken" }, Json, statusCode: 400);
-            if (string.IsNullOrEmpty(Text(b["Password"])) || Text(b["Password"]) != Text(b["PasswordConfirm"]))
-                return Results.Json(new ApiResponse { Result = false, Message = "PasswordsDoNotMatch" }, Json, statusCode: 400);
-            store.Save("User", WithPassword(new JsonObject { ["UserName"] = name, ["Email"] = name, ["UserRoleType"] = 0 }, Text(b["Password"])));
-            return Plain(true);
-        });
-        IResult ChangePassword(JsonObject b)
-        {
-            var password = Text(b["NewPassword"]) ?? Text(b["Password"]);
-            var confirm = Text(b["PasswordConfirm"]) ?? Text(b["ConfirmPassword"]) ?? password;
-            var user = store.Get("User", Text(b["Id"]) ?? Text(b["UserId"]));
-            if (user == null || string.IsNullOrEmpty(password) || password != confirm) return Plain(false, user == null ? "UserNotFound" : "PasswordsDoNotMatch");
-            store.Save("User", WithPassword(user, password));
-            return Plain(true);
-        }
-        accounts.MapPost("ChangePassword", async Task<IResult> (HttpContext c) => ChangePassword(await Body(c)));
         accounts.MapPost("RequestTwoFactorAuthCode", async Task<IResult> (HttpContext c) =>
         {
             // The code goes out by e-mail: the outbox is the EmailNotification list.
-            var b = await Body(c);
-            var user = store.Get("User", Text(b["Id"])) ?? store.Find("User", u => Same(u["UserName"], Text(b["UserName"])));
-            if (user == null || string.IsNullOrEmpty(Text(b["Code"]))) return Results.Json(new { Result = false, Message = "UserNotFound" }, Json);
-            store.Save("EmailNotification", new JsonObject { ["UserId"] = Text(user["Id"]), ["To"] = Text(user["Email"]), ["Subject"] = "Authentication code", ["Body"] = $"Your authentication code is {Text(b["Code"])}" });
-            return Results.Json(new { Result = true, UserId = Text(user["Id"]) }, Json);
+            var b = await Body<RegisterDTO>(c);
+            var user = store.Get("User", b.Id) ?? store.Find("User", u => Same(u["UserName"], b.UserName));
+            if (user == null || string.IsNullOrEmpty(b.Code)) return Results.Json(new AuthResponseDto { Result = false, Message = "UserNotFound" }, Json);
+            store.Save("EmailNotification", new JsonObject { ["UserId"] = Text(user["Id"]), ["To"] = Text(user["Email"]), ["Subject"] = "Authentication code", ["Body"] = $"Your authentication code is {b.Code}" });
+            return Results.Json(new AuthResponseDto { Result = true, UserId = Text(user["Id"])! }, Json);
         });
 
         // ---- enrolment: the registry resolves known business codes to this server; the business side issues secrets ----
         bool Known(string? code) => code != null && codes.Contains(code.Trim().ToUpperInvariant());
-        app.MapGet("api/Business/ResolveAsync", (string? code, HttpContext c) => Known(code) ? Ok(new { ApiUrl = PublicUrl(c) }) : Fail("ActivationCodeNotFound"));
+        app.MapGet("api/Business/ResolveAsync", (string? code, HttpContext c) => Known(code) ? Ok(new BusinessEndpointDTO { ApiUrl = PublicUrl(c) }) : Fail("ActivationCodeNotFound"));
         IResult Enroll(HttpContext c, JsonObject req, string code)
         {
             var deviceId = Text(req["DeviceId"]);
@@ -207,7 +166,7 @@ public static class Endpoints
 
         // ---- orders: numbering, print claims, status/item changes raised on the hub ----
         var numbering = new object();
-        static IEnumerable<JsonObject> ItemsOf(JsonObject o) => (o["Items"] as JsonArray ?? []).OfType<JsonObject>();
+        static IEnumerable<JsonObject> ItemsOf(JsonObject o) => Objects(o["Items"]);
         static string ItemsKey(JsonObject o) => string.Join(",", ItemsOf(o).Select(i => $"{Text(i["Id"])}:{Text(i["Qty"])}:{Text(i["Status"])}:{Text(i["Ready"])}:{Text(i["Deleted"])}"));
         async Task<JsonObject> SaveOrder(JsonObject order)
         {
@@ -251,17 +210,10 @@ public static class Endpoints
             return Ok(await SaveOrder(order));
         }
         var orders = app.MapGroup("api/Order");
-        foreach (var save in new[] { "SaveAsync", "ProcessOrderFromPosSystem", "ProcessOnlineOrderAsync" })
+        foreach (var save in new[] { "SaveAsync", "ProcessOrderFromPosSystem" })
             orders.MapPost(save, async Task<IResult> (HttpContext c) => Ok(await SaveOrder(await Body(c))));
         orders.MapPost("VoidOrderAsync/{id:guid}", (Guid id) => Close(store.Get("Order", id.ToString()), OrderStatus.Voided, OrderItemStatus.Void, _ => true));
         orders.MapPost("RefundOrderAsync", async Task<IResult> (HttpContext c) => await Close(await Body(c), OrderStatus.Refunded, OrderItemStatus.Refund, i => Same(i["Selected"], true) && Same(i["Status"], OrderItemStatus.Done)));
-        orders.MapPost("StartCancelProcessOrderAsync/{id:guid}", async (Guid id) =>
-        {
-            var order = store.Get("Order", id.ToString());
-            if (order == null) return Fail("Order not found");
-            order["Status"] = (int)OrderStatus.Canceled;
-            return Ok(await SaveOrder(order));
-        });
         orders.MapPost("TryClaimOrderPrintAsync/{id:guid}", (Guid id) =>
         {
             var claimed = false;
@@ -276,27 +228,19 @@ public static class Endpoints
                 store.Update("Order", Text(o["Id"]), live => { foreach (var i in ItemsOf(live).Where(i => ids.Contains(Text(i["Id"])!))) i["KitchenPrinted"] = false; });
             return Plain(ids.Count > 0);
         });
-        static bool KdsVisible(JsonObject o) => o.Deserialize<OrderDTO>(Json)?.KdsTotalItems > 0;
-        orders.MapPost("GetOrdersAmoutByStatusAsync", async Task<IResult> (HttpContext c) =>
-        {
-            var m = await Body<GenericModel<JsonObject>>(c); // the KDS counts only the orders it shows
-            return Ok(store.Where("Order", m, m.KdsOnly ? KdsVisible : null).GroupBy(o => Text(o["Status"])).Select(g => new { OrderStatus = int.Parse(g.Key!), Total = g.Count() }));
-        });
-        orders.MapPost("GetOrdersAmoutByTypeAsync", async Task<IResult> (HttpContext c) =>
-            Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c), null).GroupBy(o => Text(o["OrderType"])).Select(g => new { OrderType = int.Parse(g.Key!), Total = g.Count() })));
-
-        app.MapGet("api/Location/GetTaxexAsync", (Guid id) => store.Get("Location", id.ToString()) is { } l ? Ok(Pdf.Dec(l["TaxPercent"])) : Fail("Not found"));
+        // Order counts per status or per type (the KDS asks with KdsOnly: only the orders it shows).
+        foreach (var (answer, field) in new[] { ("OrderStatus", "Status"), ("OrderType", "OrderType") })
+            orders.MapPost($"GetOrdersAmoutBy{answer[5..]}Async", async Task<IResult> (HttpContext c) =>
+                Ok(store.Where("Order", await Body<GenericModel<JsonObject>>(c)).GroupBy(o => Text(o[field])).Select(g => new JsonObject { [answer] = int.Parse(g.Key!), ["Total"] = g.Count() })));
 
         // ---- promotions in force, and event notifications (kept in the EventNotification outbox) ----
-        foreach (var active in new[] { "GetActivePromotionsAsync", "GetActiveQtyPromotionsAsync" })
-            app.MapPost($"api/ProductPromotion/{active}", async Task<IResult> (HttpContext c) =>
-            {
-                var m = await Body<GenericModel<JsonObject>>(c);
-                var (at, trigger, amount) = (m.LocalDate ?? DateTime.Now, m.PromotionTrigger, m.OrderAmt);
-                m.PromotionTrigger = null;
-                return Ok(store.Search("ProductPromotion", m, d => !Same(d["Disabled"], true) && (trigger == null || Same(d["Trigger"], trigger))
-                    && !(Date(d["DateTimeInfo"]?["StartDate"]) > at) && !(Date(d["DateTimeInfo"]?["EndDate"]) < at) && (amount <= 0 || Pdf.Dec(d["MinOrderAmount"]) <= amount)));
-            });
+        app.MapPost("api/ProductPromotion/GetActivePromotionsAsync", async Task<IResult> (HttpContext c) =>
+        {
+            var m = await Body<GenericModel<JsonObject>>(c);
+            var (at, amount) = (m.LocalDate ?? DateTime.Now, m.OrderAmt);
+            return Ok(store.Search("ProductPromotion", m, d => !Same(d["Disabled"], true)
+                && !(Date(d["DateTimeInfo"]?["StartDate"]) > at) && !(Date(d["DateTimeInfo"]?["EndDate"]) < at) && (amount <= 0 || Pdf.Dec(d["MinOrderAmount"]) <= amount)));
+        });
         app.MapPost("api/EventNotificationSettings/SendEventNotificationAsync", async Task<IResult> (HttpContext c) =>
         {
             var e = await Body(c);
@@ -314,49 +258,52 @@ public static class Endpoints
         app.MapGet("api/DigitalSignage/GetByDeviceIdAsync", (string? deviceId, HttpContext c) =>
         {
             var playlist = store.Find("DigitalSignage", d => Same(d["DeviceId"], deviceId)) ?? store.Find("DigitalSignage", d => Text(d["DeviceId"]) == null);
-            foreach (var item in (playlist?["Items"] as JsonArray ?? []).OfType<JsonObject>())
+            foreach (var item in Objects(playlist?["Items"]))
                 foreach (var (owner, field) in new[] { (item, "VideoUrl"), (item["Attachment"] as JsonObject, "FullUrl") })
                     if (owner != null && Text(owner[field]) is { } url && url.StartsWith('/')) owner[field] = PublicUrl(c) + url;
             return Found(playlist);
         });
 
         // ---- PDFs of what the store holds ----
-        (JsonObject? Business, JsonObject? Location) Place(JsonObject order) => (store.All("Business").FirstOrDefault(), store.Get("Location", Text(order["LocationId"])));
+        JsonObject? Business() => store.All("Business").FirstOrDefault();
         IResult OrderPdf(Guid id, Func<JsonObject, IResult> write) => store.Get("Order", id.ToString()) is { } order ? write(order) : Results.NotFound("Order not found");
-        IResult Receipt(Guid id, JsonObject printer, bool totals) => OrderPdf(id, o => PdfFile(Pdf.Receipt(o, Place(o).Business, Place(o).Location, Pdf.Dec(printer["PaperWidth"]), totals)));
+        async Task<IResult> Receipt(Guid id, HttpContext c, bool totals)
+        {
+            var p = await Body<PrinterTB>(c);
+            return OrderPdf(id, o => PdfFile(Pdf.Receipt(o, Business(), store.Get("Location", Text(o["LocationId"])), p.PaperWidth, totals)));
+        }
         var pdf = app.MapGroup("api/PdfGeneration");
         pdf.MapPost("PrintOrderReceiptTestAsync", async Task<IResult> (HttpContext c) =>
         {
-            var p = await Body(c);
-            return PdfFile(new Pdf(Pdf.Dec(p["PaperWidth"])).Line("PRINTER TEST", 12).Rule().Line(Text(p["Name"])).Line(Text(p["PrinterPath"]))
-                .Line($"Paper width: {Pdf.Dec(p["PaperWidth"])} in").Line(DateTime.Now.ToString("g")).Rule().Line(Text(store.All("Business").FirstOrDefault()?["Name"])).Build());
+            var p = await Body<PrinterTB>(c);
+            return PdfFile(new Pdf(p.PaperWidth).Line("PRINTER TEST", 12).Rule().Line(p.Name).Line(p.PrinterPath)
+                .Line($"Paper width: {p.PaperWidth} in").Line(DateTime.Now.ToString("g")).Rule().Line(Text(Business()?["Name"])).Build());
         });
-        pdf.MapPost("PrintOrderReceiptAsync/{id:guid}", async (Guid id, HttpContext c) => Receipt(id, await Body(c), true));
-        pdf.MapGet("PrintOrderReceiptAsync/{id:guid}", (Guid id) => Receipt(id, new JsonObject(), true));
-        pdf.MapPost("PrintOrderReceiptNoTotalsAsync/{id:guid}", async (Guid id, HttpContext c) => Receipt(id, await Body(c), false));
+        pdf.MapPost("PrintOrderReceiptAsync/{id:guid}", (Guid id, HttpContext c) => Receipt(id, c, true));
+        pdf.MapPost("PrintOrderReceiptNoTotalsAsync/{id:guid}", (Guid id, HttpContext c) => Receipt(id, c, false));
         pdf.MapPost("PrintOrderNumber/{id:guid}", async (Guid id, HttpContext c) =>
         {
-            var p = await Body(c);
-            return OrderPdf(id, o => PdfFile(new Pdf(Pdf.Dec(p["PaperWidth"])).Line(Text(Place(o).Business?["Name"])).Rule().Line("ORDER", 12)
+            var p = await Body<PrinterTB>(c);
+            return OrderPdf(id, o => PdfFile(new Pdf(p.PaperWidth).Line(Text(Business()?["Name"])).Rule().Line("ORDER", 12)
                 .Line(Text(o["OrderNumber"]), 28).Line(Text(o["IdentifierName"])).Line(DateTime.Now.ToString("g")).Build()));
         });
         pdf.MapPost("PrintSelectedLabelsReceipt/{id:guid}", async (Guid id, HttpContext c) =>
         {
-            var p = await Body(c);
+            var p = await Body<PrinterTB>(c);
             return OrderPdf(id, o =>
             {
                 var items = Pdf.Items(o).Where(i => Same(i["Selected"], true)).ToList();
                 if (items.Count == 0) items = Pdf.Items(o).ToList();
-                var doc = new Pdf(Pdf.Dec(p["PaperWidth"]));
+                var doc = new Pdf(p.PaperWidth);
                 foreach (var (item, n) in items.Select((x, n) => (x, n)))
                     (n > 0 ? doc.Page() : doc).Line($"#{Text(o["OrderNumber"])}  {Text(o["IdentifierName"])}", 10).Item(item, false);
-                return PdfFile(doc.Build(Pdf.Dec(p["PaperHeight"])));
+                return PdfFile(doc.Build(p.PaperHeight));
             });
         });
         pdf.MapPost("PrintKitchenProducts/{id:guid}", async (Guid id, HttpContext c) =>
         {
-            var p = await Body(c);
-            var route = Text(p["VirtualPrinterId"]);
+            var p = await Body<PrinterTB>(c);
+            var route = p.VirtualPrinterId?.ToString();
             var claimed = new List<JsonObject>();
             // Claims the items routed to this printer that no kitchen ticket has printed yet.
             var order = store.Update("Order", id.ToString(), o =>
@@ -367,35 +314,35 @@ public static class Endpoints
             });
             if (order == null) return Results.NotFound("Order not found");
             if (claimed.Count == 0) return Results.NotFound("Nothing left to print on this kitchen printer");
-            var doc = new Pdf(Pdf.Dec(p["PaperWidth"])).Line("KITCHEN", 12).Header(order, null, null);
+            var doc = new Pdf(p.PaperWidth).Line("KITCHEN", 12).Header(order, null, null);
             foreach (var item in claimed) doc.Item(item, false);
             c.Response.Headers["X-Kitchen-Claimed-Items"] = string.Join(",", claimed.Select(i => Text(i["Id"])));
             return PdfFile(doc.Build());
         });
-        IResult Shift(RptRequest req, bool closing)
+        IResult Shift(RptEmployeeShiftRequest req, bool closing)
         {
             var shifts = store.All("ShiftEmployee").Where(s => Same(s["EmployeeId"], req.UserId)).OrderBy(s => Date(s["CreatedDate"])).ToList();
             var open = shifts.LastOrDefault(s => Same(s["ShiftType"], 0));
             var close = closing ? shifts.LastOrDefault(s => !Same(s["ShiftType"], 0) && Date(s["CreatedDate"]) >= Date(open?["CreatedDate"])) : null;
             var (from, to) = (Date(open?["CreatedDate"]) ?? DateTime.UtcNow.Date, Date(close?["CreatedDate"]) ?? DateTime.UtcNow);
             var sold = store.All("Order").Where(o => Date(o["CreatedDate"]) >= from && Date(o["CreatedDate"]) <= to).ToList();
-            var payments = sold.Where(o => !Same(o["Status"], OrderStatus.Voided)).SelectMany(o => (o["LPayments"] as JsonArray ?? []).OfType<JsonObject>()).ToList();
+            var payments = sold.Where(o => !Same(o["Status"], OrderStatus.Voided)).SelectMany(o => Objects(o["LPayments"])).ToList();
             var user = store.Get("User", req.UserId);
-            var doc = new Pdf(req.Printer?.PaperWidth ?? 0).Line(closing ? "CLOSE SHIFT" : "OPEN SHIFT", 12).Line(Text(store.All("Business").FirstOrDefault()?["Name"])).Rule()
+            var doc = new Pdf(req.Printer?.PaperWidth ?? 0).Line(closing ? "CLOSE SHIFT" : "OPEN SHIFT", 12).Line(Text(Business()?["Name"])).Rule()
                 .Line($"Employee: {Text(user?["Person"]?["FirstName"])} {Text(user?["Person"]?["LastName"])} ({Text(user?["UserName"])})")
                 .Line($"From: {from.ToLocalTime():g}").Line($"To:   {to.ToLocalTime():g}").Rule()
                 .Pair("Opening drawer", Pdf.Money(open?["DrawerAmt"])).Pair("Transactions", sold.Count.ToString());
             foreach (var g in payments.GroupBy(p => Text(p["PaymentMethodType"])))
-                doc.Pair($"  {(Enum.TryParse<PaymentMethodType>(g.Key, out var t) ? t.ToString() : g.Key)}", g.Sum(p => Pdf.Dec(p["Amount"])).ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")));
+                doc.Pair($"  {Pdf.Name<PaymentMethodType>(g.First()["PaymentMethodType"])}", Pdf.Money(g.Sum(p => Pdf.Dec(p["Amount"]))));
             foreach (var (label, status) in new[] { ("Voided", OrderStatus.Voided), ("Refunded", OrderStatus.Refunded) })
-                doc.Pair(label, sold.Where(o => Same(o["Status"], status)).Sum(o => Pdf.Dec(o["TotalAmt"])).ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")));
+                doc.Pair(label, Pdf.Money(sold.Where(o => Same(o["Status"], status)).Sum(o => Pdf.Dec(o["TotalAmt"]))));
             var expected = Pdf.Dec(open?["DrawerAmt"]) + payments.Where(p => Same(p["PaymentMethodType"], PaymentMethodType.Cash)).Sum(p => Pdf.Dec(p["Amount"]));
-            doc.Rule().Pair("Expected cash", expected.ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")));
-            if (close != null) doc.Pair("Counted cash", Pdf.Money(close["DrawerAmt"])).Pair("Difference", (Pdf.Dec(close["DrawerAmt"]) - expected).ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")));
+            doc.Rule().Pair("Expected cash", Pdf.Money(expected));
+            if (close != null) doc.Pair("Counted cash", Pdf.Money(close["DrawerAmt"])).Pair("Difference", Pdf.Money(Pdf.Dec(close["DrawerAmt"]) - expected));
             return PdfFile(doc.Build());
         }
-        pdf.MapPost("PrintRptCloseShiftAsync", async Task<IResult> (HttpContext c) => Shift(await Body<RptRequest>(c), true));
-        pdf.MapPost("PrintRptOpenShiftAsync", async Task<IResult> (HttpContext c) => Shift(await Body<RptRequest>(c), false));
+        pdf.MapPost("PrintRptCloseShiftAsync", async Task<IResult> (HttpContext c) => Shift(await Body<RptEmployeeShiftRequest>(c), true));
+        pdf.MapPost("PrintRptOpenShiftAsync", async Task<IResult> (HttpContext c) => Shift(await Body<RptEmployeeShiftRequest>(c), false));
 
         // ---- the common family, for every controller ----
         app.Map("api/{controller}/{method}/{id?}", async (string controller, string method, string? id, HttpContext c) =>
@@ -408,32 +355,25 @@ public static class Endpoints
             if (verb == "POST" && name.StartsWith("Search"))
             {
                 var model = await Body<GenericModel<JsonObject>>(c);
-                var found = store.Search(set, model, Key(set) == "order" && model.KdsOnly ? KdsVisible : name.Contains("Front") ? d => !Same(d["Disabled"], true) : null);
+                var found = store.Search(set, model, name.Contains("Front") ? d => !Same(d["Disabled"], true) : null);
                 found.Ldata = found.Ldata.Select(d => Public(set, d)).ToList();
                 return Ok(found);
             }
-            if (verb == "POST" && name.StartsWith("Save"))
-            {
-                var doc = await Body(c);
-                return Ok(Public(set, store.Save(set, Key(set) == "user" ? WithPassword(doc, Text(doc["Password"])) : doc)));
-            }
-            if (verb == "POST" && Key(set) == "user" && name.StartsWith("ChangeP")) return ChangePassword(await Body(c));
+            if (verb == "POST" && name.StartsWith("Save")) return Ok(Public(set, store.Save(set, await Body(c))));
             if (verb == "DELETE" && name.StartsWith("Delete")) return Found(store.Delete(set, arg) is { } gone ? Public(set, gone) : null);
             if (verb != "GET") return Fail($"Unknown endpoint {controller}/{method}", status: 404);
             var all = store.All(set).Select(d => Public(set, d)).ToList();
-            if (name.StartsWith("GetAll"))
-                return Ok(name.Contains("ByParent") ? all.Where(d => Refers(d, arg)).ToList() : all);
+            if (name.StartsWith("GetAll")) return Ok(all);
             if (name.StartsWith("GetFirst")) return Found(all.FirstOrDefault());
-            if (name.Contains("Last"))
-                return Found(all.Where(d => string.IsNullOrEmpty(arg) || Refers(d, arg)).OrderBy(d => Date(d["CreatedDate"])).LastOrDefault());
-            if (name.StartsWith("GetFor"))
-                return Ok(all.Where(d => string.IsNullOrEmpty(arg) || Refers(d, arg)).ToList());
+            var related = all.Where(d => string.IsNullOrEmpty(arg) || Refers(d, arg));
+            if (name.Contains("Last")) return Found(related.OrderBy(d => Date(d["CreatedDate"])).LastOrDefault());
+            if (name.StartsWith("GetFor")) return Ok(related.ToList());
             if (name.StartsWith("GetBy"))
             {
                 // GetByUpc?upc=, GetByPhoneNumber?phoneNumber=, GetByNumber?number= (OrderNumber), GetByCode (a user's UserID) ...
                 var fields = query.Keys.Append(name[5..]).Concat(Key(set) == "user" && name == "GetByCode" ? ["UserID"] : []).ToList();
                 var matches = all.Where(d => !string.IsNullOrEmpty(arg) && Values(d).Any(p => fields.Any(f => p.Key.EndsWith(f, StringComparison.OrdinalIgnoreCase)) && Same(p.Value, arg))).ToList();
-                return name == "GetByHubDeviceId" ? Ok(matches) : Found(matches.LastOrDefault());
+                return Found(matches.LastOrDefault());
             }
             if (name.StartsWith("Get")) return Found(string.IsNullOrEmpty(arg) ? null : all.FirstOrDefault(d => Same(d["Id"], arg)));
             return Fail($"Unknown endpoint {controller}/{method}", status: 404);
@@ -445,15 +385,4 @@ public static class Endpoints
     /// <summary>The document's fields and those of the objects inside it (Contact.PhoneNumber, ...).</summary>
     private static IEnumerable<KeyValuePair<string, JsonNode?>> Values(JsonObject d) =>
         d.SelectMany(p => p.Value is JsonObject o ? o.AsEnumerable() : [p]);
-
-    private class RptRequest
-    {
-        public string? UserId { get; set; }
-        public PrinterSize? Printer { get; set; }
-    }
-
-    private class PrinterSize
-    {
-        public decimal PaperWidth { get; set; }
-    }
 }

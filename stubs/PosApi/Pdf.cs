@@ -53,21 +53,21 @@ public class Pdf(decimal paperWidth)
     }
 
     public static decimal Dec(JsonNode? n) => decimal.TryParse(Text(n), NumberStyles.Any, CultureInfo.InvariantCulture, out var d) ? d : 0;
-    public static string Money(JsonNode? n) => Dec(n).ToString("C", CultureInfo.GetCultureInfo("en-US"));
-    private static string Name<T>(JsonNode? n) where T : struct, Enum => Enum.TryParse<T>(Text(n), out var v) ? v.ToString() : Text(n) ?? "";
+    public static string Money(decimal d) => d.ToString("C", CultureInfo.GetCultureInfo("en-US"));
+    public static string Money(JsonNode? n) => Money(Dec(n));
+    public static string Name<T>(JsonNode? n) where T : struct, Enum => Enum.TryParse<T>(Text(n), out var v) ? v.ToString() : Text(n) ?? "";
 
     /// <summary>The lines an order's items print: sold items (not deleted) with the modifiers chosen for them.</summary>
-    public static IEnumerable<JsonObject> Items(JsonObject order) => (order["Items"] as JsonArray ?? []).OfType<JsonObject>()
-        .Where(i => !Same(i["Deleted"], true) && !Same(i["Status"], OrderItemStatus.Delete));
+    public static IEnumerable<JsonObject> Items(JsonObject order) => Objects(order["Items"]).Where(i => !Same(i["Deleted"], true) && !Same(i["Status"], OrderItemStatus.Delete));
 
     public Pdf Item(JsonObject item, bool amounts)
     {
         var qty = Dec(item["Qty"]).ToString("0.##", CultureInfo.InvariantCulture);
         var name = $"{qty} x {Text(item["Product"]?["Name"])}" + (Same(item["Status"], OrderItemStatus.Refund) ? " (REFUND)" : "");
         if (amounts) Pair(name, Money(item["SubtotalAmt"])); else Line(name, 10);
-        foreach (var group in item["Product"]?["ModifiersGroups"] as JsonArray ?? [])
-            foreach (var m in (group?["ModifiersGroup"]?["CustomModifiers"] as JsonArray ?? []).Where(m => Same(m?["Selected"], true)))
-                Line($"   + {Text(m!["Modifier"]?["Name"])}" + (Dec(m["Qty"]) > 1 ? $" x{Dec(m["Qty"]):0}" : ""));
+        foreach (var group in Objects(item["Product"]?["ModifiersGroups"]))
+            foreach (var m in Objects(group["ModifiersGroup"]?["CustomModifiers"]).Where(m => Same(m["Selected"], true)))
+                Line($"   + {Text(m["Modifier"]?["Name"])}" + (Dec(m["Qty"]) > 1 ? $" x{Dec(m["Qty"]):0}" : ""));
         if (!string.IsNullOrWhiteSpace(Text(item["SpecialInstructions"]))) Line($"   * {Text(item["SpecialInstructions"])}");
         return this;
     }
@@ -92,7 +92,7 @@ public class Pdf(decimal paperWidth)
             foreach (var (label, field) in new[] { ("Subtotal", "SubtotalAmt"), ("Discount", "DiscountAmt"), ("Taxes", "TaxesAmt"), ("Surcharge", "SurchargeAmt"), ("Delivery", "DeliveryAmt") })
                 if (field == "SubtotalAmt" || Dec(order[field]) != 0) pdf.Pair(label, Money(order[field]));
             pdf.Pair("TOTAL", Money(order["TotalAmt"]));
-            foreach (var p in (order["LPayments"] as JsonArray ?? []).OfType<JsonObject>())
+            foreach (var p in Objects(order["LPayments"]))
                 pdf.Pair($"  {Name<PaymentMethodType>(p["PaymentMethodType"])}", Money(p["Amount"]));
             if (Dec(order["AmountDue"]) > 0) pdf.Pair("Amount due", Money(order["AmountDue"]));
         }

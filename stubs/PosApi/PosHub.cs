@@ -1,7 +1,8 @@
 // Stands in for the business server's SignalR hub (/signalRHub). A client's call X(id) is passed on to every client as
-// the event X(id); the server raises NewOrderNotification / ChangeOrderStatusNotification / ChangeOrderItemNotification
-// itself when orders are saved. A hardware hub announces itself with DeviceRegistrationNotification(deviceId) and then
-// answers the HardwareCommand(cmd) calls relayed to it.
+// the event X(id) (the calls the app makes: ChangeOrderStatusNotification, PrintKitchenProductsNotification); the server
+// raises NewOrderNotification / ChangeOrderStatusNotification / ChangeOrderItemNotification itself when orders are saved.
+// A hardware hub announces itself with DeviceRegistrationNotification(deviceId) and then answers the HardwareCommand(cmd)
+// calls relayed to it.
 using System.Collections.Concurrent;
 using Microsoft.AspNetCore.SignalR;
 
@@ -17,13 +18,7 @@ public class PosHub(HubDevices devices) : Hub
         return Clients.Others.SendAsync(nameof(DeviceRegistrationNotification), deviceId);
     }
 
-    public Task NewOrderNotification(Guid orderId) => Clients.All.SendAsync(nameof(NewOrderNotification), orderId);
     public Task ChangeOrderStatusNotification(Guid orderId) => Clients.All.SendAsync(nameof(ChangeOrderStatusNotification), orderId);
-    public Task ChangeOrderItemNotification(Guid orderId) => Clients.All.SendAsync(nameof(ChangeOrderItemNotification), orderId);
-    public Task InvalidLicenseNotification(string message) => Clients.All.SendAsync(nameof(InvalidLicenseNotification), message);
-    public Task PrintOrderReceiptNotification(Guid orderId) => Clients.All.SendAsync(nameof(PrintOrderReceiptNotification), orderId);
-    public Task PrintOrderReceiptNoTotalsNotification(Guid orderId) => Clients.All.SendAsync(nameof(PrintOrderReceiptNoTotalsNotification), orderId);
-    public Task PrintSelectedLabelsReceiptNotification(Guid orderId) => Clients.All.SendAsync(nameof(PrintSelectedLabelsReceiptNotification), orderId);
     public Task PrintKitchenProductsNotification(Guid orderId) => Clients.All.SendAsync(nameof(PrintKitchenProductsNotification), orderId);
 
     public override Task OnDisconnectedAsync(Exception? exception)

@@ -3,6 +3,7 @@
 // Documents keep the shape the client sends (PascalCase, numeric enums); searches filter and page them.
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using DBModel;
 using DBModel.Models;
 
 namespace PosApi;
@@ -36,6 +37,7 @@ public class Store
     public static string? Text(JsonNode? n) => n is JsonValue v ? (v.TryGetValue<string>(out var s) ? s : v.ToJsonString().Trim('"')) : null;
     public static DateTime? Date(JsonNode? n) => DateTime.TryParse(Text(n), null, System.Globalization.DateTimeStyles.RoundtripKind, out var d) ? d : null;
     public static bool IsEmptyId(string? id) => string.IsNullOrWhiteSpace(id) || id == Guid.Empty.ToString();
+    public static IEnumerable<JsonObject> Objects(JsonNode? list) => (list as JsonArray ?? []).OfType<JsonObject>();
     public static bool Same(JsonNode? n, object? v) => v != null && string.Equals(Text(n), v is Enum e ? Convert.ToInt64(e).ToString() : v is bool b ? (b ? "true" : "false") : v.ToString(), StringComparison.OrdinalIgnoreCase);
 
     private List<JsonObject> Live(string set) => sets.TryGetValue(Key(set), out var l) ? l : sets[Key(set)] = new();
@@ -90,13 +92,14 @@ public class Store
         }
     }
 
-    /// <summary>Every document the search model selects (orders newest first).</summary>
-    public List<JsonObject> Where(string set, GenericModel<JsonObject> m, Func<JsonObject, bool>? extra)
+    /// <summary>Every document the search model selects (orders newest first; for the KDS only the orders it shows).</summary>
+    public List<JsonObject> Where(string set, GenericModel<JsonObject> m, Func<JsonObject, bool>? extra = null)
     {
         lock (gate)
         {
             var q = Live(set).Where(d => Matches(d, m) && (extra?.Invoke(d) ?? true));
-            if (Key(set) == "order") q = q.OrderByDescending(d => Date(d["CreatedDate"]));
+            if (Key(set) == "order")
+                q = q.Where(d => !m.KdsOnly || d.Deserialize<OrderDTO>(Json)?.KdsTotalItems > 0).OrderByDescending(d => Date(d["CreatedDate"]));
             return q.Select(Clone).ToList();
         }
     }
@@ -113,9 +116,7 @@ public class Store
     {
         if (!string.IsNullOrWhiteSpace(m.Filter) && !Texts(d, 2).Any(t => t.Contains(m.Filter.Trim(), StringComparison.OrdinalIgnoreCase))) return false;
         if (m.ParentId is Guid parent && !Refers(d, parent.ToString(), 2, true)) return false;
-        (string, object?)[] fields = [("LocationId", m.LocationId), ("CustomerId", m.CustomerId), ("UserId", m.UserId), ("SellerId", m.SellerId),
-            ("MenuId", m.MenuId), ("BtnSectionType", m.BtnSectionType), ("NotificationStatus", m.NotificationStatus), ("ModuleType", m.ModuleType),
-            ("PaymentLogType", m.PaymentLogType), ("PromotionTrigger", m.PromotionTrigger)];
+        (string, object?)[] fields = [("LocationId", m.LocationId), ("CustomerId", m.CustomerId), ("UserId", m.UserId), ("BtnSectionType", m.BtnSectionType), ("ModuleType", m.ModuleType)];
         foreach (var (name, value) in fields)
             if (value != null && Field(d, name, 1) is (true, var f) && !Same(f, value)) return false;
         if (m.OrderStatus?.Count > 0 && !m.OrderStatus.Any(s => Same(d["Status"], s))) return false;
