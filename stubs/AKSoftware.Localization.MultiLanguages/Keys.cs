@@ -5,7 +5,7 @@ namespace AKSoftware.Localization.MultiLanguages
     {
         private readonly IReadOnlyDictionary<string, string> texts;
 
-        public Keys(IReadOnlyDictionary<string, string> texts)
+        internal Keys(IReadOnlyDictionary<string, string> texts)
         {
             this.texts = texts;
         }

@@ -18,20 +18,15 @@ public class Activity : Context
     public void RunOnUiThread(Action action) => action();
 }
 
+/// <summary>An intent to broadcast later; only UsbManager.RequestPermission takes one, and no UsbManager exists here.</summary>
 public sealed class PendingIntent : Java.Lang.Object
 {
-    private PendingIntent(Context? context, Intent intent)
+    private PendingIntent()
     {
-        Context = context;
-        Intent = intent;
     }
 
-    internal Context? Context { get; }
-    internal Intent Intent { get; }
-
-    /// <summary>An intent that, when sent, broadcasts <paramref name="intent"/> in <paramref name="context"/>.</summary>
     public static PendingIntent? GetBroadcast(Context? context, int requestCode, Intent intent, PendingIntentFlags flags)
-        => new(context, intent);
+        => new();
 }
 
 [Flags]

@@ -6,21 +6,21 @@ namespace Android.Content
 {
     public abstract class Context : Java.Lang.Object
     {
-        private readonly Dictionary<BroadcastReceiver, IntentFilter?> receivers = new();
+        private readonly HashSet<BroadcastReceiver> receivers = new();
 
         /// <summary>The system service registered under the name ("usb", "bluetooth", ...): none here, so null.</summary>
         public virtual Java.Lang.Object? GetSystemService(string name) => null;
 
+        /// <summary>Registers the receiver; no sticky broadcast exists, so null.</summary>
         public Intent? RegisterReceiver(BroadcastReceiver? receiver, IntentFilter? filter)
-            => RegisterReceiver(receiver, filter, ReceiverFlags.Exported);
-
-        /// <summary>Registers the receiver for the filter's broadcasts; no sticky broadcast exists, so null.</summary>
-        public Intent? RegisterReceiver(BroadcastReceiver? receiver, IntentFilter? filter, ReceiverFlags flags)
         {
             if (receiver != null)
-                lock (receivers) receivers[receiver] = filter;
+                lock (receivers) receivers.Add(receiver);
             return null;
         }
+
+        public Intent? RegisterReceiver(BroadcastReceiver? receiver, IntentFilter? filter, ReceiverFlags flags)
+            => RegisterReceiver(receiver, filter);
 
         public void UnregisterReceiver(BroadcastReceiver? receiver)
         {
@@ -42,26 +42,23 @@ namespace Android.Content
             Action = action;
         }
 
-        public string? Action { get; set; }
+        public string? Action { get; }
 
         /// <summary>The boolean extra under the name; an intent made here carries no extras, so the default.</summary>
         public bool GetBooleanExtra(string? name, bool defaultValue) => defaultValue;
     }
 
+    /// <summary>The broadcasts a receiver is registered for; none is ever sent here.</summary>
     public class IntentFilter : Java.Lang.Object
     {
         public IntentFilter(string? action)
         {
-            Action = action;
         }
-
-        internal string? Action { get; }
     }
 
     [Flags]
     public enum ReceiverFlags
     {
-        Exported = 2,
         NotExported = 4
     }
 }

@@ -60,7 +60,7 @@ namespace Android.Graphics.Pdf
                 Height = height;
             }
 
-            public int Index { get; }
+            internal int Index { get; }
 
             public int Width { get; }
 

@@ -38,13 +38,13 @@ public abstract class NsdManager : Java.Lang.Object
 }
 
 /// <summary>A service found or resolved by discovery.</summary>
-public class NsdServiceInfo : Java.Lang.Object
+public abstract class NsdServiceInfo : Java.Lang.Object
 {
-    public InetAddress? Host { get; set; }
+    public abstract InetAddress? Host { get; }
 
-    public int Port { get; set; }
+    public abstract int Port { get; }
 
-    public string? ServiceName { get; set; }
+    public abstract string? ServiceName { get; }
 }
 
 public enum NsdProtocol
@@ -52,9 +52,7 @@ public enum NsdProtocol
     DnsSd = 1
 }
 
+/// <summary>Discovery error codes: none arises here.</summary>
 public enum NsdFailure
 {
-    InternalError = 0,
-    AlreadyActive = 3,
-    MaxLimit = 4
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Plugin.Maui.Audio package (AudioManager, IAudioManager, IAudioPlayer). There is no sound device
-// here: a player reads the whole audio stream when created, and Play() counts each playing of it in PlayCount.
+// here: a player releases the audio stream it is made from at once, and Play() has nothing to play it on.
 namespace Plugin.Maui.Audio;
 
 public interface IAudioManager
@@ -9,8 +9,6 @@ public interface IAudioManager
 
 public interface IAudioPlayer
 {
-    int PlayCount { get; }
-
     void Play();
 }
 
@@ -18,30 +16,14 @@ public class AudioManager : IAudioManager
 {
     public static IAudioManager Current { get; } = new AudioManager();
 
-    public IAudioPlayer CreatePlayer(Stream audioStream) => new AudioPlayer(audioStream);
+    public IAudioPlayer CreatePlayer(Stream audioStream)
+    {
+        audioStream.Dispose();
+        return new AudioPlayer();
+    }
 
     sealed class AudioPlayer : IAudioPlayer
     {
-        readonly byte[] audio;
-        int playCount;
-
-        public AudioPlayer(Stream audioStream)
-        {
-            ArgumentNullException.ThrowIfNull(audioStream);
-            using (audioStream)
-            {
-                using var buffer = new MemoryStream();
-                audioStream.CopyTo(buffer);
-                audio = buffer.ToArray();
-            }
-        }
-
-        public int PlayCount => playCount;
-
-        public void Play()
-        {
-            if (audio.Length > 0)
-                Interlocked.Increment(ref playCount);
-        }
+        public void Play() { }
     }
 }

@@ -5,34 +5,23 @@ namespace Microsoft.Maui.ApplicationModel;
 
 public enum PermissionStatus
 {
-    Unknown = 0,
-    Denied = 1,
-    Disabled = 2,
-    Granted = 3,
-    Restricted = 4,
-    Limited = 5
+    Granted = 3
 }
 
 public static class Permissions
 {
-    public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new() =>
+    public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePlatformPermission, new() =>
         new TPermission().CheckStatusAsync();
 
-    public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new() =>
+    public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePlatformPermission, new() =>
         new TPermission().RequestAsync();
 
-    public abstract class BasePermission
-    {
-        public abstract Task<PermissionStatus> CheckStatusAsync();
-        public abstract Task<PermissionStatus> RequestAsync();
-    }
-
-    public class BasePlatformPermission : BasePermission
+    public class BasePlatformPermission
     {
         public virtual (string androidPermission, bool isRuntime)[] RequiredPermissions => [];
 
-        public override Task<PermissionStatus> CheckStatusAsync() => Task.FromResult(PermissionStatus.Granted);
+        public Task<PermissionStatus> CheckStatusAsync() => Task.FromResult(PermissionStatus.Granted);
 
-        public override Task<PermissionStatus> RequestAsync() => CheckStatusAsync();
+        public Task<PermissionStatus> RequestAsync() => CheckStatusAsync();
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.Maui.Controls.Application (Microsoft.Maui.Controls). The program that hosts the app drives
-// the lifecycle through SendStart/SendResume/SendSleep (MAUI's own host does the same through internal methods of
-// those names) and sets QuitHandler to stop itself; Quit() calls it (nothing happens while none is set).
+// the lifecycle through SendStart/SendSleep (MAUI's own host does the same through internal methods of those names;
+// a web host never resumes) and sets QuitHandler to stop itself; Quit() calls it (nothing happens while none is set).
 namespace Microsoft.Maui.Controls;
 
 public class Application
@@ -10,7 +10,7 @@ public class Application
         Current = this;
     }
 
-    public static Application? Current { get; set; }
+    public static Application? Current { get; private set; }
 
     public static Action? QuitHandler { get; set; }
 
@@ -23,8 +23,6 @@ public class Application
     protected virtual void OnSleep() { }
 
     public void SendStart() => OnStart();
-
-    public void SendResume() => OnResume();
 
     public void SendSleep() => OnSleep();
 

@@ -22,8 +22,6 @@ public static class DeviceInfo
         public DevicePlatform Platform =>
             OperatingSystem.IsWindows() ? DevicePlatform.WinUI
             : OperatingSystem.IsMacOS() || OperatingSystem.IsMacCatalyst() ? DevicePlatform.MacCatalyst
-            : OperatingSystem.IsAndroid() ? DevicePlatform.Android
-            : OperatingSystem.IsIOS() ? DevicePlatform.iOS
             : new DevicePlatform(OperatingSystem.IsLinux() ? "Linux" : "Unknown");
 
         public string VersionString => Environment.OSVersion.Version.ToString();

@@ -7,7 +7,7 @@ namespace Microsoft.Maui.Storage;
 
 public static class FileSystem
 {
-    public const string DataDirVariable = "POS_DATA_DIR";
+    const string DataDirVariable = "POS_DATA_DIR";
 
     public static string AppDataDirectory
     {
