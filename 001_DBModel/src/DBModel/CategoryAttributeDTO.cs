@@ -5,8 +5,6 @@ namespace DBModel
         public CategoryAttributeDTO()
         {
         }
-        public Guid CategoryId { get; set; }
-        public Guid ItemAttributeId { get; set; }
         public virtual ItemAttributeDTO ItemAttribute { get; set; }
         public int ShowOrder { get; set; }
     }

@@ -5,7 +5,5 @@ namespace DBModel
         public CategoryLocationTB()
         {
         }
-        public Guid CategoryId { get; set; }
-        public Guid LocationId { get; set; }
     }
 }

@@ -5,7 +5,5 @@ namespace DBModel
         public LocationSectionTB()
         {
         }
-        public String Name { get; set; }
-        public Guid? LocationId { get; set; }
     }
 }

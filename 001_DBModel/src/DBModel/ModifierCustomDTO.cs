@@ -7,8 +7,6 @@ namespace DBModel
         public ModifierCustomDTO()
         {
         }
-        public Guid ModifiersGroupId { get; set; }
-        public Guid ModifierId { get; set; }
         public virtual ModifierDTO Modifier { get; set; }
         public decimal Price { get; set; }
         public List<ModulePriceInfo>? ModulePrices { get; set; }

@@ -8,8 +8,6 @@ namespace DBModel
         public ModifierCustomTB()
         {
         }
-        public Guid ModifiersGroupId { get; set; }
-        public Guid ModifierId { get; set; }
         public virtual ModifierTB Modifier { get; set; }
         public decimal Price { get; set; }
         [NotMapped]

@@ -8,7 +8,6 @@ namespace DBModel
         {
             this.Qty = 1;
         }
-        public Guid OrderId { get; set; }
         public Guid? ProductId { get; set; }
         public virtual ProductDTO? Product { get; set; }
         public OrderItemStatus Status { get; set; }

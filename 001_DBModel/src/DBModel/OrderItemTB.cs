@@ -9,7 +9,6 @@ namespace DBModel
         {
             this.Qty = 1;
         }
-        public Guid OrderId { get; set; }
         public Guid? ProductId { get; set; }
         [NotMapped]
         public virtual ProductTB Product { get; set; }
