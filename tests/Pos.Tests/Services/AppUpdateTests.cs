@@ -14,7 +14,7 @@ public class AppUpdateTests(PosApiServer server) : IClassFixture<PosApiServer>
         var http = server.Client();
         var updates = new AppUpdateService(http);
         await updates.CheckNowAsync();
-        Assert.Equal((AppUpdateState.Idle, null), (updates.State, updates.Available));
+        Assert.Equal((AppUpdateState.None, null), (updates.State, updates.Available));
 
         await http.PostAsJsonAsync("api/AppUpdate/SaveAsync", new { Code = AppVersion.Code - 1, Display = "0.9" });
         await updates.CheckNowAsync();
@@ -22,7 +22,7 @@ public class AppUpdateTests(PosApiServer server) : IClassFixture<PosApiServer>
 
         await http.PostAsJsonAsync("api/AppUpdate/SaveAsync", new { Code = AppVersion.Code + 1, Display = "1.1", Mandatory = true });
         await updates.CheckNowAsync();
-        Assert.Equal((AppUpdateState.Available, "1.1", true), (updates.State, updates.Available?.Display, updates.Available?.Mandatory));
+        Assert.Equal((AppUpdateState.Idle, "1.1", true), (updates.State, updates.Available?.Display, updates.Available?.Mandatory));
 
         // The server replacement holds no package: the fetch fails and says so.
         await updates.DownloadAndInstallAsync();

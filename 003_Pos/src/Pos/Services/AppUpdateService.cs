@@ -25,7 +25,7 @@ namespace Pos.Services
             this.httpClient = httpClient;
         }
 
-        public AppUpdateState State { get; private set; } = AppUpdateState.Idle;
+        public AppUpdateState State { get; private set; } = AppUpdateState.None;
         public AppUpdateManifestDTO? Available { get; private set; }
         public double DownloadProgress { get; private set; }
         public string? LastError { get; private set; }
@@ -46,8 +46,9 @@ namespace Pos.Services
                 var result = JsonSerializer.Deserialize<ApiResponseDTO<AppUpdateManifestDTO>>(await response.Content.ReadAsStringAsync(ct), _options);
                 var offered = result?.Result == true ? result.Data : null;
                 Available = offered?.Code > AppVersion.Code ? offered : null;
-                if (State is AppUpdateState.Idle or AppUpdateState.Available or AppUpdateState.Failed)
-                    Set(Available == null ? AppUpdateState.Idle : AppUpdateState.Available);
+                // Idle: an update is known and not started (what AppUpdateBanner offers); None: nothing to show.
+                if (State is AppUpdateState.None or AppUpdateState.Idle or AppUpdateState.Failed)
+                    Set(Available == null ? AppUpdateState.None : AppUpdateState.Idle);
             }
             catch (Exception ex)
             {
