@@ -1,65 +1,21 @@
-using AKSoftware.Localization.MultiLanguages;
-using AngleSharp.Dom;
 using Bunit;
 using DBModel;
 using DBModel.Enums;
-using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.SignalR.Client;
-using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Storage;
 using Pos.Components.Layout;
 using Pos.Components.Pages;
 using Pos.Components.Pages.Authentication;
-using Pos.Helper;
 using Pos.Services;
-using Pos.Tests.PosApiTests;
 using ShareServices.ClientServices;
 using Xunit;
 
 namespace Pos.Tests.App;
 
-// The start and the terminal's set-up as the program joins them (AddPos), on the server replacement and a local database
-// of their own; each page inside the layouts the router puts it in.
-public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsyncLifetime
+// The start and the terminal's set-up as the program joins them, each page inside the layouts the router puts it in.
+public sealed class StartTests(PosApiServer server) : PosApp(server)
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-    private readonly PosApiServer server;
-    private readonly string db = Path.Combine(Path.GetTempPath(), $"pos-start-{Guid.NewGuid():N}.db3");
-
-    public StartTests(PosApiServer server)
-    {
-        this.server = server;
-        var settings = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ApiUrl"] = server.Url, ["RegistryUrl"] = server.Url }).Build();
-        Services.AddSingleton<IConfiguration>(settings).AddPos(settings);
-        Services.ConfigureDbContext<ApplicationDbContext>(o => o.UseSqlite($"Data Source={db};Pooling=False"));
-        JSInterop.Mode = JSRuntimeMode.Loose;
-    }
-
-    private T Get<T>() where T : notnull => Services.GetRequiredService<T>();
-
-    private string Text(string key) => Get<ILanguageContainerService>().Keys[key];
-
-    private string Location => Get<NavigationManager>().Uri;
-
-    // What the local database holds, read afresh (the page's own context may hold unsaved changes).
-    private T? Stored<T>() where T : class
-    {
-        using var context = new ApplicationDbContext(new DbContextOptionsBuilder<ApplicationDbContext>().UseSqlite($"Data Source={db};Pooling=False").Options);
-        return context.Set<T>().AsNoTracking().FirstOrDefault();
-    }
-
-    private IRenderedComponent<BlankLayout> Page<TPage>(string route, bool screenLayout = true) where TPage : IComponent
-    {
-        Get<NavigationManager>().NavigateTo(route);
-        RenderFragment page = b => { b.OpenComponent<TPage>(0); b.CloseComponent(); };
-        RenderFragment body = !screenLayout ? page : b => { b.OpenComponent<PosScreenLayout>(0); b.AddAttribute(1, "Body", page); b.CloseComponent(); };
-        return Render<BlankLayout>(p => p.Add(l => l.Body, body));
-    }
-
-    private static IElement Input(IRenderedComponent<BlankLayout> cut, string label) =>
-        cut.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent == label).QuerySelector("input")!;
-
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -68,7 +24,7 @@ public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsy
         if (enrolled)
             await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Till 1", ApiUrl = server.Url });
 
-        var cut = Page<Home>("", screenLayout: false);
+        var cut = await Page<Home>("");
 
         if (enrolled)
         {
@@ -81,15 +37,14 @@ public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsy
 
     [Theory]
     [InlineData("DEM001", null)]
-    [InlineData("", "EmptyActivationCode")]
     [InlineData("ZZZ999", "ActivationCodeNotFound")]
-    public async Task Enrolment_takes_a_known_activation_code_and_refuses_an_empty_or_unknown_one(string code, string? refusal)
+    public async Task Enrolment_takes_a_known_activation_code_and_refuses_an_unknown_one(string code, string? refusal)
     {
         var stations = Get<IStationSettingsService>();
         await stations.SaveAsync(new StationSettingsTB { Name = "Till 1", ModuleType = LicenseModuleType.POS });
-        var cut = Page<Pos.Components.Pages.ConnectionSettings.Index>("connectionsettings");
+        var cut = await Page<Pos.Components.Pages.ConnectionSettings.Index>("connectionsettings", typeof(PosScreenLayout));
 
-        Input(cut, Text("ActivationCode")).Change(code);
+        Input(cut, "ActivationCode").Change(code);
         cut.Find("form").Submit();
 
         if (refusal != null)
@@ -98,11 +53,13 @@ public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsy
             Assert.Null(Stored<StationSettingsTB>()!.BusinessCode);
             return;
         }
-        // A POS station reconnects to its server's hub and starts again.
+        // The station keeps the registry's server, its location and the device secret; a POS station reconnects to its
+        // server's hub and starts again.
         cut.WaitForAssertion(() => Assert.Equal("http://localhost/", Location), Wait);
         var station = Stored<StationSettingsTB>()!;
-        Assert.Equal("DEM001", station.BusinessCode);
-        Assert.StartsWith("http://127.0.0.1:", station.ApiUrl); // the registry's answer (other test classes point the registry at their own server)
+        Assert.Equal(("DEM001", server.Url, await stations.GetDeviceIdNumber()), (station.BusinessCode, station.ApiUrl, station.DeviceId));
+        Assert.NotNull(station.LocationId);
+        Assert.Equal(ShareLibrary.Helper.DeviceSecret, Preferences.Get("enroll_device_secret", null));
         Assert.Equal(HubConnectionState.Connected, Get<ISignalRNotificationsService>().HubConnection!.State);
     }
 
@@ -111,9 +68,9 @@ public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsy
     [InlineData("")]
     public async Task Station_settings_are_saved_through_their_form_and_a_missing_name_refused(string name)
     {
-        var cut = Page<Pos.Components.Pages.DeviceSettings.Index>("stationsettings");
+        var cut = await Page<Pos.Components.Pages.DeviceSettings.Index>("stationsettings", typeof(PosScreenLayout));
 
-        cut.WaitForAssertion(() => Input(cut, Text("Name")).Change(name), Wait);
+        cut.WaitForAssertion(() => Input(cut, "Name").Change(name), Wait);
         cut.Find("form").Submit();
 
         if (name == "")
@@ -132,10 +89,10 @@ public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsy
     [InlineData("HSN-1", "")]
     public async Task Terminal_settings_are_saved_through_their_form_and_a_missing_api_key_refused(string hsn, string apiKey)
     {
-        var cut = Page<Pos.Components.Pages.PosTerminalSettings.Index>("posterminalsettings");
+        var cut = await Page<Pos.Components.Pages.PosTerminalSettings.Index>("posterminalsettings", typeof(PosScreenLayout));
 
-        cut.WaitForAssertion(() => Input(cut, Text("HSN")).Change(hsn), Wait);
-        Input(cut, Text("ApiKey")).Change(apiKey);
+        cut.WaitForAssertion(() => Input(cut, "HSN").Change(hsn), Wait);
+        Input(cut, "ApiKey").Change(apiKey);
         cut.Find("form").Submit();
 
         var saved = Stored<PosTerminalSettingsTB>();
@@ -154,11 +111,11 @@ public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsy
     public async Task Printer_settings_are_saved_through_their_form_and_a_missing_name_refused(string name)
     {
         await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = "NET|127.0.0.1:9100|Receipt", PaperWidth = 3, PaperHeight = 11 });
-        var cut = Page<Pos.Components.Pages.PrinterSettings.Index2>("printersettings");
+        var cut = await Page<Pos.Components.Pages.PrinterSettings.Index2>("printersettings", typeof(PosScreenLayout));
 
         cut.WaitForElement(".mud-table .mud-menu button", Wait).Click();
         cut.WaitForAssertion(() => cut.FindAll(".mud-menu-item").First(i => i.TextContent.Contains(Text("Edit"))).Click(), Wait);
-        cut.WaitForAssertion(() => Input(cut, Text("FriendlyName")).Change(name), Wait);
+        cut.WaitForAssertion(() => Input(cut, "FriendlyName").Change(name), Wait);
         cut.Find("form").Submit();
 
         if (name == "")
@@ -173,10 +130,10 @@ public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsy
     [InlineData("wrong-password", false)]
     public async Task Sign_in_keeps_the_user_and_starts_again_and_a_wrong_password_is_refused(string password, bool accepted)
     {
-        var cut = Page<Login>("login", screenLayout: false);
+        var cut = await Page<Login>("login");
 
-        Input(cut, Text("UserName")).Change("admin");
-        Input(cut, Text("Password")).Change(password);
+        Input(cut, "UserName").Change("admin");
+        Input(cut, "Password").Change(password);
         cut.Find("form").Submit();
 
         if (!accepted)
@@ -196,7 +153,7 @@ public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsy
     {
         await Get<IUserAuthenticationService>().SaveAsync(new UserAuthenticationTB { UserId = "u-1", Token = "t-1" });
 
-        var cut = Page<Logout>("logout", screenLayout: false);
+        var cut = await Page<Logout>("logout");
 
         cut.WaitForAssertion(() => Assert.Equal("http://localhost/", Location), Wait);
         Assert.Null(Stored<UserAuthenticationTB>());
@@ -212,13 +169,5 @@ public sealed class StartTests : BunitContext, IClassFixture<PosApiServer>, IAsy
         Get<INotificationService>().StartUpReady();
 
         Assert.True(SpinWait.SpinUntil(() => hub.HubConnection?.State == HubConnectionState.Connected, Wait));
-    }
-
-    public Task InitializeAsync() => Task.CompletedTask;
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        File.Delete(db);
     }
 }

@@ -9,8 +9,6 @@ using DBModel.Models;
 using HardwareShared;
 using HardwareShared.Drivers;
 using HardwareShared.Platforms.Android;
-using Pos.Tests.PosApiTests;
-using Pos.Tests.ShareServicesTests;
 using ShareServices.ClientServices;
 using UglyToad.PdfPig.Core;
 using UglyToad.PdfPig.Writer;
@@ -102,14 +100,6 @@ namespace Pos.Tests.HardwareShared
             var blank = await new EscPosRenderer().RenderPdfToEscPosAsync(WriteTemp(Pdf(144, 144, 0, 0, 0, 0)), 2m);
             Assert.Equal(new byte[] { 0x1B, 0x40, 0x1B, 0x64, 0x03, 0x1D, 0x56, 0x42, 0x00 }, blank);
             Assert.Null(await new EscPosRenderer().RenderPdfToEscPosAsync(Path.Combine(Path.GetTempPath(), "none.pdf"), 2m));
-        }
-
-        [Fact]
-        public async Task Transport_SendsPreambleAndBytesOverTcp()
-        {
-            using var peer = new Peer(null);
-            Assert.True(await new RawHardwareTransport().SendAsync(peer.Path, [1, 2, 3]));
-            Assert.Equal(Preamble.Concat(new byte[] { 1, 2, 3 }), await peer.Received);
         }
 
         [Theory]

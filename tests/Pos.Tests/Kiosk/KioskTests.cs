@@ -1,63 +1,31 @@
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
-using AKSoftware.Localization.MultiLanguages;
-using AngleSharp.Dom;
 using Bunit;
 using DBModel;
 using DBModel.Enums;
 using Microsoft.AspNetCore.Components;
-using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
 using Pos.Components.Layout;
 using Pos.Components.Pages.KIOSK;
-using Pos.Helper;
 using Pos.Services;
-using Pos.Tests.Services;
 using Radzen.Blazor;
 using ShareServices.ClientServices;
 using Xunit;
 
 namespace Pos.Tests.Kiosk;
 
-// The kiosk's self-service steps as the program joins them (AddPos), each inside the kiosk layout, on the server replacement
-// with its stand-in network printer and a local database of their own.
-[Collection(nameof(PrintingServer))]
-public sealed class KioskTests : BunitContext, IAsyncLifetime
+// The kiosk's self-service steps as the program joins them, each inside the kiosk layout, on the server replacement with
+// its stand-in network printer.
+public sealed class KioskTests(PosApiServer server) : PosApp(server)
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-    private readonly PrintingServer server;
-    private readonly string db = Path.Combine(Path.GetTempPath(), $"pos-kiosk-{Guid.NewGuid():N}.db3");
-
-    public KioskTests(PrintingServer server)
-    {
-        this.server = server;
-        var settings = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ApiUrl"] = server.Url }).Build();
-        Services.AddSingleton<IConfiguration>(settings).AddPos(settings);
-        Services.ConfigureDbContext<ApplicationDbContext>(o => o.UseSqlite($"Data Source={db};Pooling=False"));
-        JSInterop.Mode = JSRuntimeMode.Loose;
-    }
-
-    private T Get<T>() where T : notnull => Services.GetRequiredService<T>();
-    private string Text(string key) => Get<ILanguageContainerService>().Keys[key];
-    private string Location => Get<NavigationManager>().Uri;
+    private static readonly Type KioskLayout = typeof(Pos.Components.Layout.KIOSK.MainLayout);
     private IShoppingCartLocalService Cart => Get<IShoppingCartLocalService>();
-
-    private async Task<IRenderedComponent<BlankLayout>> Page<TPage>(string route) where TPage : IComponent
-    {
-        await DisposeComponentsAsync(); // one page on the screen at a time
-        Get<NavigationManager>().NavigateTo(route);
-        RenderFragment page = b => { b.OpenComponent<TPage>(0); b.CloseComponent(); };
-        RenderFragment body = b => { b.OpenComponent<Pos.Components.Layout.KIOSK.MainLayout>(0); b.AddAttribute(1, "Body", page); b.CloseComponent(); };
-        return Render<BlankLayout>(p => p.Add(l => l.Body, body));
-    }
 
     private static void Click(IRenderedComponent<BlankLayout> cut, string text, string selector = "button") =>
         cut.WaitForAssertion(() => cut.FindAll(selector).First(b => b.TextContent.Trim().Contains(text)).Click(), Wait);
 
     // The server's outbox of event notifications (what went out by e-mail or SMS).
     private async Task<List<JsonNode>> Sent() =>
-        (await new HttpClient().GetFromJsonAsync<JsonObject>($"{server.Url}/api/EventNotification/GetAllAsync"))!["Data"]!.AsArray().ToList()!;
+        (await server.Client().GetFromJsonAsync<JsonObject>("api/EventNotification/GetAllAsync"))!["Data"]!.AsArray().ToList()!;
 
     private async Task<ShoppingCartTB> CartWith(params string[] products)
     {
@@ -74,7 +42,7 @@ public sealed class KioskTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task A_product_is_chosen_with_its_options_and_a_required_one_is_asked_for()
     {
-        var cut = await Page<Step1>("kiosk");
+        var cut = await Page<Step1>("kiosk", KioskLayout);
         cut.WaitForAssertion(() => cut.FindAll(".kiosk-product").First(p => p.TextContent.Contains("Classic Burger")).Click(), Wait);
         cut.WaitForAssertion(() => Assert.Contains("Item #1: Classic Burger", cut.Markup), Wait);
 
@@ -106,7 +74,7 @@ public sealed class KioskTests : BunitContext, IAsyncLifetime
     {
         await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Kiosk 1", KioskIdentificationType = type });
         await CartWith("Cola");
-        var cut = await Page<Step2>("kiosk/step2");
+        var cut = await Page<Step2>("kiosk/step2", KioskLayout);
 
         cut.WaitForAssertion(() => cut.Find(".kiosk-cart-item button:nth-of-type(2)").Click(), Wait);
         cut.WaitForAssertion(() => Assert.Contains("5.00", cut.Find(".kiosk-cart-item").TextContent), Wait);
@@ -126,11 +94,11 @@ public sealed class KioskTests : BunitContext, IAsyncLifetime
     public async Task The_phone_number_is_confirmed_with_the_code_sent_to_it_and_a_wrong_code_refused(bool rightCode)
     {
         await CartWith("Brownie");
-        var step4 = await Page<Step4>("kiosk/step4");
+        var step4 = await Page<Step4>("kiosk/step4", KioskLayout);
         Click(step4, Text("ContAsGuest"));
         Assert.EndsWith("/kiosk/phonenumber", Location);
 
-        var cut = await Page<PhoneNumber>("kiosk/phonenumber");
+        var cut = await Page<PhoneNumber>("kiosk/phonenumber", KioskLayout);
         foreach (var digit in "5551239876") cut.FindAll("button.numpad-key").First(k => k.TextContent.Trim() == digit.ToString()).Click();
         Click(cut, Text("Accept"));
         Click(cut, Text("Confirm"));
@@ -159,23 +127,23 @@ public sealed class KioskTests : BunitContext, IAsyncLifetime
     public async Task Paying_at_the_counter_puts_the_order_on_the_server_and_the_final_ticket_shows_and_prints_its_number(bool printer)
     {
         if (printer)
-            await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = server.PrinterPath("Receipt"), PaperWidth = 3.14m, PaperHeight = 11 });
-        await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Kiosk 1", LocationId = PrintingServer.Location });
+            await Get<IPrinterSettingsService>().SaveAsync(server.Printer("Receipt"));
+        await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Kiosk 1", LocationId = PosApiServer.Location });
         await CartWith("Lemonade");
         var jobs = Directory.GetFiles(server.Jobs).Length;
 
-        var cut = await Page<PaymentMethod>("kiosk/paymentmethod");
+        var cut = await Page<PaymentMethod>("kiosk/paymentmethod", KioskLayout);
         Click(cut, Text("AtCounter"), "button.payment-card");
         cut.WaitForAssertion(() => Assert.Contains("/kiosk/final", Location), Wait);
 
         var order = await Get<IOrderService>().GetAsync(Cart.myShoppingCart.Order.Id);
-        Assert.Equal((OrderStatus.OnHold, PrintingServer.Location, 3.24m), (order.Status, order.LocationId, order.TotalAmt));
+        Assert.Equal((OrderStatus.OnHold, PosApiServer.Location, 3.24m), (order.Status, order.LocationId, order.TotalAmt));
         Assert.Contains(await Sent(), n => (int)n["EventNotificationType"]! == (int)EventNotificationType.NewOrderAtCounter && (string?)n["OrderId"] == order.Id.ToString());
         Assert.Equal(printer, !Location.EndsWith("?printed=false"));
         if (printer)
             Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(server.Jobs).Length > jobs, Wait));
 
-        var final = await Page<StepFinal>(Location);
+        var final = await Page<StepFinal>(Location, KioskLayout);
         Assert.Contains(ShareLibrary.Helper.RemoveLeftZeros(order.OrderNumber), final.Find(".order-number-card").TextContent);
         Assert.Contains(Text(printer ? "AReceiptHasBeenSent" : "WriteDownOrderNumber"), final.Markup);
         Click(final, Text("FinishReturn"));
@@ -187,7 +155,7 @@ public sealed class KioskTests : BunitContext, IAsyncLifetime
     public async Task Paying_by_card_here_is_declined_by_the_gateway_and_no_order_is_made()
     {
         await CartWith("Coffee");
-        var cut = await Page<PaymentMethod>("kiosk/paymentmethod");
+        var cut = await Page<PaymentMethod>("kiosk/paymentmethod", KioskLayout);
         Click(cut, Text("RightHere"), "button.payment-card");
         Click(cut, Text("PayNow"));
 
@@ -196,13 +164,5 @@ public sealed class KioskTests : BunitContext, IAsyncLifetime
         Assert.Equal((0, Guid.Empty), (Cart.myShoppingCart.Order.LPayments?.Count ?? 0, Cart.myShoppingCart.Order.Id));
         Click(cut, Text("Back"));
         cut.WaitForAssertion(() => Assert.Contains(Text("AskPaymentMethodMsg"), cut.Markup), Wait);
-    }
-
-    public Task InitializeAsync() => Task.CompletedTask;
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        File.Delete(db);
     }
 }

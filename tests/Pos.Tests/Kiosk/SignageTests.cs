@@ -2,39 +2,20 @@ using Bunit;
 using DBModel;
 using DBModel.Enums;
 using DBModel.Models;
-using Microsoft.AspNetCore.Components;
-using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
-using Pos.Components.Layout;
-using Pos.Helper;
-using Pos.Tests.PosApiTests;
 using ShareServices.ClientServices;
 using Xunit;
 using SignagePage = Pos.Components.Pages.DigitalSignage.Index;
 
 namespace Pos.Tests.Kiosk;
 
-// The ads manager / digital signage player as the program joins it (AddPos), playing the playlist the server holds for
-// every device; the JS players are bunit's JS interop, which records what the page asks of them.
-public sealed class SignageTests : BunitContext, IClassFixture<PosApiServer>, IAsyncLifetime
+// The ads manager / digital signage player as the program joins it, playing the playlist the server holds for every
+// device; the JS players are bunit's JS interop, which records what the page asks of them.
+public sealed class SignageTests(PosApiServer server) : PosApp(server)
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-    private readonly string db = Path.Combine(Path.GetTempPath(), $"pos-signage-{Guid.NewGuid():N}.db3");
-
-    public SignageTests(PosApiServer server)
-    {
-        var settings = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ApiUrl"] = server.Url }).Build();
-        Services.AddSingleton<IConfiguration>(settings).AddPos(settings);
-        Services.ConfigureDbContext<ApplicationDbContext>(o => o.UseSqlite($"Data Source={db};Pooling=False"));
-        JSInterop.Mode = JSRuntimeMode.Loose;
-    }
-
     private async Task<IRenderedComponent<SignagePage>> Play(params DigitalSignageItem[] items)
     {
-        await Services.GetRequiredService<IDigitalSignageService>().SaveAsync(new DigitalSignageDTO { ImageTransitionSeconds = 1, Items = [.. items] });
-        var cut = Render<BlankLayout>(p => p.Add(l => l.Body, b => { b.OpenComponent<SignagePage>(0); b.CloseComponent(); }));
-        return cut.FindComponent<SignagePage>();
+        await Get<IDigitalSignageService>().SaveAsync(new DigitalSignageDTO { ImageTransitionSeconds = 1, Items = [.. items] });
+        return (await Page<SignagePage>("digitalsignage")).FindComponent<SignagePage>();
     }
 
     private string[] Calls() => JSInterop.Invocations.Select(i => $"{i.Identifier}({string.Join(",", i.Arguments.Take(3))})").Where(c => c.StartsWith("signage.")).ToArray();
@@ -67,13 +48,5 @@ public sealed class SignageTests : BunitContext, IClassFixture<PosApiServer>, IA
 
         page.WaitForAssertion(() => Assert.Contains("No content configured", page.Markup), Wait);
         Assert.Empty(Calls());
-    }
-
-    public Task InitializeAsync() => Task.CompletedTask;
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        File.Delete(db);
     }
 }

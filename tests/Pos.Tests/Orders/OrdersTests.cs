@@ -4,57 +4,27 @@ using DBModel;
 using DBModel.Enums;
 using DBModel.Models;
 using Microsoft.AspNetCore.Components;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using Pos.Components;
 using Pos.Components.Components;
 using Pos.Services;
-using Pos.Tests.PosApiTests;
-using Pos.Tests.Services;
 using ShareServices.ClientServices;
 using Xunit;
 
 namespace Pos.Tests.Orders;
 
 /// <summary>The order screens as the program joins them: its own registrations and router, on the server replacement
-/// (with its hub and stand-in printer) and a temporary local database, this station at the seed location.</summary>
-[Collection(nameof(PrintingServer))]
-public sealed class OrdersTests(PrintingServer server) : IAsyncLifetime
+/// (with its hub and stand-in printer), this station at the seed location.</summary>
+public sealed class OrdersTests(PosApiServer server) : PosApp(server)
 {
-    private static readonly Guid Manager = Guid.Parse("5eed0000-0000-4000-8000-00000000000a"), Cashier = Guid.Parse("5eed0000-0000-4000-8000-00000000000b");
-    private readonly LocalDb db = new();
-    private readonly BunitContext ctx = new();
     private IRenderedComponent<Routes> app = null!;
 
-    private T Get<T>() where T : notnull => ctx.Services.GetRequiredService<T>();
-
-    public async Task InitializeAsync()
+    public override async Task InitializeAsync()
     {
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-        ctx.Services.AddPos(new ConfigurationBuilder().Build());
-        ctx.Services.AddScoped(_ => new HttpClient { BaseAddress = new Uri(server.Url + "/") });
-        ctx.Services.AddScoped<IDalService>(_ => db.Open());
-        ctx.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
         await Get<ISignalRNotificationsService>().OnConnectAsync(server.Url + "/signalRHub");
         await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Kitchen", LocationId = PosApiServer.Location });
-        await SignIn(Manager);
-        app = ctx.Render<Routes>();
-    }
-
-    public async Task DisposeAsync()
-    {
-        if (Get<ISignalRNotificationsService>() is SignalRNotificationsService { HubConnection: { } hub }) await hub.DisposeAsync();
-        await ctx.DisposeAsync();
-        db.Dispose();
-    }
-
-    // The admin, working in the given role.
-    private async Task SignIn(Guid role)
-    {
-        var users = Get<IUserAuthenticationService>();
-        await users.DeleteDefaultAsync();
-        await users.SaveAsync(new UserAuthenticationTB { UserId = "5eed0000-0000-4000-8000-00000000001e", SelectedRole = new RoleDTO { Id = role } });
+        await SignIn(PosApiServer.Manager);
+        app = Render<Routes>();
     }
 
     private Task<OrderDTO> NewOrder(string name, OrderType type = OrderType.TakeOut, OrderStatus status = OrderStatus.Pending) =>
@@ -62,7 +32,7 @@ public sealed class OrdersTests(PrintingServer server) : IAsyncLifetime
         {
             OrderType = type, Status = status, LocationId = PosApiServer.Location, DeliveryPerson = new PersonBase { FirstName = name },
             SubtotalAmt = 9.5m, TotalAmt = 9.5m, AmountPaid = 9.5m,
-            Items = [new OrderItemDTO { Qty = 1, TotalAmt = 9.5m, VirtualPrinterId = PrintingServer.Kitchen, Product = new ProductDTO { Name = "Burger" } }],
+            Items = [new OrderItemDTO { Qty = 1, TotalAmt = 9.5m, VirtualPrinterId = PosApiServer.Kitchen, Product = new ProductDTO { Name = "Burger" } }],
         });
 
     private Task<OrderStatus> StatusOf(OrderDTO order) => Get<IOrderService>().GetAsync(order.Id).ContinueWith(t => t.Result.Status);
@@ -89,8 +59,7 @@ public sealed class OrdersTests(PrintingServer server) : IAsyncLifetime
             catch (Exception e) when (i < 100 && e is InvalidOperationException or UnknownEventHandlerIdException) { }
     }
 
-    private void WaitFor(string text, bool shown = true) =>
-        app.WaitForAssertion(() => Assert.Equal(shown, app.Markup.Contains(text)), TimeSpan.FromSeconds(10));
+    private void WaitFor(string text) => app.WaitForAssertion(() => Assert.Contains(text, app.Markup), Wait);
 
     private static async Task WaitFor(Func<Task<bool>> condition)
     {
@@ -108,20 +77,20 @@ public sealed class OrdersTests(PrintingServer server) : IAsyncLifetime
         app.WaitForAssertion(() => Assert.Contains(order.OrderNumber, CardsOf<Components.Pages.KDS.KdsOrderCards>()));
 
         await Get<IOrderProcessService>().ContinueOrderFlow(order.Id); // started on another station: the hub tells the board
-        app.WaitForAssertion(() => Assert.DoesNotContain(order.OrderNumber, CardsOf<Components.Pages.KDS.KdsOrderCards>()), TimeSpan.FromSeconds(10));
+        app.WaitForAssertion(() => Assert.DoesNotContain(order.OrderNumber, CardsOf<Components.Pages.KDS.KdsOrderCards>()), Wait);
         await Click("Cooking", ".mud-tab");
-        app.WaitForAssertion(() => Assert.Contains(order.OrderNumber, CardsOf<Components.Pages.KDS.KdsOrderCards>()), TimeSpan.FromSeconds(10));
+        app.WaitForAssertion(() => Assert.Contains(order.OrderNumber, CardsOf<Components.Pages.KDS.KdsOrderCards>()), Wait);
     }
 
     [Fact]
     public async Task Kds_order_detail_advances_reverts_and_prints_the_kitchen_ticket()
     {
-        await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Grill", PrinterPath = server.PrinterPath("Grill"), PaperWidth = 3.14m, PaperHeight = 11, VirtualPrinterId = PrintingServer.Kitchen });
+        await Get<IPrinterSettingsService>().SaveAsync(server.Printer("Grill", PosApiServer.Kitchen));
         var order = await NewOrder("Ticket");
         Open($"/kds/order/{order.Id}");
         var jobs = Directory.GetFiles(server.Jobs).Length;
         await Click("Print to kitchen");
-        app.WaitForAssertion(() => Assert.True(Directory.GetFiles(server.Jobs).Length > jobs), TimeSpan.FromSeconds(10));
+        app.WaitForAssertion(() => Assert.True(Directory.GetFiles(server.Jobs).Length > jobs), Wait);
 
         foreach (var (button, status) in new[] { ("Start preparation", OrderStatus.Preparing), ("Ready for pickup", OrderStatus.Ready) })
         {
@@ -149,7 +118,7 @@ public sealed class OrdersTests(PrintingServer server) : IAsyncLifetime
         app.WaitForElement(".mud-card-header button").Click(); // new take-out: the customer's name, then the POS screen
         app.WaitForElement(".mud-dialog input").Change("Nina");
         await Click("Accept", ".mud-dialog button");
-        app.WaitForAssertion(() => Assert.EndsWith("/posscreenrest", Get<NavigationManager>().Uri));
+        app.WaitForAssertion(() => Assert.EndsWith("/posscreenrest", Location));
         var cart = await Get<IShoppingCartLocalService>().GetShoppingCartAsync();
         Assert.Equal((OrderType.TakeOut, "Nina"), (cart!.Order.OrderType, cart.Order.DeliveryPerson.FirstName));
     }
@@ -164,7 +133,7 @@ public sealed class OrdersTests(PrintingServer server) : IAsyncLifetime
         Assert.DoesNotContain(done.OrderNumber, app.Markup);
 
         await Get<IOrderProcessService>().ContinueOrderFlow(cooking.Id);
-        app.WaitForAssertion(() => Assert.Matches($@"{cooking.OrderNumber}[\s\S]*?>\s*Ready\s*<", app.Markup), TimeSpan.FromSeconds(10));
+        app.WaitForAssertion(() => Assert.Matches($@"{cooking.OrderNumber}[\s\S]*?>\s*Ready\s*<", app.Markup), Wait);
     }
 
     [Fact]
@@ -193,19 +162,19 @@ public sealed class OrdersTests(PrintingServer server) : IAsyncLifetime
     [InlineData("Cashier", "Refund Order", OrderStatus.Pending)]
     public async Task Order_detail_dialog_voids_and_refunds_with_the_permission(string role, string action, OrderStatus expected)
     {
-        await SignIn(role == "Manager" ? Manager : Cashier);
+        await SignIn(role == "Manager" ? PosApiServer.Manager : PosApiServer.Cashier);
         var order = await NewOrder("Dialog " + Guid.NewGuid().ToString("N")[..6]);
         Open("/futureorders");
         app.WaitForElement("input").Change(order.DeliveryPerson.FirstName);
         await Click("Search");
         await Click(order.OrderNumber, ".mud-link", last: false);
-        var dialog = app.WaitForComponent<OrderDetailDialog>(TimeSpan.FromSeconds(10));
+        var dialog = app.WaitForComponent<OrderDetailDialog>(Wait);
         if (action.StartsWith("Refund"))
             dialog.WaitForElement("input[type=checkbox]").Change(true);
         await Click(action);
         if (expected == OrderStatus.Pending)
         {
-            app.WaitForComponent<NumericKeyboardDialog>(TimeSpan.FromSeconds(10));
+            app.WaitForComponent<NumericKeyboardDialog>(Wait);
             await app.InvokeAsync(() => ((IMudDialogInstance)app.FindComponents<MudDialogContainer>().Last().Instance).Cancel());
         }
         else
@@ -225,11 +194,11 @@ public sealed class OrdersTests(PrintingServer server) : IAsyncLifetime
         app.WaitForElement(".mud-dialog input").Change(!exists ? "999999" : byNumber ? order.OrderNumber : order.DeliveryPerson.FirstName);
         await Click("Search", ".mud-dialog button");
         if (exists)
-            app.WaitForAssertion(() => Assert.EndsWith($"/orderdetail/{order.Id}", Get<NavigationManager>().Uri), TimeSpan.FromSeconds(10));
+            app.WaitForAssertion(() => Assert.EndsWith($"/orderdetail/{order.Id}", Location), Wait);
         else
         {
             await Task.Delay(500);
-            Assert.DoesNotContain("/orderdetail/", Get<NavigationManager>().Uri);
+            Assert.DoesNotContain("/orderdetail/", Location);
         }
     }
 }

@@ -3,49 +3,30 @@ using Bunit;
 using DBModel;
 using DBModel.Enums;
 using Microsoft.AspNetCore.Components;
-using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using Pos.Services;
-using AKSoftware.Localization.MultiLanguages;
-using Pos.Tests.Services;
 using ShareServices.ClientServices;
 using Xunit;
 using PosScreen = Pos.Components.Pages.PosScreen.Index;
 
 namespace Pos.Tests.Selling;
 
-/// <summary>The selling screen as the program joins it, signed in on a station of the seed location, with the server
-/// replacement and its stand-in receipt printer.</summary>
-[Collection(nameof(PrintingServer))]
-public class SellingTests(PrintingServer server) : IAsyncLifetime
+/// <summary>The selling screen as the program joins it, signed in (a manager unless said) on a station of the seed
+/// location, with the server replacement and its stand-in receipt printer.</summary>
+public class SellingTests(PosApiServer server) : PosApp(server)
 {
-    private static readonly Guid Manager = Guid.Parse("5eed0000-0000-4000-8000-00000000000a"), Cashier = Guid.Parse("5eed0000-0000-4000-8000-00000000000b");
-    private readonly LocalDb db = new();
-    private readonly BunitContext ctx = new();
     private IRenderedComponent<MudDialogProvider> dialogs = null!;
 
-    public Task InitializeAsync() => Task.CompletedTask;
-
-    public async Task DisposeAsync()
+    private async Task<IRenderedComponent<T>> Open<T>(Guid? role = null) where T : IComponent
     {
-        await ctx.DisposeAsync();
-        db.Dispose();
-    }
-
-    private T Get<T>() where T : notnull => ctx.Services.GetRequiredService<T>();
-
-    private async Task<IRenderedComponent<T>> Open<T>(Guid role, string? id = null) where T : IComponent
-    {
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-        ctx.Services.AddPos(server.Url, db);
-        await Get<IUserAuthenticationService>().SaveAsync(new UserAuthenticationTB { UserId = "5eed0000-0000-4000-8000-00000000001e", SelectedRole = new RoleDTO { Id = role } });
-        await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "POS 1", LocationId = PrintingServer.Location, ModuleType = LicenseModuleType.POS });
-        await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = server.PrinterPath("Receipt"), PaperWidth = 3.14m, PaperHeight = 11 });
+        await SignIn(role ?? PosApiServer.Manager);
+        await Get<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "POS 1", LocationId = PosApiServer.Location, ModuleType = LicenseModuleType.POS });
+        await Get<IPrinterSettingsService>().SaveAsync(server.Printer("Receipt"));
         Get<NavigationManager>().NavigateTo("sale");
-        ctx.Render<MudPopoverProvider>();
-        dialogs = ctx.Render<MudDialogProvider>();
-        ctx.Render<MudSnackbarProvider>();
-        var page = ctx.Render<T>(b => { b.OpenComponent<T>(0); b.AddAttribute(1, "id", id); b.CloseComponent(); });
+        Render<MudPopoverProvider>();
+        dialogs = Render<MudDialogProvider>();
+        Render<MudSnackbarProvider>();
+        var page = Render<T>();
         await WaitFor(() => Assert.True(page.FindAll("button.pos-btn").Count > 0 && Cart?.Order != null));
         return page;
     }
@@ -60,8 +41,6 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     }
 
     private ShoppingCartTB Cart => Get<IShoppingCartLocalService>().myShoppingCart;
-
-    private string Text(string key) => Get<ILanguageContainerService>().Keys[key];
 
     private Task Keypad(string keys) => Click(dialogs, [.. keys.Select(k => k.ToString()), Text("Accept")]);
 
@@ -98,7 +77,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     [Fact]
     public async Task Products_are_added_by_button_scan_search_and_look_up_and_the_cart_shows_them_with_totals()
     {
-        var page = await Open<PosScreen>(Manager);
+        var page = await Open<PosScreen>();
 
         await Add(page, "COLA");
         await Add(page, "", "000000000441");
@@ -117,7 +96,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     [Fact]
     public async Task Two_items_sold_for_cash_show_the_change_and_the_order_is_saved_with_its_totals_and_its_receipt_printed()
     {
-        var page = await Open<PosScreen>(Manager);
+        var page = await Open<PosScreen>();
         var station = await Get<IStationSettingsService>().GetFirstAsync();
         await Add(page, "COLA");
         await Add(page, "", "000000000441");
@@ -131,14 +110,14 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
         await WaitFor(() => Assert.Empty(Cart.Order.Items));
         var order = await Get<IOrderService>().GetLastAsync(station.Id);
         Assert.Equal((2, 5.50m, 0.44m, 5.94m, 20m), (order.Items.Count, order.SubtotalAmt, order.TaxesAmt, order.TotalAmt, order.AmountPaid));
-        Assert.Equal((PaymentMethodType.Cash, PrintingServer.Location), (order.LPayments.Single().PaymentMethodType, order.LocationId));
+        Assert.Equal((PaymentMethodType.Cash, PosApiServer.Location), (order.LPayments.Single().PaymentMethodType, order.LocationId));
         await WaitFor(() => Assert.Contains(Directory.GetFiles(server.Jobs).Skip(jobs), f => File.ReadAllBytes(f).AsSpan().IndexOf([(byte)0x1D, (byte)0x76, (byte)0x30]) > 0));
     }
 
     [Fact]
     public async Task A_card_payment_declined_by_the_gateway_adds_no_payment()
     {
-        var page = await Open<PosScreen>(Manager);
+        var page = await Open<PosScreen>();
         await Add(page, "COLA");
         await Pay(page, 2.70m);
         await Click(dialogs, "Credit Card", "Accept");
@@ -153,7 +132,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     [Fact]
     public async Task Quantity_and_price_are_changed_on_the_numeric_keyboard()
     {
-        var page = await Open<PosScreen>(Manager);
+        var page = await Open<PosScreen>();
         await Add(page, "COLA");
         await Click(page, "QTY");
         await Keypad("3");
@@ -167,7 +146,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     [Fact]
     public async Task A_line_and_the_order_are_discounted()
     {
-        var page = await Open<PosScreen>(Manager);
+        var page = await Open<PosScreen>();
         await Add(page, "COLA");
         await Add(page, "", "000000000441");
         await Tap(page, ".cart-line");
@@ -183,7 +162,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     [Fact]
     public async Task A_note_is_written_on_the_order()
     {
-        var page = await Open<PosScreen>(Manager);
+        var page = await Open<PosScreen>();
         await Tap(page, "button.sale-note");
         await WaitFor(() => dialogs.Find("textarea").Change("No ice"));
         await Click(dialogs, Text("Submit"));
@@ -195,14 +174,14 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     [Fact]
     public async Task A_customer_is_created_an_empty_required_field_refused_and_chosen_for_the_order()
     {
-        var page = await Open<PosScreen>(Manager);
+        var page = await Open<PosScreen>();
         var name = $"Ann{Guid.NewGuid():N}"[..12];
         await Tap(page, "button.sale-customer");
         await Click(dialogs, "Add New", Text("Save"));
         await WaitFor(() => Assert.Contains(Text("RequiredField"), dialogs.Markup));
 
         foreach (var (label, value) in new[] { ("FirstName", name), ("LastName", "Lee"), ("PhoneNumber", "5550199"), ("Email", "ann@demo.local") })
-            await WaitFor(() => dialogs.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent == Text(label)).QuerySelector("input")!.Change(value));
+            await WaitFor(() => Input(dialogs, label).Change(value));
         await Click(dialogs, Text("Save"));
         await WaitFor(() => dialogs.FindAll("tr").First(r => r.TextContent.Contains(name)).Click());
         await Click(dialogs, Text("Select"));
@@ -214,7 +193,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     [Fact]
     public async Task An_invoice_is_held_and_recalled()
     {
-        var page = await Open<PosScreen>(Manager);
+        var page = await Open<PosScreen>();
         await Add(page, "COLA");
         await Tap(page, "button.sale-hold");
         await WaitFor(() => Assert.Empty(Cart.Order.Items));
@@ -231,7 +210,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     [Fact]
     public async Task The_price_check_shows_a_scanned_product_and_adds_it()
     {
-        var page = await Open<PosScreen>(Manager);
+        var page = await Open<PosScreen>();
         await Tap(page, "button.btn-pricecheck");
         await WaitFor(() => dialogs.Find("input").Change("000000000461"));
         await Click(dialogs, Text("Scan"));
@@ -246,7 +225,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
     [InlineData(false)]
     public async Task The_restaurant_screen_cancels_a_sent_order_only_with_the_permission(bool permitted)
     {
-        var page = await Open<Pos.Components.Pages.PosScreenRestaurant.Index>(permitted ? Manager : Cashier);
+        var page = await Open<Pos.Components.Pages.PosScreenRestaurant.Index>(permitted ? PosApiServer.Manager : PosApiServer.Cashier);
         await Add(page, "COLA");
         await Click(page, "SEND TO KITCHEN");
         await WaitFor(() => Assert.NotEqual(Guid.Empty, Cart.Order.Id));
@@ -255,7 +234,7 @@ public class SellingTests(PrintingServer server) : IAsyncLifetime
         await Click(page, "CANCEL ORDER");
         await Click(dialogs, Text(permitted ? "Accept" : "Cancel"));
 
-        await WaitFor(() => Assert.Equal(permitted ? "http://localhost/" : "http://localhost/sale", Get<NavigationManager>().Uri));
+        await WaitFor(() => Assert.Equal(permitted ? "http://localhost/" : "http://localhost/sale", Location));
         Assert.Equal(permitted ? 0 : 1, Cart.Order.Items.Count);
         Assert.Equal(permitted ? OrderStatus.Canceled : OrderStatus.Pending, (await Get<IOrderService>().GetAsync(sent)).Status);
     }

@@ -1,7 +1,6 @@
 using System.Net.Http.Json;
 using HardwareShared.Updates;
 using Pos.Services;
-using Pos.Tests.PosApiTests;
 using Xunit;
 
 namespace Pos.Tests.Services;

@@ -1,7 +1,5 @@
 using DBModel;
 using DBModel.Enums;
-using HardwareShared;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Pos.Services;
 using ShareServices.ClientServices;
@@ -9,35 +7,7 @@ using Xunit;
 
 namespace Pos.Tests.Services;
 
-/// <summary>The business server replacement with its stand-in network printer writing each job to a folder of this test class.</summary>
-public sealed class PrintingServer : IAsyncLifetime
-{
-    public static readonly Guid Location = Guid.Parse("5eed0000-0000-4000-8000-000000000002");
-    public static readonly Guid Kitchen = Guid.Parse("5eed0000-0000-4000-8000-000000000005");
-    private WebApplication app = null!;
-    public string Url { get; private set; } = "";
-    public string Jobs { get; } = Path.Combine(Path.GetTempPath(), $"pos-print-{Guid.NewGuid():N}");
-    public string PrinterPath(string name) => AndroidPrinterPath.FormatNetwork("127.0.0.1", app.Services.GetRequiredService<PosApi.RawPrinter>().Port, name);
-
-    public async Task InitializeAsync()
-    {
-        app = PosApi.Server.Build(["--urls", "http://127.0.0.1:0", "--Printer:Port", "0", "--Printer:OutputFolder", Jobs]);
-        await app.StartAsync();
-        Url = app.Urls.First();
-    }
-
-    public async Task DisposeAsync()
-    {
-        await app.DisposeAsync();
-        Directory.Delete(Jobs, true);
-    }
-}
-
-[CollectionDefinition(nameof(PrintingServer))]
-public class PrintingCollection : ICollectionFixture<PrintingServer>;
-
-[Collection(nameof(PrintingServer))]
-public class PrintingTests(PrintingServer server)
+public class PrintingTests(PosApiServer server) : IClassFixture<PosApiServer>
 {
     // The printer writes a job once its connection closes; the transport sends 512 NULs, CAN and ESC @ ahead of the data.
     private async Task<byte[]> NextJob(int before)
@@ -65,12 +35,12 @@ public class PrintingTests(PrintingServer server)
         var print = app.GetRequiredService<IPrintDocumentsService>();
         Assert.Equal("No receipt printer is configured for this station.", (await print.PrintOrderReceipt(Guid.NewGuid())).Error);
 
-        await printers.SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = server.PrinterPath("Receipt"), PaperWidth = 3.14m, PaperHeight = 11 });
-        await printers.SaveAsync(new PrinterTB { Name = "Grill", PrinterPath = server.PrinterPath("Grill"), PaperWidth = 3.14m, PaperHeight = 11, VirtualPrinterId = PrintingServer.Kitchen });
+        await printers.SaveAsync(server.Printer("Receipt"));
+        await printers.SaveAsync(server.Printer("Grill", PosApiServer.Kitchen));
         var order = await app.GetRequiredService<IOrderService>().SaveAsync(new OrderDTO
         {
             OrderType = OrderType.DineIn, Status = OrderStatus.Pending, SubtotalAmt = 9.5m, TotalAmt = 9.5m,
-            Items = [new OrderItemDTO { Qty = 1, SubtotalAmt = 9.5m, VirtualPrinterId = PrintingServer.Kitchen, Product = new ProductDTO { Name = "Burger" } }],
+            Items = [new OrderItemDTO { Qty = 1, SubtotalAmt = 9.5m, VirtualPrinterId = PosApiServer.Kitchen, Product = new ProductDTO { Name = "Burger" } }],
         });
 
         var jobs = Directory.GetFiles(server.Jobs).Length;
@@ -83,15 +53,12 @@ public class PrintingTests(PrintingServer server)
     }
 }
 
-[Collection(nameof(PrintingServer))]
-public class OrderProcessTests(PrintingServer server)
+public class OrderProcessTests(PosApiServer server) : IClassFixture<PosApiServer>
 {
-    private const string Admin = "5eed0000-0000-4000-8000-00000000001e";
-
     private async Task<(IServiceProvider, IOrderService, IOrderProcessService)> SignedInAdmin(LocalDb db)
     {
         var app = new ServiceCollection().AddPos(server.Url, db).BuildServiceProvider();
-        await app.GetRequiredService<IUserAuthenticationService>().SaveAsync(new UserAuthenticationTB { UserId = Admin });
+        await app.GetRequiredService<IUserAuthenticationService>().SaveAsync(new UserAuthenticationTB { UserId = PosApiServer.Admin });
         return (app, app.GetRequiredService<IOrderService>(), app.GetRequiredService<IOrderProcessService>());
     }
 
@@ -115,7 +82,7 @@ public class OrderProcessTests(PrintingServer server)
         Assert.Equal(expected, steps);
 
         var started = await process.ContinueOrderFlow(await orders.SaveAsync(new OrderDTO { OrderType = type, Status = OrderStatus.Pending, Items = [] }));
-        Assert.Equal((Admin, "Ada"), (started.PreparerUserId, started.PreparerPerson?.FirstName));
+        Assert.Equal((PosApiServer.Admin, "Ada"), (started.PreparerUserId, started.PreparerPerson?.FirstName));
         var ready = await process.ContinueOrderFlow(started);
         var back = await process.BackOrderFlow(ready);
         Assert.Equal((OrderStatus.Preparing, null), (back.Status, back.ReadyForPickupTimeUtC));
@@ -129,10 +96,10 @@ public class OrderProcessTests(PrintingServer server)
     {
         using var db = new LocalDb();
         var (app, orders, process) = await SignedInAdmin(db);
-        await app.GetRequiredService<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = server.PrinterPath("Receipt"), PaperWidth = 3.14m, PaperHeight = 11 });
-        await app.GetRequiredService<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Front", LocationId = PrintingServer.Location });
+        await app.GetRequiredService<IPrinterSettingsService>().SaveAsync(server.Printer("Receipt"));
+        await app.GetRequiredService<IStationSettingsService>().SaveAsync(new StationSettingsTB { Name = "Front", LocationId = PosApiServer.Location });
         OrderItemDTO[] items = [new OrderItemDTO { Qty = 1, Product = new ProductDTO { Name = "Soup" } }];
-        var here = await orders.SaveAsync(new OrderDTO { OrderType = OrderType.DineIn, Status = OrderStatus.Pending, LocationId = PrintingServer.Location, Items = [.. items] });
+        var here = await orders.SaveAsync(new OrderDTO { OrderType = OrderType.DineIn, Status = OrderStatus.Pending, LocationId = PosApiServer.Location, Items = [.. items] });
         var elsewhere = await orders.SaveAsync(new OrderDTO { OrderType = OrderType.DineIn, Status = OrderStatus.Pending, LocationId = Guid.NewGuid(), Items = [.. items] });
         var jobs = Directory.GetFiles(server.Jobs).Length;
 

@@ -2,7 +2,6 @@ using DBModel;
 using DBModel.Enums;
 using Microsoft.Extensions.DependencyInjection;
 using Pos.Services;
-using Pos.Tests.PosApiTests;
 using ShareServices.ClientServices;
 using Xunit;
 
@@ -27,13 +26,14 @@ public class ShoppingCartTests(PosApiServer server) : IClassFixture<PosApiServer
         await carts.UpdateShoppingCartAsync(cart);
 
         // Read back as after a restart: 20.00 sold, 1.00 off the cake and 5% (1.00) off the order, 8% tax of the business.
-        var reloaded = new ServiceCollection().AddPos(server.Url, db).BuildServiceProvider().GetRequiredService<IShoppingCartLocalService>();
+        var app = new ServiceCollection().AddPos(server.Url, db).BuildServiceProvider();
+        var reloaded = app.GetRequiredService<IShoppingCartLocalService>();
         cart = await reloaded.GetShoppingCartAsync();
         Assert.Equal(["Tea x4", "Cake x1"], cart.Order.Items.Select(i => $"{i.Product.Name} x{i.Qty}"));
         Assert.Equal((20m, 2m, 1.60m, 19.60m), (cart.Order.SubtotalAmt, cart.Order.DiscountAmt, cart.Order.TaxesAmt, cart.Order.TotalAmt));
 
         cart = await reloaded.PutOnHoldOrderAsync(cart);
-        var orders = new ServiceCollection().AddPos(server.Url, db).BuildServiceProvider().GetRequiredService<IOrderService>();
+        var orders = app.GetRequiredService<IOrderService>();
         var held = await orders.GetAsync(cart.Order.Id);
         Assert.Equal((OrderStatus.OnHold, 19.60m), (held.Status, held.TotalAmt));
 

@@ -11,7 +11,7 @@ namespace Pos.Tests.Validation;
 
 public class ValidatorTests
 {
-    public static readonly ILanguageContainerService Lang =
+    static readonly ILanguageContainerService Lang =
         new LanguageContainer(Path.Combine(AppContext.BaseDirectory, "Resources", "Languages", "en-US.json"));
 
     static AddressBase Address() => new() { Address = "1 Main St", City = "Springfield", State = "IL", ZipCode = "62701" };
