@@ -50,8 +50,12 @@ public sealed class OrdersTests(PosApiServer server) : PosApp(server)
         for (var i = 0; ; i++, await Task.Delay(100))
             try
             {
-                var found = app.FindAll(within).Where(e => e.TextContent.Contains(text, StringComparison.OrdinalIgnoreCase));
-                var click = (last ? found.Last() : found.First()).ClickAsync(new());
+                // Found and clicked in one step of the renderer, so no re-render falls between the two.
+                var click = app.InvokeAsync(() =>
+                {
+                    var found = app.FindAll(within).Where(e => e.TextContent.Contains(text, StringComparison.OrdinalIgnoreCase));
+                    return (last ? found.Last() : found.First()).ClickAsync(new());
+                });
                 await Task.WhenAny(click, Task.Delay(300));
                 if (click.IsFaulted) await click;
                 return;
