@@ -102,6 +102,7 @@ public sealed class OrdersTests(PosApiServer server) : PosApp(server)
             await Click("Accept", ".mud-dialog button");
             await WaitFor(async () => await StatusOf(order) == status);
         }
+        app.WaitForAssertion(() => Assert.EndsWith("/kds", Location), Wait); // a ready order sends the page back to the board
         Open($"/kds/order/{order.Id}");
         await Click("Back to preparation");
         await Click("Accept", ".mud-dialog button");
@@ -134,7 +135,7 @@ public sealed class OrdersTests(PosApiServer server) : PosApp(server)
         var done = await NewOrder("Done", status: OrderStatus.Completed);
         Open("/ordersmonitor");
         WaitFor(cooking.OrderNumber);
-        Assert.DoesNotContain(done.OrderNumber, app.Markup);
+        Assert.DoesNotMatch($@"\b{done.OrderNumber}\b", app.Markup);
 
         await Get<IOrderProcessService>().ContinueOrderFlow(cooking.Id);
         app.WaitForAssertion(() => Assert.Matches($@"{cooking.OrderNumber}[\s\S]*?>\s*Ready\s*<", app.Markup), Wait);
