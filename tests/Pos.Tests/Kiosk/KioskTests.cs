@@ -4,6 +4,7 @@ using Bunit;
 using DBModel;
 using DBModel.Enums;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using Pos.Components.Layout;
 using Pos.Components.Pages.KIOSK;
 using Pos.Services;
@@ -164,5 +165,17 @@ public sealed class KioskTests(PosApiServer server) : PosApp(server)
         Assert.Equal((0, Guid.Empty), (Cart.myShoppingCart.Order.LPayments?.Count ?? 0, Cart.myShoppingCart.Order.Id));
         Click(cut, Text("Back"));
         cut.WaitForAssertion(() => Assert.Contains(Text("AskPaymentMethodMsg"), cut.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task A_kiosk_order_left_idle_shows_the_countdown_and_then_starts_over_with_an_empty_cart()
+    {
+        Services.AddScoped<IIdleService>(_ => new IdleService(idleSeconds: 1, warningSeconds: 2));
+        await CartWith("Cola");
+        var cut = await Page<Step2>("kiosk/step2", KioskLayout);
+
+        cut.WaitForAssertion(() => Assert.Contains("This session will end in", cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.EndsWith("/kiosk", Location), Wait);
+        Assert.Empty((await Cart.GetShoppingCartAsync()).Order.Items);
     }
 }

@@ -187,6 +187,19 @@ public sealed class OrdersTests(PosApiServer server) : PosApp(server)
         await WaitFor(async () => await StatusOf(order) == expected);
     }
 
+    [Fact]
+    public async Task Order_detail_dialog_offers_no_void_or_refund_on_a_voided_order()
+    {
+        var order = await NewOrder("Voided " + Guid.NewGuid().ToString("N")[..6], status: OrderStatus.Voided);
+        Open("/futureorders");
+        app.WaitForElement("input").Change(order.DeliveryPerson.FirstName);
+        await Click("Search");
+        await Click(order.OrderNumber, ".mud-link", last: false);
+
+        app.WaitForAssertion(() => Assert.Contains("Print", app.FindAll(".mud-dialog button").Select(b => b.TextContent.Trim())), Wait);
+        Assert.DoesNotContain(app.FindAll(".mud-dialog button"), b => b.TextContent.Contains("Void Order") || b.TextContent.Contains("Refund Order"));
+    }
+
     [Theory]
     [InlineData(true, true)]
     [InlineData(false, true)]

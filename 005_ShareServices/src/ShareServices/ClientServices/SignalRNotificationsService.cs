@@ -44,7 +44,8 @@ namespace ShareServices.ClientServices
         }
 
         /// <summary>
-        /// Starts the connection to this station's server (ShareLibrary.Helper.BaseAddress) unless it is already up.
+        /// Starts the connection to this station's server (ShareLibrary.Helper.BaseAddress) unless it is already up;
+        /// either way the connection's state is reported.
         /// </summary>
         public async Task StartAsync()
         {
@@ -54,6 +55,8 @@ namespace ShareServices.ClientServices
                 HubConnection ??= Build(ShareLibrary.Helper.NormalizeUrl(ShareLibrary.Helper.SafeBaseAddress + "/signalRHub"));
                 if (HubConnection.State == HubConnectionState.Disconnected)
                     await ConnectAsync();
+                else
+                    await notificationService.DeviceConnectionStatusChange(HubConnection.State);
             }
             catch (Exception ex)
             {

@@ -245,7 +245,7 @@ namespace Pos.Components.Components
                                 EventCallback.Factory.Create<MouseEventArgs>(this, OnPrint),
                                 languageContainerService.Keys["Print"]);
 
-                            if (selectedOrder.Status < OrderStatus.Voided || selectedOrder.Status > OrderStatus.Refunded)
+                            if (selectedOrder.Status < OrderStatus.Refunded || selectedOrder.Status > OrderStatus.Voided)
                             {
                                 AddActionButton(paper, 47, MudBlazor.Color.Error,
                                     EventCallback.Factory.Create<MouseEventArgs>(this, RefundOrder),

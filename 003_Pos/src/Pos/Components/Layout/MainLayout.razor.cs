@@ -223,6 +223,7 @@ public class MainLayout : LayoutComponentBase, IDisposable
         builder.OpenComponent<CascadingValue<BlankLayout>>(9);
         builder.AddComponentParameter(10, "Value", layout);
         builder.AddAttribute(11, "ChildContent", (RenderFragment)(content => content.AddContent(0, Body)));
+        builder.AddComponentParameter(12, "IsFixed", true); // BlankLayout's own instance: a re-render leaves the page's parameters alone
         builder.CloseComponent();
         builder.CloseElement();
     }

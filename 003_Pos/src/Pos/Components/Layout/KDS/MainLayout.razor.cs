@@ -182,6 +182,7 @@ namespace Pos.Components.Layout.KDS
                     {
                         bodyBuilder.AddContent(64, Body);
                     }));
+                    contentBuilder.AddComponentParameter(65, "IsFixed", true); // BlankLayout's own instance: a re-render leaves the page's parameters alone
                     contentBuilder.CloseComponent();
                     contentBuilder.CloseElement();
                 }));

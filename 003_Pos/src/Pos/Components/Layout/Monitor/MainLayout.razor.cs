@@ -212,6 +212,7 @@ namespace Pos.Components.Layout.Monitor
                     {
                         bodyBuilder.AddContent(64, Body);
                     }));
+                    mainBuilder.AddComponentParameter(65, "IsFixed", true); // BlankLayout's own instance: a re-render leaves the page's parameters alone
                     mainBuilder.CloseComponent();
                     mainBuilder.CloseElement();
                 }));

@@ -36,10 +36,10 @@ namespace Pos.Components.Pages.OrderDetail
         public OrderDTO orderData { get; set; }
         public string tracking_url { get; set; }
 
-        protected override async Task OnInitializedAsync()
+        protected override async Task OnParametersSetAsync()
         {
             FetchData();
-            base.OnInitialized();
+            base.OnParametersSet();
         }
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {

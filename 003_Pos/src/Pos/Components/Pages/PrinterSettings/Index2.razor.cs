@@ -98,6 +98,8 @@ namespace Pos.Components.Pages.PrinterSettings
 
         protected async Task FetchData()
         {
+            if (tableData is not null)
+                await tableData.ReloadServerData();
         }
 
         #region table
