@@ -210,8 +210,22 @@ public static class Endpoints
             return Ok(await SaveOrder(order));
         }
         var orders = app.MapGroup("api/Order");
-        foreach (var save in new[] { "SaveAsync", "ProcessOrderFromPosSystem" })
-            orders.MapPost(save, async Task<IResult> (HttpContext c) => Ok(await SaveOrder(await Body(c))));
+        orders.MapPost("SaveAsync", async Task<IResult> (HttpContext c) => Ok(await SaveOrder(await Body(c))));
+        // An order placed with payments that cover it leaves hold and frees its table (as the app's UpdateOrderTableAsync).
+        orders.MapPost("ProcessOrderFromPosSystem", async Task<IResult> (HttpContext c) =>
+        {
+            var order = await Body(c);
+            if (Objects(order["LPayments"]).Any() && Pdf.Dec(order["AmountDue"]) <= 0)
+            {
+                if (Same(order["Status"], OrderStatus.OnHold)) order["Status"] = (int)OrderStatus.Pending;
+                store.Update("SectionTable", Text(order["SectionTableId"]), t =>
+                {
+                    if (!Same(t["TableStatus"], TableStatus.OutOfService) && (IsEmptyId(Text(t["OrderId"])) || Same(t["OrderId"], Text(order["Id"]))))
+                        (t["TableStatus"], t["OrderId"]) = ((int)TableStatus.Available, null);
+                });
+            }
+            return Ok(await SaveOrder(order));
+        });
         orders.MapPost("VoidOrderAsync/{id:guid}", (Guid id) => Close(store.Get("Order", id.ToString()), OrderStatus.Voided, OrderItemStatus.Void, _ => true));
         orders.MapPost("RefundOrderAsync", async Task<IResult> (HttpContext c) => await Close(await Body(c), OrderStatus.Refunded, OrderItemStatus.Refund, i => Same(i["Selected"], true) && Same(i["Status"], OrderItemStatus.Done)));
         orders.MapPost("TryClaimOrderPrintAsync/{id:guid}", (Guid id) =>
@@ -292,7 +306,7 @@ public static class Endpoints
             var p = await Body<PrinterTB>(c);
             return OrderPdf(id, o =>
             {
-                var items = Pdf.Items(o).Where(i => Same(i["Selected"], true)).ToList();
+                var items = Pdf.Items(o).Where(i => Same(i["Ready"], true)).ToList();
                 if (items.Count == 0) items = Pdf.Items(o).ToList();
                 var doc = new Pdf(p.PaperWidth);
                 foreach (var (item, n) in items.Select((x, n) => (x, n)))

@@ -56,7 +56,7 @@ public class Store
             var id = Text(doc["Id"]);
             var old = IsEmptyId(id) ? -1 : list.FindIndex(d => Same(d["Id"], id));
             if (IsEmptyId(id)) doc["Id"] = Guid.NewGuid().ToString();
-            doc["CreatedDate"] = old >= 0 ? list[old]["CreatedDate"]?.DeepClone() : DateTime.UtcNow;
+            doc["CreatedDate"] = (old >= 0 ? list[old]["CreatedDate"]?.DeepClone() : null) ?? DateTime.UtcNow;
             doc["UpdatedDate"] = DateTime.UtcNow;
             if (old >= 0) list[old] = Clone(doc); else list.Add(Clone(doc));
             Persist();

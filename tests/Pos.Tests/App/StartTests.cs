@@ -132,7 +132,7 @@ public sealed class StartTests(PosApiServer server) : PosApp(server)
     {
         var cut = await Page<Login>("login");
 
-        Input(cut, "UserName").Change("admin");
+        Input(cut, "UserName").Change("admin@demo.local");
         Input(cut, "Password").Change(password);
         cut.Find("form").Submit();
 
@@ -144,7 +144,7 @@ public sealed class StartTests(PosApiServer server) : PosApp(server)
         }
         cut.WaitForAssertion(() => Assert.Equal("http://localhost/", Location), Wait);
         var user = Stored<UserAuthenticationTB>()!;
-        Assert.Equal("admin", (await Get<IUserService>().Get(user.UserId)).UserName);
+        Assert.Equal("admin@demo.local", (await Get<IUserService>().Get(user.UserId)).UserName);
         Assert.False(string.IsNullOrEmpty(user.Token));
     }
 

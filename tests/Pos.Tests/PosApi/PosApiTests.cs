@@ -50,4 +50,17 @@ public class PosApiTests(PosApiServer server) : IClassFixture<PosApiServer>
         Assert.True(await orders.ReleaseKitchenPrintAsync(pdfs.LastKitchenClaimedItems.ToList()));
         Assert.NotNull(await pdfs.PrintKitchenProducts(order.Id, kitchen));
     }
+
+    [Fact]
+    public async Task Labels_print_only_the_lines_marked_ready()
+    {
+        var http = server.Client();
+        var order = NewOrder("Classic Burger");
+        order.Items.Add(new OrderItemDTO { Qty = 1, Ready = true, Product = new ProductDTO { Name = "Lemonade" } });
+        order = await new OrderService(http, BrowserStorage.Service()).SaveAsync(order);
+
+        var pdf = await new PdfGenerationService(http).PrintSelectedLabelsReceipt(order.Id, new PrinterTB { PaperWidth = 3.14m, PaperHeight = 2 });
+        using var labels = UglyToad.PdfPig.PdfDocument.Open(pdf);
+        Assert.Contains("Lemonade", Assert.Single(labels.GetPages()).Text);
+    }
 }

@@ -191,20 +191,29 @@ public class SellingTests(PosApiServer server) : PosApp(server)
     }
 
     [Fact]
-    public async Task An_invoice_is_held_and_recalled()
+    public async Task A_table_order_is_held_recalled_and_paid_and_then_leaves_hold_and_frees_its_table()
     {
-        var page = await Open<PosScreen>();
+        var table = Guid.Parse("5eed0000-0000-4000-8000-000000000050"); // Table 1, taken as the dining board takes it
+        var page = await Open<Pos.Components.Pages.PosScreenRestaurant.Index>();
+        Cart.Order.SectionTableId = table;
         await Add(page, "COLA");
         await Tap(page, "button.sale-hold");
         await WaitFor(() => Assert.Empty(Cart.Order.Items));
         var held = await Get<IOrderService>().GetLastAsync((await Get<IStationSettingsService>().GetFirstAsync()).Id);
         Assert.Equal((OrderStatus.OnHold, 2.70m), (held.Status, held.TotalAmt));
+        Assert.Equal(TableStatus.Busy, (await Get<ISectionTableService>().GetAsync(table)).TableStatus);
 
         await Tap(page, "button.sale-recall");
         await WaitFor(() => dialogs.FindAll("tr").First(r => r.TextContent.Contains(held.OrderNumber)).Click());
         await Click(dialogs, Text("Recall"));
-
         await WaitFor(() => Assert.Equal((held.Id, "Cola"), (Cart.Order.Id, Cart.Order.Items.Single().Product.Name)));
+        await Pay(page, 2.70m);
+        await Click(dialogs, 20m.ToString("C2"), "Cash", "Accept");
+
+        await WaitFor(() => Assert.Empty(Cart.Order.Items));
+        Assert.Equal(OrderStatus.Pending, (await Get<IOrderService>().GetAsync(held.Id)).Status);
+        var freed = await Get<ISectionTableService>().GetAsync(table);
+        Assert.Equal((TableStatus.Available, null), (freed.TableStatus, freed.OrderId));
     }
 
     [Fact]

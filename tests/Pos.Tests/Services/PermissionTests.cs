@@ -1,8 +1,12 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
 using Bunit;
 using DBModel.Enums;
 using MudBlazor;
 using Pos.Components.Components;
 using Pos.Services;
+using Radzen.Blazor;
+using ShareServices.ClientServices;
 using Xunit;
 
 namespace Pos.Tests.Services;
@@ -43,5 +47,34 @@ public class PermissionTests(PosApiServer server) : PosApp(server)
         await dialogs.InvokeAsync(() => { if (code == null) dialog.Cancel(); else dialog.Close(DialogResult.Ok(code)); });
 
         Assert.Equal(granted, await check.WaitAsync(Wait));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task A_permission_marked_for_two_factor_takes_the_code_sent_by_email_and_refuses_a_wrong_one(bool rightCode)
+    {
+        var dialogs = Render<MudDialogProvider>();
+        var permissions = await SignedInCashier();
+        var roles = Get<IRoleService>();
+        var role = await roles.GetAsync(PosApiServer.Cashier);
+        role.Permissions.First(p => p.PermissionType == RolePermissionType.InvoiceHistory).TwoFactorAuth = true;
+        await roles.SaveAsync(role);
+
+        var check = permissions.ValidatePermission(RolePermissionType.InvoiceHistory);
+        dialogs.WaitForComponent<RadzenSecurityCode>(Wait);
+        var mail = (await server.Client().GetFromJsonAsync<JsonObject>("api/EmailNotification/GetAllAsync"))!["Data"]!.AsArray().Last()!;
+        Assert.Equal("cashier@demo.local", (string?)mail["To"]);
+        var code = ((string)mail["Body"]!)[^4..];
+        await dialogs.InvokeAsync(() => dialogs.FindComponent<RadzenSecurityCode>().Instance.ValueChanged.InvokeAsync(rightCode ? code : code == "0000" ? "1111" : "0000"));
+        await dialogs.InvokeAsync(() => dialogs.FindAll("button").First(b => b.TextContent.Trim() == Text("Submit")).Click());
+
+        if (!rightCode)
+        {
+            await Task.WhenAny(check, Task.Delay(1000));
+            Assert.False(check.IsCompleted);
+            await dialogs.InvokeAsync(() => ((IMudDialogInstance)dialogs.FindComponent<MudDialogContainer>().Instance).Cancel());
+        }
+        Assert.Equal(rightCode, await check.WaitAsync(Wait));
     }
 }

@@ -201,6 +201,8 @@ public class InvoiceHistoryDialog : ComponentBase, IDisposable
         {
             if (selectedOrder != null)
                 await printDocumentsService.PrintOrderReceipt(selectedOrder.Id);
+            else if (detailOrderView != null)
+                await printDocumentsService.PrintOrderReceipt(detailOrderView.Id);
         
         }
         catch
@@ -479,8 +481,9 @@ public class InvoiceHistoryDialog : ComponentBase, IDisposable
                 if (selectedOrder != null)
                 {
                     AddActionButton(buttons, 277, Color.Dark, EventCallback.Factory.Create<MouseEventArgs>(this, OnDetailView), detailOrderView != null ? "View List" : "View Detail");
-                    AddActionButton(buttons, 286, Color.Dark, EventCallback.Factory.Create<MouseEventArgs>(this, OnPrint), languageContainerService.Keys["Print"]);
                 }
+                if (selectedOrder != null || detailOrderView != null)
+                    AddActionButton(buttons, 286, Color.Dark, EventCallback.Factory.Create<MouseEventArgs>(this, OnPrint), languageContainerService.Keys["Print"]);
                 buttons.CloseElement();
             });
         }));

@@ -12,5 +12,14 @@ namespace Pos.Components.Pages.PosScreen
     public class Index : PosScreenRestaurant.Index
     {
         protected override OrderType NewOrderType => OrderType.Retail;
+
+        // An empty cart not yet saved is this screen's new order, whatever screen left it (the restaurant's boards set up
+        // the carts they open on /posscreenrest).
+        protected override async Task OnInitializedAsync()
+        {
+            await base.OnInitializedAsync();
+            if (shoppingCart?.Order is { } order && order.Id == Guid.Empty && !(order.Items?.Count > 0))
+                order.OrderType = NewOrderType;
+        }
     }
 }
