@@ -20,6 +20,6 @@ public class IdleServiceTests
         idle.Reset();
         await timedOut.Task.WaitAsync(TimeSpan.FromSeconds(10));
 
-        Assert.Equal(["warning", "2", "1", "timeout"], events);
+        Assert.Equal(["2", "warning", "1", "timeout"], events);
     }
 }

@@ -1,9 +1,10 @@
 namespace Pos.Services
 {
     /// <summary>
-    /// Idle time-out: once started, after <c>idleSeconds</c> without a <see cref="Reset"/> it raises <see cref="OnWarning"/>,
-    /// then counts the last <c>warningSeconds</c> down (<see cref="OnTick"/> each second, with the seconds remaining) and
-    /// raises <see cref="OnTimeout"/> at zero. <see cref="Reset"/> (any activity) starts the wait over; <see cref="Stop"/> ends it.
+    /// Idle time-out: once started, after <c>idleSeconds</c> without a <see cref="Reset"/> it counts the last
+    /// <c>warningSeconds</c> down (<see cref="OnTick"/> each second, with the seconds remaining; <see cref="OnWarning"/>
+    /// right after the first) and raises <see cref="OnTimeout"/> at zero. <see cref="Reset"/> (any activity) starts the
+    /// wait over; <see cref="Stop"/> ends it.
     /// </summary>
     public class IdleService : IIdleService, IDisposable
     {
@@ -60,10 +61,10 @@ namespace Pos.Services
             }
 
             var remaining = idleSeconds + warningSeconds - now;
-            if (now == idleSeconds)
-                OnWarning?.Invoke();
             if (now >= idleSeconds && remaining > 0)
                 OnTick?.Invoke(remaining);
+            if (now == idleSeconds)
+                OnWarning?.Invoke();
             if (remaining <= 0)
             {
                 Stop();
