@@ -278,6 +278,11 @@ public static class Endpoints
             return Found(playlist);
         });
 
+        // ---- in-app update: the package of version N is the file named N in AppUpdate:PackageFolder ----
+        app.MapGet("api/AppUpdate/DownloadAsync", (long code) => config["AppUpdate:PackageFolder"] is { Length: > 0 } folder
+            && Path.GetFullPath(Path.Combine(folder, code.ToString())) is var package && File.Exists(package)
+                ? Results.File(package, "application/octet-stream") : Results.NotFound());
+
         // ---- PDFs of what the store holds ----
         JsonObject? Business() => store.All("Business").FirstOrDefault();
         IResult OrderPdf(Guid id, Func<JsonObject, IResult> write) => store.Get("Order", id.ToString()) is { } order ? write(order) : Results.NotFound("Order not found");
@@ -319,10 +324,11 @@ public static class Endpoints
             var p = await Body<PrinterTB>(c);
             var route = p.VirtualPrinterId?.ToString();
             var claimed = new List<JsonObject>();
-            // Claims the items routed to this printer that no kitchen ticket has printed yet.
+            // Claims the live items (not voided or refunded) routed to this printer that no kitchen ticket has printed yet.
             var order = store.Update("Order", id.ToString(), o =>
             {
-                claimed = Pdf.Items(o).Where(i => (route == null ? Text(i["VirtualPrinterId"]) != null : Same(i["VirtualPrinterId"], route)) && !Same(i["KitchenPrinted"], true)).ToList();
+                claimed = Pdf.Items(o).Where(i => (route == null ? Text(i["VirtualPrinterId"]) != null : Same(i["VirtualPrinterId"], route)) && !Same(i["KitchenPrinted"], true)
+                    && !Same(i["Status"], OrderItemStatus.Void) && !Same(i["Status"], OrderItemStatus.Refund)).ToList();
                 foreach (var i in claimed) i["KitchenPrinted"] = true;
                 claimed = claimed.Select(Clone).ToList();
             });

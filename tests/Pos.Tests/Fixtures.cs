@@ -37,6 +37,9 @@ public sealed class PosApiServer : IAsyncLifetime
     public string Url { get; private set; } = "";
     public string Jobs { get; } = Path.Combine(Path.GetTempPath(), $"pos-print-{Guid.NewGuid():N}");
 
+    /// <summary>The folder the replacement serves update packages from (AppUpdate:PackageFolder).</summary>
+    public string Packages => Path.Combine(Jobs, "packages");
+
     public HttpClient Client() => new() { BaseAddress = new Uri(Url + "/") };
 
     /// <summary>A printer of the station on the stand-in network printer.</summary>
@@ -48,7 +51,7 @@ public sealed class PosApiServer : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        app = PosApi.Server.Build(["--urls", "http://127.0.0.1:0", "--Printer:Port", "0", "--Printer:OutputFolder", Jobs]);
+        app = PosApi.Server.Build(["--urls", "http://127.0.0.1:0", "--Printer:Port", "0", "--Printer:OutputFolder", Jobs, "--AppUpdate:PackageFolder", Packages]);
         await app.StartAsync();
         Url = app.Urls.First();
     }

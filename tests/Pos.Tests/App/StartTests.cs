@@ -108,12 +108,15 @@ public sealed class StartTests(PosApiServer server) : PosApp(server)
     [Theory]
     [InlineData("Receipt 2")]
     [InlineData("")]
-    public async Task Printer_settings_are_saved_through_their_form_and_a_missing_name_refused(string name)
+    public async Task Printer_settings_are_saved_through_their_form_keeping_the_kitchen_printer_and_a_missing_name_refused(string name)
     {
-        await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = "NET|127.0.0.1:9100|Receipt", PaperWidth = 3, PaperHeight = 11 });
+        var kitchen = await Get<IVirtualPrinterService>().GetAsync(PosApiServer.Kitchen);
+        await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = "NET|127.0.0.1:9100|Receipt", PaperWidth = 3, PaperHeight = 11, VirtualPrinterId = kitchen!.Id, VirtualPrinter = kitchen });
+        Get<IDalService>().DBContext.ChangeTracker.Clear(); // read back from the file, as after a restart
         var cut = await Page<Pos.Components.Pages.PrinterSettings.Index2>("printersettings", typeof(PosScreenLayout));
 
-        cut.WaitForElement(".mud-table .mud-menu button", Wait).Click();
+        cut.WaitForAssertion(() => Assert.Contains("Kitchen", cut.Find(".mud-table tbody").TextContent), Wait);
+        cut.Find(".mud-table .mud-menu button").Click();
         cut.WaitForAssertion(() => cut.FindAll(".mud-menu-item").First(i => i.TextContent.Contains(Text("Edit"))).Click(), Wait);
         cut.WaitForAssertion(() => Input(cut, "FriendlyName").Change(name), Wait);
         cut.Find("form").Submit();
@@ -122,7 +125,7 @@ public sealed class StartTests(PosApiServer server) : PosApp(server)
             cut.WaitForAssertion(() => Assert.Contains(Text("RequiredField"), cut.Find(".mud-input-error").TextContent), Wait);
         else
             cut.WaitForAssertion(() => Assert.Contains(Text("DataSaveSuccessfully"), cut.Markup), Wait);
-        Assert.Equal(name == "" ? "Receipt" : name, Stored<PrinterTB>()!.Name);
+        Assert.Equal((name == "" ? "Receipt" : name, PosApiServer.Kitchen), (Stored<PrinterTB>()!.Name, Stored<PrinterTB>()!.VirtualPrinterId));
     }
 
     [Theory]

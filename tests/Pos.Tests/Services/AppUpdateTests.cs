@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using HardwareShared.Updates;
+using Microsoft.Maui.Storage;
 using Pos.Services;
 using Xunit;
 
@@ -23,9 +24,16 @@ public class AppUpdateTests(PosApiServer server) : IClassFixture<PosApiServer>
         await updates.CheckNowAsync();
         Assert.Equal((AppUpdateState.Idle, "1.1", true), (updates.State, updates.Available?.Display, updates.Available?.Mandatory));
 
-        // The server replacement holds no package: the fetch fails and says so.
+        // No package for it on the server: the fetch fails and says so.
         await updates.DownloadAndInstallAsync();
-        Assert.Equal(AppUpdateState.Failed, updates.State);
-        Assert.NotNull(updates.LastError);
+        Assert.Equal((AppUpdateState.Failed, false), (updates.State, updates.InstallNotCompleted));
+        Assert.Contains("404", updates.LastError);
+
+        // Its package there: it is downloaded into the app's data folder, and not installed (no installer on this host).
+        byte[] package = [1, 2, 3, 4, 5];
+        File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(server.Packages).FullName, $"{AppVersion.Code + 1}"), package);
+        await updates.DownloadAndInstallAsync();
+        Assert.True(updates.InstallNotCompleted);
+        Assert.Equal(package, File.ReadAllBytes(Path.Combine(FileSystem.AppDataDirectory, "updates", $"pos-{AppVersion.Code + 1}.pkg")));
     }
 }

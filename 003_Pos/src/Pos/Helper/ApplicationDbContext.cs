@@ -33,9 +33,8 @@ namespace Pos.Helper
         {
             modelBuilder.Entity<StationSettingsTB>();
             modelBuilder.Entity<PosTerminalSettingsTB>();
-            // The virtual (kitchen) printer lives on the server; the local row keeps its id only.
-            modelBuilder.Entity<PrinterTB>().Ignore(x => x.VirtualPrinter);
-            // The cart's order and the user's working role are read back after a reload, so they are kept as JSON.
+            // The cart's order, the user's working role and a printer's virtual (kitchen) printer are read back after a reload, so they are kept as JSON.
+            modelBuilder.Entity<PrinterTB>().Property(x => x.VirtualPrinter).HasConversion(v => ToJson(v), v => FromJson<VirtualPrinterDTO>(v), JsonComparer<VirtualPrinterDTO>());
             modelBuilder.Entity<ShoppingCartTB>().Property(x => x.Order).HasConversion(v => ToJson(v), v => FromJson<OrderDTO>(v), JsonComparer<OrderDTO>());
             modelBuilder.Entity<UserAuthenticationTB>().Property(x => x.SelectedRole).HasConversion(v => ToJson(v), v => FromJson<RoleDTO>(v), JsonComparer<RoleDTO>());
 

@@ -1,5 +1,6 @@
 using DBModel.Enums;
 using Microsoft.AspNetCore.Components;
+using Pos.Services;
 
 namespace Pos.Components.Pages.PosScreen
 {
@@ -13,13 +14,15 @@ namespace Pos.Components.Pages.PosScreen
     {
         protected override OrderType NewOrderType => OrderType.Retail;
 
-        // An empty cart not yet saved is this screen's new order, whatever screen left it (the restaurant's boards set up
-        // the carts they open on /posscreenrest).
+        [Inject] private IShoppingCartLocalService shoppingCarts { get; set; } = default!;
+
+        // An empty cart not yet saved gives way to this screen's own new order (the restaurant's boards set up the carts
+        // they open on /posscreenrest, with their table or customer; a table is freed).
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
             if (shoppingCart?.Order is { } order && order.Id == Guid.Empty && !(order.Items?.Count > 0))
-                order.OrderType = NewOrderType;
+                shoppingCart = await shoppingCarts.NewShoppingCartAsync(NewOrderType);
         }
     }
 }
