@@ -160,6 +160,7 @@ namespace Pos.Tests.HardwareShared
 
         [Theory]
         [InlineData(null, "W\r", "ST,GS,+ 12.34 kg\r\n", "12.34", "kg")]
+        [InlineData(null, "W\r", "ST,GS,- 1.25 kg\r\n", "-1.25", "kg")]
         [InlineData("P", "P\r", "0.750\r", "0.750", "lb")]
         public async Task Scale_ReadsWeightFromNetworkPeer(string? protocol, string poll, string reply, string weight, string unit)
         {

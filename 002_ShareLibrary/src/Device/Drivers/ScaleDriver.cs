@@ -39,7 +39,7 @@ public class ScaleDriver : IHardwareDeviceDriver
     }
 
     // Extracts the first signed decimal weight from scale output, e.g. "ST,GS,+ 12.34 kg" -> 12.34.
-    static readonly Regex WeightRegex = new Regex(@"([-+]?\d+(?:\.\d+)?)\s*(lb|kg|g|oz)?", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+    static readonly Regex WeightRegex = new Regex(@"([-+]? *\d+(?:\.\d+)?)\s*(lb|kg|g|oz)?", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
     private async Task<HardwareResponseDTO> ReadWeightAsync(HardwareDeviceDTO device, HardwareCommandDTO cmd, HardwareResponseDTO resp)
     {
@@ -63,7 +63,7 @@ public class ScaleDriver : IHardwareDeviceDriver
             }
 
             Match m = WeightRegex.Match(reply);
-            if (!m.Success || !decimal.TryParse(m.Groups[1].Value, CultureInfo.InvariantCulture, out decimal weight))
+            if (!m.Success || !decimal.TryParse(m.Groups[1].Value.Replace(" ", ""), CultureInfo.InvariantCulture, out decimal weight))
             {
                 resp.Error = "Could not parse weight from: " + reply.Trim();
                 return resp;
