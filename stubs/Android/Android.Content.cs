@@ -11,6 +11,9 @@ namespace Android.Content
         /// <summary>The system service registered under the name ("usb", "bluetooth", ...): none here, so null.</summary>
         public virtual Java.Lang.Object? GetSystemService(string name) => null;
 
+        /// <summary>The running app's package name: here the name of the program that runs.</summary>
+        public virtual string? PackageName => System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name;
+
         /// <summary>Registers the receiver; no sticky broadcast exists, so null.</summary>
         public Intent? RegisterReceiver(BroadcastReceiver? receiver, IntentFilter? filter)
         {
@@ -43,6 +46,9 @@ namespace Android.Content
         }
 
         public string? Action { get; }
+
+        /// <summary>Limits the intent to the named app; no other app is here, so the intent itself.</summary>
+        public Intent SetPackage(string? packageName) => this;
 
         /// <summary>The boolean extra under the name; an intent made here carries no extras, so the default.</summary>
         public bool GetBooleanExtra(string? name, bool defaultValue) => defaultValue;

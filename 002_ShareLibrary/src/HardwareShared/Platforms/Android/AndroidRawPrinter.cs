@@ -209,7 +209,7 @@ public static class AndroidRawPrinter
             var pendingIntent = global::Android.App.PendingIntent.GetBroadcast(
                 context,
                 0,
-                new Intent(UsbPermissionAction),
+                new Intent(UsbPermissionAction).SetPackage(context.PackageName),
                 flags);
 
             manager.RequestPermission(device, pendingIntent);
