@@ -15,6 +15,10 @@ public static class AndroidPrinterDiscovery
 
     private const int NetworkDiscoveryTimeoutMs = 4000;
 
+    private static readonly object ResolveLock = new object();
+    private static readonly Queue<(NsdManager Nsd, NsdServiceInfo? Info, ResolveListener Listener)> PendingResolves = new();
+    private static bool _resolving;
+
     public static async Task<List<PrinterDeviceInfo>> GetDevicesAsync()
     {
         var result = new List<PrinterDeviceInfo>();
@@ -167,6 +171,44 @@ public static class AndroidPrinterDiscovery
         }
     }
 
+    private static void EnqueueResolve(NsdManager nsd, NsdServiceInfo? info, ResolveListener listener)
+    {
+        lock (ResolveLock)
+        {
+            PendingResolves.Enqueue((nsd, info, listener));
+            if (_resolving)
+                return;
+            _resolving = true;
+        }
+        ResolveNext();
+    }
+
+    private static void ResolveNext()
+    {
+        while (true)
+        {
+            (NsdManager Nsd, NsdServiceInfo? Info, ResolveListener Listener) next;
+            lock (ResolveLock)
+            {
+                if (PendingResolves.Count == 0)
+                {
+                    _resolving = false;
+                    return;
+                }
+                next = PendingResolves.Dequeue();
+            }
+            try
+            {
+                next.Nsd.ResolveService(next.Info, next.Listener);
+                return;
+            }
+            catch (Exception ex)
+            {
+                global::Android.Util.Log.Warn(DiagTag, $"ResolveService falló: {ex.Message}");
+            }
+        }
+    }
+
     private class DiscoveryListener : Java.Lang.Object, NsdManager.IDiscoveryListener
     {
         private readonly NsdManager _nsd;
@@ -184,7 +226,7 @@ public static class AndroidPrinterDiscovery
         {
             try
             {
-                _nsd.ResolveService(serviceInfo, new ResolveListener(_onResolved, _forceRawPort));
+                EnqueueResolve(_nsd, serviceInfo, new ResolveListener(_onResolved, _forceRawPort));
             }
             catch (Exception ex)
             {
@@ -240,10 +282,16 @@ public static class AndroidPrinterDiscovery
             {
                 global::Android.Util.Log.Warn(DiagTag, $"OnServiceResolved falló: {ex.Message}");
             }
+            finally
+            {
+                ResolveNext();
+            }
         }
 
         public void OnResolveFailed(NsdServiceInfo? serviceInfo, [GeneratedEnum] NsdFailure errorCode)
         {
+            global::Android.Util.Log.Warn(DiagTag, $"Resolve {serviceInfo?.ServiceName} error {errorCode}");
+            ResolveNext();
         }
     }
 }
