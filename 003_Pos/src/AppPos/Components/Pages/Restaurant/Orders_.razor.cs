@@ -100,11 +100,14 @@ public class Orders : ComponentBase, IDisposable
         {
             try
             {
-                if (model != null)
+                await InvokeAsync(() =>
                 {
-                    model.Ldata?.Clear();
-                    model.PagIdx = 0;
-                }
+                    if (model != null)
+                    {
+                        model.Ldata?.Clear();
+                        model.PagIdx = 0;
+                    }
+                });
 
                 await FetchData();
             }
