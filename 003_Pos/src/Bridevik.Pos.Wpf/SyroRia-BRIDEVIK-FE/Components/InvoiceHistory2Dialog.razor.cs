@@ -140,7 +140,7 @@ namespace Pos.Components.Components
                         else
                         {
                             scanMessage = $"Order # {order.OrderNumber} is {ShareLibrary.Helper.GetDescription(order.Status)} and cannot be recalled.";
-                            detailOrderView = order;
+                            detailOrderView = null;
                             await ClearScanBox();
                         }
                         return;
