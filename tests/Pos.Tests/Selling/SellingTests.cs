@@ -144,6 +144,20 @@ public class SellingTests(PosApiServer server) : PosApp(server)
     }
 
     [Fact]
+    public async Task The_restaurant_screen_takes_a_quantity_and_a_tender_that_start_with_the_point()
+    {
+        var page = await Open<Pos.Components.Pages.PosScreenRestaurant.Index>();
+        await Add(page, "COLA");
+        await Click(page, "QTY");
+        await Keypad(".5");
+        await WaitFor(() => Assert.Equal(0.5m, Cart.Order.Items.Single().Qty));
+        await Pay(page, 1.35m);
+        await Click(dialogs, "Clear", ".", "5", "Cash");
+
+        await WaitFor(() => Assert.Equal("0.85", dialogs.Find("input").GetAttribute("value")));
+    }
+
+    [Fact]
     public async Task A_line_and_the_order_are_discounted()
     {
         var page = await Open<PosScreen>();

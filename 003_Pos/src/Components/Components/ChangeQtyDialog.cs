@@ -5,6 +5,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using MudBlazor;
 using AKSoftware.Localization.MultiLanguages;
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
 
@@ -65,9 +66,9 @@ namespace Pos.Components.Components
             if (string.IsNullOrWhiteSpace(InputText))
                 return;
 
-            var quantityText = Regex.Match(InputText, @"\d+(\.\d+)?").Value;
+            var quantityText = Regex.Match(InputText, @"\d*\.?\d+").Value;
 
-            if (decimal.TryParse(quantityText, out var quantity))
+            if (decimal.TryParse(quantityText, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var quantity))
             {
                 MudDialog.Close(DialogResult.Ok(quantity));
             }
