@@ -48,6 +48,7 @@ namespace Pos.Components.Pages.DigitalSignage
             {
                 try
                 {
+                    lastShownId = null;
                     ShowCurrent();
                     StateHasChanged();
                 }
@@ -185,6 +186,7 @@ namespace Pos.Components.Pages.DigitalSignage
             catch
             {
                 // JS interop unavailable (prerendering) — retried on the next render
+                lastShownId = null;
             }
 
             await base.OnAfterRenderAsync(firstRender);
