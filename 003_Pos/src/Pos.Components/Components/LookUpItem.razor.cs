@@ -133,6 +133,10 @@ namespace Pos.Components.Components
                 {
                     productModel = response;
                 }
+                else
+                {
+                    productModel.Ldata?.Clear();
+                }
             }
             catch
             {
@@ -175,6 +179,7 @@ namespace Pos.Components.Components
 
         protected async Task OnSelectCategory(CategoryLightDTO category)
         {
+            productModel = null;
             if (selectedCategory != null && selectedCategory == category)
             {
                 selectedCategory = null;
