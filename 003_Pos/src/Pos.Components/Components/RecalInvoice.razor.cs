@@ -79,10 +79,18 @@ namespace Pos.Components.Components
             if (string.IsNullOrEmpty(cartDataModel.Upc))
                 return;
 
-            selectedOrder = await orderService.GetByNumberAsync(cartDataModel.Upc);
-            if (selectedOrder == null)
+            try
             {
-                snackbar.Add("Order number not found", Severity.Error);
+                selectedOrder = await orderService.GetByNumberAsync(cartDataModel.Upc);
+                if (selectedOrder == null)
+                {
+                    snackbar.Add("Order number not found", Severity.Error);
+                }
+            }
+            catch (Exception ex)
+            {
+                selectedOrder = null;
+                snackbar.Add(ex.Message, Severity.Error);
             }
 
 
