@@ -459,9 +459,9 @@ namespace Pos.Components.Components
                 builder.AddComponentParameter(178, "Color", Color.Dark);
                 builder.AddComponentParameter(179, "Size", Size.Large);
                 builder.AddComponentParameter(180, "Class", "ma-1");
-                builder.AddComponentParameter(181, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, (MouseEventArgs e) =>
+                builder.AddComponentParameter(181, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async (MouseEventArgs e) =>
                 {
-                    _ = OnEdit(selectedCustomer);
+                    await OnEdit(selectedCustomer);
                 }));
                 builder.AddAttribute(182, "ChildContent", (RenderFragment)(text => text.AddContent(183, languageContainerService.Keys["Edit"])));
                 builder.CloseComponent();
