@@ -110,6 +110,7 @@ namespace Pos.Components.Components
             }
             catch (Exception ex)
             {
+                snackbar.Add(ex.Message, Severity.Error);
             }
         }
 
