@@ -109,7 +109,10 @@ namespace Pos.Components.Components
                 }
 
             }
-            catch { }
+            catch (Exception ex)
+            {
+                await ShowInfo("Order could not be voided at this time. Please try again. " + ex.Message, MudBlazor.Color.Error);
+            }
             finally
             {
                 await this.InvokeAsync(StateHasChanged);
@@ -161,7 +164,10 @@ namespace Pos.Components.Components
                 }
 
             }
-            catch { }
+            catch (Exception ex)
+            {
+                await ShowInfo("Order could not be refunded at this time. Please try again. " + ex.Message, MudBlazor.Color.Error);
+            }
             finally
             {
                 await this.InvokeAsync(StateHasChanged);
