@@ -88,13 +88,16 @@ namespace Pos.Components.Components
 
         private void SignalRNotificationsService_ChangeOrderStatusNotificationEvent(Guid orderId)
         {
-            if (model is not null)
+            _ = InvokeAsync(async () =>
             {
-                model.Ldata?.Clear();
-                model.PagIdx = 0;
-            }
+                if (model is not null)
+                {
+                    model.Ldata?.Clear();
+                    model.PagIdx = 0;
+                }
 
-            FetchData();
+                await FetchData();
+            });
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
