@@ -179,6 +179,8 @@ namespace Pos.Components.Pages
             }
             catch (Exception ex)
             {
+                PosLog.Warn("Home: fallo el inicio. " + ex.Message);
+                this.navigationManager.NavigateTo("./connectionsettingsmain", true);
                 return;
             }
             finally
