@@ -149,6 +149,8 @@ public class Board : ComponentBase, IDisposable
             model.OrderTypes = stationSettings?.OrderTypes;
             model.ParentId = stationSettings?.LocationId;
             model.KdsOnly = true;
+            model.FromDate = DateTime.Now.AddDays(-1);
+            model.ToDate = DateTime.Now.AddDays(1);
 
             var orders = await service.GetOrdersAmoutByStatusAsync(model);
 
