@@ -90,7 +90,7 @@ public class OrderDetail : ComponentBase, IDisposable
         }
         catch (Exception ex)
         {
-
+            navigationManager.NavigateTo("./kds");
         }
         finally
         {
@@ -192,7 +192,7 @@ public class OrderDetail : ComponentBase, IDisposable
             }
             catch (Exception ex)
             {
-
+                snackbar.Add(ex.Message, Severity.Error);
             }
             finally
             {
@@ -226,7 +226,7 @@ public class OrderDetail : ComponentBase, IDisposable
                 }
                 catch (Exception ex)
                 {
-
+                    snackbar.Add(ex.Message, Severity.Error);
                 }
                 finally
                 {
@@ -741,7 +741,7 @@ public class OrderDetail : ComponentBase, IDisposable
         if (data.Product?.ModifiersGroups?.Where(x => x.ModifiersGroup?.CustomModifiers?.Any(m => m.Selected) == true)?.Count() > 0)
         {
             foreach (var prodModGroup in data.Product.ModifiersGroups.OrderBy(x => x.ShowOrder)
-                         .Where(x => x.ModifiersGroup.CustomModifiers.Any(m => m.Selected)))
+                         .Where(x => x.ModifiersGroup?.CustomModifiers?.Any(m => m.Selected) == true))
             {
                 foreach (var mod in prodModGroup.ModifiersGroup.CustomModifiers.Where(x => x.Selected))
                 {
