@@ -405,7 +405,8 @@ namespace Pos.Components.Pages.KIOSK
             }
             catch (Exception ex)
             {
-
+                Pos.Helper.PosLog.Warn(nameof(CheckOrderPayments), ex);
+                snackbar.Add(ex.Message, MudBlazor.Severity.Error);
             }
         }
     }
