@@ -78,7 +78,10 @@ namespace Pos.Components.Pages.KIOSK {
                     shoppingService.myShoppingCart.Order.CustomerId = apiResponse.Data.Id;                    
                 }
                 else {                    
-                    shoppingService.myShoppingCart.Order.DeliveryPerson.FirstName = "Guest";
+                    shoppingService.myShoppingCart.Order.DeliveryPerson = new() { FirstName = "Guest" };
+                    shoppingService.myShoppingCart.Order.DeliveryContact = new();
+                    shoppingService.myShoppingCart.Order.Customer = null!;
+                    shoppingService.myShoppingCart.Order.CustomerId = default;
                 }
                 shoppingService.myShoppingCart.Order.DeliveryContact.PhoneNumber = rawPhone;                
                 shoppingService.myShoppingCart = await shoppingService.UpdateShoppingCartAsync(shoppingService.myShoppingCart);
