@@ -90,6 +90,7 @@ namespace Pos.Components.Pages.OrderDetail
             }
             catch (Exception)
             {
+                await ShowPrintErrorAsync(null);
             }
         }
 
@@ -149,8 +150,9 @@ namespace Pos.Components.Pages.OrderDetail
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                snackbar.Add(ex.Message, Severity.Error);
             }
         }
 
@@ -192,8 +194,9 @@ namespace Pos.Components.Pages.OrderDetail
                     }
                 }
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+                snackbar.Add(ex.Message, Severity.Error);
             }
             finally
             {
