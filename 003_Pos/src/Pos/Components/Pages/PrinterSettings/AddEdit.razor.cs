@@ -83,8 +83,10 @@ public class AddEdit : ComponentBase, IDisposable
             data = data ?? new PrinterTB();
             EnsureNetworkPrinterListed();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            data = data ?? new PrinterTB();
+            snackbar.Add(ex.Message, MudBlazor.Severity.Error);
         }
         finally
         {
@@ -134,8 +136,9 @@ public class AddEdit : ComponentBase, IDisposable
             else
                 snackbar.Add(languageContainerService.Keys["ValidationFormError"], MudBlazor.Severity.Error);
         }
-        catch
+        catch (Exception ex)
         {
+            snackbar.Add(ex.Message, MudBlazor.Severity.Error);
         }
         finally
         {
