@@ -151,8 +151,9 @@ namespace Pos.Components.Pages.PrinterSettings
         {
             if (model is not null)
             {
-                model!.Id = Guid.Empty;
-                await OnEdit(model);
+                var copy = ShareLibrary.Helper.DeepClone(model);
+                copy.Id = Guid.Empty;
+                await OnEdit(copy);
             }
         }
         private async Task OnEdit(PrinterTB? data)
