@@ -22,6 +22,8 @@ public class FutureOrders : ComponentBase, IDisposable
 
     private MudDatePicker _pickerFrom, _pickerTo;
     DotNetObjectReference<FutureOrders> dotNetRef;
+    private readonly SemaphoreSlim _fetchLock = new SemaphoreSlim(1, 1);
+    private bool _resetPending;
 
     [Inject]
     private IOrderService service { get; set; } = null!;
@@ -78,12 +80,16 @@ public class FutureOrders : ComponentBase, IDisposable
 
     private void SignalRNotificationsService_ChangeOrderStatusNotificationEvent(Guid orderId)
     {
-        if (model is not null)
+        _ = InvokeAsync(async () =>
         {
-            model.Ldata?.Clear();
-            model.PagIdx = 0;
-        }
-        FetchData();
+            if (model is not null)
+            {
+                model.Ldata?.Clear();
+                model.PagIdx = 0;
+            }
+            _resetPending = true;
+            await FetchData();
+        });
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -110,6 +116,7 @@ public class FutureOrders : ComponentBase, IDisposable
     protected async Task FetchData()
     {
         isLoading = true;
+        await _fetchLock.WaitAsync();
         try
         {
             userlogged ??= await userAuthenticationService.GetFirstAsync();
@@ -121,6 +128,12 @@ public class FutureOrders : ComponentBase, IDisposable
                 PagAmt = 24
             };
             model = search;
+            if (_resetPending)
+            {
+                model.Ldata?.Clear();
+                model.PagIdx = 0;
+                _resetPending = false;
+            }
             if (!(model.Ldata?.Count > 0 && model.Ldata.Count >= model.Total))
             {
                 try
@@ -146,6 +159,10 @@ public class FutureOrders : ComponentBase, IDisposable
         }
         catch (Exception ex)
         {
+        }
+        finally
+        {
+            _fetchLock.Release();
         }
         await InvokeAsync(StateHasChanged);
         isLoading = false;
@@ -248,7 +265,7 @@ public class FutureOrders : ComponentBase, IDisposable
                     cell.AddComponentParameter(27, "DateFormat", "MM/dd/yyyy");
                     cell.AddComponentParameter(28, "Variant", Variant.Outlined);
                     cell.AddComponentParameter(29, "Label", languageContainerService.Keys["DateFrom"]);
-                    cell.AddComponentParameter(30, "PickerClosed", EventCallback.Factory.Create(this, (object _) => FetchData()));
+                    cell.AddComponentParameter(30, "PickerClosed", EventCallback.Factory.Create(this, (object _) => { _resetPending = true; return FetchData(); }));
                     cell.AddComponentParameter(31, "Date", model.FromDate);
                     cell.AddComponentParameter(32, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, value => model.FromDate = value));
                     cell.AddAttribute(33, "PickerActions", new RenderFragment<MudPicker<DateTime?>>(pkFromContext => actions =>
@@ -280,7 +297,7 @@ public class FutureOrders : ComponentBase, IDisposable
                     cell.AddComponentParameter(52, "DateFormat", "MM/dd/yyyy");
                     cell.AddComponentParameter(53, "Variant", Variant.Outlined);
                     cell.AddComponentParameter(54, "Label", languageContainerService.Keys["DateTo"]);
-                    cell.AddComponentParameter(55, "PickerClosed", EventCallback.Factory.Create(this, (object _) => FetchData()));
+                    cell.AddComponentParameter(55, "PickerClosed", EventCallback.Factory.Create(this, (object _) => { _resetPending = true; return FetchData(); }));
                     cell.AddComponentParameter(56, "Date", model.ToDate);
                     cell.AddComponentParameter(57, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, value => model.ToDate = value));
                     cell.AddAttribute(58, "PickerActions", new RenderFragment<MudPicker<DateTime?>>(pkToContext => actions =>
