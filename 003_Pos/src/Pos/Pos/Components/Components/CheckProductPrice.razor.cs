@@ -114,10 +114,17 @@ namespace Pos.Components.Components
 
         private async void OnScanUpcProduct()
         {
-            if (string.IsNullOrEmpty(cartDataModel.Upc)) return;
-            selectedProduct = await productService.GetByUpcAsync(cartDataModel.Upc);
-            await CleanScanBoxItem();
-            await InvokeAsync(StateHasChanged);
+            try
+            {
+                if (string.IsNullOrEmpty(cartDataModel.Upc)) return;
+                selectedProduct = await productService.GetByUpcAsync(cartDataModel.Upc);
+                await CleanScanBoxItem();
+                await InvokeAsync(StateHasChanged);
+            }
+            catch (Exception ex)
+            {
+                snackbar.Add(ex.Message, Severity.Error);
+            }
         }
 
         public async Task OnClearUpc()
