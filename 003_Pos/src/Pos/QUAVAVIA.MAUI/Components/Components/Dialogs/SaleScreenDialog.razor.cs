@@ -195,8 +195,8 @@ namespace Pos.Components.Components
             if (string.IsNullOrWhiteSpace(tenderedText))
                 return;
 
-            var tendered = System.Text.RegularExpressions.Regex.Match(tenderedText, @"\d+(\.\d+)?").Value;
-            if (decimal.TryParse(tendered, out var amount))
+            var tendered = System.Text.RegularExpressions.Regex.Match(tenderedText, @"\d*\.?\d+").Value;
+            if (decimal.TryParse(tendered, System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.InvariantCulture, out var amount))
             {
                 shoppingCart.Order.LPayments = shoppingCart.Order.LPayments ?? new List<OrderPaymentModel>();
                 var payment = ShareLibrary.Helper.GetNewOrderPaymentFromOrder(shoppingCart.Order);
