@@ -21,7 +21,7 @@ var station = await stationSettingsService.GetFirstAsync();
 if (!string.IsNullOrWhiteSpace(station?.ApiUrl))
     ShareLibrary.Helper.BaseAddress = station.ApiUrl;
 ShareLibrary.Helper.DeviceId = await stationSettingsService.GetDeviceIdNumber();
-ShareLibrary.Helper.DeviceSecret = Preferences.Get("enroll_device_secret", null);
+ShareLibrary.Helper.DeviceSecret = await SecureStorage.Default.GetAsync("enroll_device_secret") ?? Preferences.Get("enroll_device_secret", null);
 
 var posApp = ActivatorUtilities.CreateInstance<App>(scope.ServiceProvider);
 var timedHostedService = scope.ServiceProvider.GetRequiredService<ITimedHostedService>();

@@ -4,6 +4,8 @@ namespace Microsoft.Maui.Storage;
 
 public interface ISecureStorage
 {
+    Task<string?> GetAsync(string key);
+
     Task SetAsync(string key, string value);
 }
 
@@ -14,6 +16,12 @@ public static class SecureStorage
     sealed class FileSecureStorage : ISecureStorage
     {
         readonly FileStore store = new("securestorage.json", ownerOnly: true);
+
+        public Task<string?> GetAsync(string key)
+        {
+            ArgumentException.ThrowIfNullOrEmpty(key);
+            return Task.FromResult(store.Get(key));
+        }
 
         public Task SetAsync(string key, string value)
         {

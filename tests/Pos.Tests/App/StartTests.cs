@@ -59,7 +59,8 @@ public sealed class StartTests(PosApiServer server) : PosApp(server)
         var station = Stored<StationSettingsTB>()!;
         Assert.Equal(("DEM001", server.Url, await stations.GetDeviceIdNumber()), (station.BusinessCode, station.ApiUrl, station.DeviceId));
         Assert.NotNull(station.LocationId);
-        Assert.Equal(ShareLibrary.Helper.DeviceSecret, Preferences.Get("enroll_device_secret", null));
+        Assert.Equal(ShareLibrary.Helper.DeviceSecret, await SecureStorage.Default.GetAsync("enroll_device_secret"));
+        Assert.Null(Preferences.Get("enroll_device_secret", null));
         Assert.Equal(HubConnectionState.Connected, Get<ISignalRNotificationsService>().HubConnection!.State);
     }
 

@@ -145,6 +145,8 @@ namespace Pos.Services
 			try
 			{
 				await SecureStorage.Default.SetAsync("enroll_device_secret", secret).WaitAsync(TimeSpan.FromSeconds(5));
+				ShareLibrary.Helper.DeviceSecret = secret;
+				return;
 			}
 			catch
 			{
