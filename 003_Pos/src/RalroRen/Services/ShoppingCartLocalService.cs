@@ -149,8 +149,9 @@ namespace Pos.Services
                 myShoppingCart.Order = ShareLibrary.Helper.UpdateOrder(myShoppingCart.Order!);
                 myShoppingCart = await SaveShoppingCartAsync(myShoppingCart);
             }
-            catch
+            catch (Exception ex)
             {
+                Pos.Helper.PosLog.Warn("UpdateShoppingCartAsync", ex);
             }
             finally
             {
@@ -275,9 +276,10 @@ namespace Pos.Services
         public async Task<ShoppingCartTB?> SaveOrderAsync(ShoppingCartTB _data)
         {
             myShoppingCart = _data;
-            myShoppingCart.Order = await orderService.SaveAsync(myShoppingCart.Order);
-            if (myShoppingCart.Order is not null)
+            var savedOrder = await orderService.SaveAsync(myShoppingCart.Order);
+            if (savedOrder is not null)
             {
+                myShoppingCart.Order = savedOrder;
                 await UpdateOrderTableAsync(myShoppingCart.Order);
                 return await UpdateShoppingCartAsync(myShoppingCart);
             }
