@@ -67,11 +67,14 @@ public class KdsOrderCards : ComponentBase, IDisposable
         {
             try
             {
-                if (model != null)
+                await InvokeAsync(() =>
                 {
-                    model.Ldata?.Clear();
-                    model.PagIdx = 0;
-                }
+                    if (model != null)
+                    {
+                        model.Ldata?.Clear();
+                        model.PagIdx = 0;
+                    }
+                });
 
                 await FetchData();
             }
@@ -88,8 +91,7 @@ public class KdsOrderCards : ComponentBase, IDisposable
     protected async Task FetchData()
     {
         if (disposed) return;
-        if (!await _fetchGate.WaitAsync(0))
-            return;              // another fetch in progress → skip
+        await _fetchGate.WaitAsync();    // wait for any fetch in progress, then fetch again
 
         isLoading = true;
         try
@@ -109,6 +111,8 @@ public class KdsOrderCards : ComponentBase, IDisposable
             model.OrderTypes = stationSettings?.OrderTypes;
             model.ParentId = stationSettings?.LocationId;
             model.KdsOnly = true;
+            model.FromDate = DateTime.Now.AddDays(-1);
+            model.ToDate = DateTime.Now.AddDays(1);
             GenericModel<OrderDTOMini>? searchData = await service.SearchForDashBoardAsync(model);
             model.Total = (int)(searchData?.Total ?? 0);
             model.Ldata = searchData?.Ldata ?? [];
