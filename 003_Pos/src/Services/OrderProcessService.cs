@@ -50,7 +50,7 @@ namespace Pos.Services
                 // Cargar audio de nueva orden si está disponible
                 var audioManager = AudioManager.Current;
              
-                var stream = await FileSystem.OpenAppPackageFileAsync(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AudioFile", "alarm2.mp3"));
+                var stream = await FileSystem.OpenAppPackageFileAsync(Path.Combine("AudioFile", "alarm2.mp3"));
                 _audioPlayer = audioManager.CreatePlayer(stream);
 
                 _initialized = true;
@@ -79,7 +79,16 @@ namespace Pos.Services
 
                     if (claimPrint)
                     {
-                        var printOk = (bool)await printDocumentsService.PrintOrderReceipt(orderId);
+                        bool printOk;
+                        try
+                        {
+                            printOk = (bool)await printDocumentsService.PrintOrderReceipt(orderId);
+                        }
+                        catch (Exception)
+                        {
+                            await orderService.ReleaseOrderPrintAsync(orderId);
+                            throw;
+                        }
 
                         if (!printOk)
                         {
@@ -198,6 +207,9 @@ namespace Pos.Services
             try
             {
                 EventNotificationParameters eventNotificationParameters = new EventNotificationParameters();
+                var previousStatus = order.Status;
+                var previousStartPreparation = order.StartPreparationTimeUtC;
+                var previousReadyForPickup = order.ReadyForPickupTimeUtC;
 
                 switch (order.Status)
                 {
@@ -225,7 +237,17 @@ namespace Pos.Services
                         break;
                 }
 
-                order = await orderService.SaveAsync(order);
+                try
+                {
+                    order = await orderService.SaveAsync(order);
+                }
+                catch (Exception)
+                {
+                    order.Status = previousStatus;
+                    order.StartPreparationTimeUtC = previousStartPreparation;
+                    order.ReadyForPickupTimeUtC = previousReadyForPickup;
+                    throw;
+                }
                 if (order != null)
                 {
                     await signalRNotificationsService.ChangeOrderStatusNotificationAsync(order.Id);
