@@ -416,6 +416,7 @@ namespace ShareLibrary
                 item.NetworkFeeAmount = 0m;
                 item.CashDiscountAmount = 0m;
                 item.CouponDiscountAmount = 0m;
+                item.CustomerDiscountAmount = 0m;
                 item.SurchargeAmt = 0m;
 
                 if (item.Status == OrderStatus.Cancel)
@@ -622,6 +623,7 @@ namespace ShareLibrary
                         try
                         {
                             itemSubPro.SelectedSubProduct.SubtotalAmt = GetSubProductPriceForModule(itemSubPro.SelectedSubProduct, item.ModuleType);
+                            if (itemSubPro.SelectedSubProduct?.SubProduct?.ModifiersGroups != null)
                             foreach (var itemsGr in itemSubPro.SelectedSubProduct?.SubProduct?.ModifiersGroups)
                             {
                                 foreach (var mod in itemsGr.ModifiersGroup?.CustomModifiers?.Where(x => ((SystemId)x).Selected))
@@ -781,7 +783,7 @@ namespace ShareLibrary
                     }
                     else
                     {
-                        utcTime = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, locationTimeZone);
+                        utcTime = DateTime.UtcNow;
                         int preparationTime = item.Items.Sum(x => x.Product?.DateTimeInfo?.PreparationTime ?? 0);
                         preparationTime = preparationTime > 0 ? preparationTime : 30;
                         utcTime = utcTime.Value.AddMinutes(preparationTime);

@@ -51,6 +51,21 @@ public class HelperTests
         Assert.Equal(30.5m, Helper.GetNewOrderPaymentFromOrder(order)!.Amount);
     }
 
+    [Fact]
+    public void Combo_slot_without_modifiers_is_charged_and_a_removed_customer_discount_is_gone()
+    {
+        var combo = Product(10m, taxExcept: true);
+        combo.SelectedSubProducts = [new SubProductSelectedDTO { SelectedSubProduct = new SubProductDTO { UnitPrice = 2m, SubProduct = Product(0m) } }];
+        var order = new OrderDTO { CustomerDiscountPercent = 10m, Items = [new OrderItemDTO { ProductId = combo.Id, Product = combo, Qty = 1 }] };
+
+        Helper.UpdateOrder(order);
+        Assert.Equal((12m, 1.2m), (order.SubtotalAmt, order.DiscountAmt));
+
+        order.CustomerDiscountPercent = 0m;
+        Helper.UpdateOrder(order);
+        Assert.Equal((12m, 0m), (order.SubtotalAmt, order.DiscountAmt));
+    }
+
     [Theory]
     [InlineData(3, 0, 0, 3)]      // surcharge on the total
     [InlineData(3, 1.25, 0, 1.25)] // a payment that carries its surcharge wins
