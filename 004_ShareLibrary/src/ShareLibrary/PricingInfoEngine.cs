@@ -110,6 +110,7 @@ namespace ShareLibrary
 
                 int allocate = Math.Min((int)item.Qty, remain);
 
+                item.DiscountPercent = 0;
                 item.DiscountAmt = discountAmt * allocate;
                 remain -= allocate;
             }

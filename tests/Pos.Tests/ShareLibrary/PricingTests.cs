@@ -124,4 +124,20 @@ public class PricingTests
         Assert.Equal(discount, order.DiscountAmt);
         Assert.Equal(30m - discount, order.TotalAmt);
     }
+
+    [Fact]
+    public void Quantity_price_replaces_the_everyday_percent_on_the_units_it_covers()
+    {
+        var pizza = Product(10m);
+        pizza.DateTimePriceInfo =
+        [
+            new() { DateTimePriceType = DateTimePriceType.EVERYDAY, Day = DateTime.Now.DayOfWeek, DiscountType = DiscountType.PERCENTAGE, DiscountPercent = 10 },
+            new() { DateTimePriceType = DateTimePriceType.EVERYDAY, Day = DateTime.Now.DayOfWeek, Qty = 2, DiscountType = DiscountType.AMOUNT, DiscountPercent = 1 },
+        ];
+        var order = new OrderDTO { Items = [Line(pizza, 3)] };
+
+        Helper.UpdateOrder(order);
+
+        Assert.Equal(1m, order.DiscountAmt);
+    }
 }
