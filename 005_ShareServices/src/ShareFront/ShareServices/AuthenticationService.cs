@@ -198,6 +198,8 @@ namespace ShareServices.ClientServices
                     "La sesion local se cierra igualmente.");
             }
 
+            _client.DefaultRequestHeaders.Authorization = null;
+
             try
             {
                 await _localStorage.RemoveItemAsync("authToken");
