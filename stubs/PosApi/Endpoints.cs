@@ -57,8 +57,8 @@ public static class Endpoints
                 [ClaimTypes.NameIdentifier] = Text(user["Id"]), [ClaimTypes.Name] = Text(user["UserName"]), [ClaimTypes.Email] = Text(user["Email"]),
                 [ClaimTypes.Role] = Same(user["UserRoleType"], 1) ? "Admin" : "Employee", ["exp"] = DateTimeOffset.UtcNow.AddHours(12).ToUnixTimeSeconds(),
             };
-            // Base64 without padding, in the alphabet JwtParser decodes (Convert.FromBase64String).
-            static string B64(byte[] b) => Convert.ToBase64String(b).TrimEnd('=');
+            // Base64url without padding, as a JWT has it.
+            static string B64(byte[] b) => Convert.ToBase64String(b).TrimEnd('=').Replace('+', '-').Replace('/', '_');
             var unsigned = B64("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"u8.ToArray()) + "." + B64(Encoding.UTF8.GetBytes(claims.ToJsonString()));
             var key = Encoding.UTF8.GetBytes(config["Jwt:Key"] ?? "posapi-development-signing-key");
             return unsigned + "." + B64(HMACSHA256.HashData(key, Encoding.UTF8.GetBytes(unsigned)));

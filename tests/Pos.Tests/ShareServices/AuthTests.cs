@@ -9,7 +9,7 @@ namespace Pos.Tests.ShareServicesTests;
 public class AuthTests
 {
     private static string Jwt(string claimsJson) =>
-        "eyJhbGciOiJIUzI1NiJ9." + Convert.ToBase64String(Encoding.UTF8.GetBytes(claimsJson)).TrimEnd('=') + ".sig";
+        "eyJhbGciOiJIUzI1NiJ9." + Convert.ToBase64String(Encoding.UTF8.GetBytes(claimsJson)).TrimEnd('=').Replace('+', '-').Replace('/', '_') + ".sig";
 
     [Theory]
     [InlineData(HttpStatusCode.OK, "http://pos.test/")]
@@ -37,6 +37,7 @@ public class AuthTests
     [InlineData("u")]    // three lengths in a row: the unpadded payload needs "==", "=" and no padding
     [InlineData("us")]
     [InlineData("use")]
+    [InlineData("~~~")]  // its payload has base64url's own characters
     public void JwtParser_turns_each_payload_key_into_a_claim(string user)
     {
         var claims = JwtParser.ParseClaimsFromJwt(Jwt($"{{\"{ClaimTypes.NameIdentifier}\":\"{user}\",\"exp\":1700000000}}")).ToList();
