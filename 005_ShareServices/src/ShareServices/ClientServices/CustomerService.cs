@@ -65,7 +65,7 @@ namespace ShareServices.ClientServices
 
         public async Task<ApiResponseDTO<CustomerDTO>?> GetByPhoneNumberAsync(string phoneNumber)
         {
-            HttpResponseMessage AuthResult = await httpClient.GetAsync($"api/Customer/GetByPhoneNumberAsync?phoneNumber={phoneNumber}");
+            HttpResponseMessage AuthResult = await httpClient.GetAsync($"api/Customer/GetByPhoneNumberAsync?phoneNumber={Uri.EscapeDataString(phoneNumber)}");
             var content = await AuthResult.Content.ReadAsStringAsync();
 
             return JsonSerializer.Deserialize<ApiResponseDTO<CustomerDTO>>(content, _options);
