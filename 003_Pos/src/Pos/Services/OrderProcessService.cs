@@ -82,7 +82,7 @@ namespace Pos.Services
                         bool printOk;
                         try
                         {
-                            printOk = (bool)await printDocumentsService.PrintOrderReceipt(orderId);
+                            printOk = await printDocumentsService.PrintOrderReceipt(orderId);
                         }
                         catch (Exception)
                         {
