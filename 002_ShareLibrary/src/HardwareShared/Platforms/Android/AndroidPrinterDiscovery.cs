@@ -272,9 +272,9 @@ public static class AndroidPrinterDiscovery
             try
             {
                 string? ip = serviceInfo?.Host?.HostAddress;
-                int port = _forceRawPort ? 9100 : serviceInfo!.Port;
+                int port = _forceRawPort ? AndroidPrinterPath.DefaultRawPort : serviceInfo!.Port;
                 if (port <= 0)
-                    port = 9100;
+                    port = AndroidPrinterPath.DefaultRawPort;
 
                 _onResolved(ip!, port, serviceInfo?.ServiceName);
             }

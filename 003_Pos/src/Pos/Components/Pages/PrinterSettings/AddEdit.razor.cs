@@ -45,7 +45,7 @@ public class AddEdit : ComponentBase, IDisposable
 
     // Manual IP / Port (used on Android for Wi-Fi printers)
     public string ManualIp { get; set; }
-    public int ManualPort { get; set; } = 9100;
+    public int ManualPort { get; set; } = AndroidPrinterPath.DefaultRawPort;
 
     public bool IsAndroid => OperatingSystem.IsAndroid();
     #endregion
@@ -202,7 +202,7 @@ public class AddEdit : ComponentBase, IDisposable
             return;
         }
         if (ManualPort < 1 || ManualPort > 65535)
-            ManualPort = 9100;
+            ManualPort = AndroidPrinterPath.DefaultRawPort;
 
         var name = $"{ip}:{ManualPort} (WiFi)";
         var path = AndroidPrinterPath.FormatNetwork(ip, ManualPort, name);
