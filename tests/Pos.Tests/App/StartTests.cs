@@ -114,7 +114,7 @@ public sealed class StartTests(PosApiServer server) : PosApp(server)
         var kitchen = await Get<IVirtualPrinterService>().GetAsync(PosApiServer.Kitchen);
         await Get<IPrinterSettingsService>().SaveAsync(new PrinterTB { Name = "Receipt", PrinterPath = "NET|127.0.0.1:9100|Receipt", PaperWidth = 3, PaperHeight = 11, VirtualPrinterId = kitchen!.Id, VirtualPrinter = kitchen });
         Get<IDalService>().DBContext.ChangeTracker.Clear(); // read back from the file, as after a restart
-        var cut = await Page<Pos.Components.Pages.PrinterSettings.Index2>("printersettings", typeof(PosScreenLayout));
+        var cut = await Page<Pos.Components.Pages.PrinterSettings.Index>("printersettings", typeof(PosScreenLayout));
 
         cut.WaitForAssertion(() => Assert.Contains("Kitchen", cut.Find(".mud-table tbody").TextContent), Wait);
         cut.Find(".mud-table .mud-menu button").Click();

@@ -12,7 +12,7 @@ namespace Pos.Components.Pages.PrinterSettings
 {
     [Layout(typeof(PosScreenLayout))]
     [Route("/printersettings")]
-    public partial class Index2 : ComponentBase, IDisposable
+    public partial class Index : ComponentBase, IDisposable
     {
         MudTable<PrinterTB>? tableData;
         [CascadingParameter]
