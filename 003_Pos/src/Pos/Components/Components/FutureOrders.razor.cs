@@ -80,15 +80,10 @@ public class FutureOrders : ComponentBase, IDisposable
 
     private void SignalRNotificationsService_ChangeOrderStatusNotificationEvent(Guid orderId)
     {
-        _ = InvokeAsync(async () =>
+        _ = InvokeAsync(() =>
         {
-            if (model is not null)
-            {
-                model.Ldata?.Clear();
-                model.PagIdx = 0;
-            }
             _resetPending = true;
-            await FetchData();
+            return FetchData();
         });
     }
 
