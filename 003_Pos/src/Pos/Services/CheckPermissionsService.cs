@@ -122,7 +122,7 @@ namespace Pos.Services
         {
             if (user.UserRoleType == enumUserRoleType.Administrador)
             {
-                return true;
+                return await ConfirmAuthenticationCode(user);
             }
 
             if (user?.LRoles?.Count > 0)
@@ -137,38 +137,7 @@ namespace Pos.Services
 
                         if (Permission != null)
                         {
-                            if (Permission.TwoFactorAuth)
-                            {
-                                var parameters = new DialogParameters<TwoFAAuthenticationDialog>
-                                {
-                                    { x => x.userData, user }
-                                };
-
-                                var options = new DialogOptions()
-                                {
-                                    CloseButton = true,
-                                    MaxWidth = MaxWidth.ExtraSmall,
-                                    FullWidth = true,
-                                    BackdropClick = false,
-                                };
-
-                                var dialog = await dialogService.ShowAsync<TwoFAAuthenticationDialog>("AUTHENTICATION CODE REQUIRED", parameters, options);
-
-                                var dr = await dialog.Result;
-
-                                if (dr?.Canceled == true)
-                                {
-                                    return false;
-                                }
-                                else
-                                {
-                                    return true;
-                                }
-                            }
-                            else
-                            {
-                                return true;
-                            }
+                            return await ConfirmAuthenticationCode(user);
                         }
 
                     }
@@ -176,6 +145,36 @@ namespace Pos.Services
             }
 
             return false;
+        }
+
+        // Only the user's id was typed, which others may know: the override also takes the code sent to that user.
+        private async Task<bool> ConfirmAuthenticationCode(UserDTO user)
+        {
+            var parameters = new DialogParameters<TwoFAAuthenticationDialog>
+            {
+                { x => x.userData, user }
+            };
+
+            var options = new DialogOptions()
+            {
+                CloseButton = true,
+                MaxWidth = MaxWidth.ExtraSmall,
+                FullWidth = true,
+                BackdropClick = false,
+            };
+
+            var dialog = await dialogService.ShowAsync<TwoFAAuthenticationDialog>("AUTHENTICATION CODE REQUIRED", parameters, options);
+
+            var dr = await dialog.Result;
+
+            if (dr?.Canceled == true)
+            {
+                return false;
+            }
+            else
+            {
+                return true;
+            }
         }
 
         public async Task<bool> CheckPermission(RolePermissionType PermissionType, bool checkAdmin = false)
