@@ -32,8 +32,19 @@ public class PermissionTests(PosApiServer server) : PosApp(server)
         Assert.Equal(granted, await permissions.CheckPermission(type, checkAdmin));
     }
 
+    // The four digits last e-mailed to the user, typed into the open code dialog (or wrong ones), and submitted.
+    private async Task SubmitMailedCode(IRenderedComponent<MudDialogProvider> dialogs, string to, bool right)
+    {
+        dialogs.WaitForComponent<RadzenSecurityCode>(Wait);
+        var mail = (await server.Client().GetFromJsonAsync<JsonObject>("api/EmailNotification/GetAllAsync"))!["Data"]!.AsArray().Last()!;
+        Assert.Equal(to, (string?)mail["To"]);
+        var code = ((string)mail["Body"]!)[^4..];
+        await dialogs.InvokeAsync(() => dialogs.FindComponent<RadzenSecurityCode>().Instance.ValueChanged.InvokeAsync(right ? code : code == "0000" ? "1111" : "0000"));
+        await dialogs.InvokeAsync(() => dialogs.FindAll("button").First(b => b.TextContent.Trim() == Text("Submit")).Click());
+    }
+
     [Theory]
-    [InlineData("1001", true)]    // the admin's code overrides
+    [InlineData("1001", true)]    // the admin's code overrides, with the code e-mailed to the admin
     [InlineData("2002", false)]   // the cashier's own roles do not hold it
     [InlineData(null, false)]     // cancelled
     public async Task A_missing_permission_asks_for_a_supervisor_code(string? code, bool granted)
@@ -45,6 +56,12 @@ public class PermissionTests(PosApiServer server) : PosApp(server)
         dialogs.WaitForComponent<NumericKeyboardDialog>();
         IMudDialogInstance dialog = dialogs.FindComponent<MudDialogContainer>().Instance;
         await dialogs.InvokeAsync(() => { if (code == null) dialog.Cancel(); else dialog.Close(DialogResult.Ok(code)); });
+        if (granted)
+        {
+            await Task.WhenAny(check, Task.Delay(1000));
+            Assert.False(check.IsCompleted); // the id alone is no proof
+            await SubmitMailedCode(dialogs, "admin@demo.local", true);
+        }
 
         Assert.Equal(granted, await check.WaitAsync(Wait));
     }
@@ -62,18 +79,15 @@ public class PermissionTests(PosApiServer server) : PosApp(server)
         await roles.SaveAsync(role);
 
         var check = permissions.ValidatePermission(RolePermissionType.InvoiceHistory);
-        dialogs.WaitForComponent<RadzenSecurityCode>(Wait);
-        var mail = (await server.Client().GetFromJsonAsync<JsonObject>("api/EmailNotification/GetAllAsync"))!["Data"]!.AsArray().Last()!;
-        Assert.Equal("cashier@demo.local", (string?)mail["To"]);
-        var code = ((string)mail["Body"]!)[^4..];
-        await dialogs.InvokeAsync(() => dialogs.FindComponent<RadzenSecurityCode>().Instance.ValueChanged.InvokeAsync(rightCode ? code : code == "0000" ? "1111" : "0000"));
-        await dialogs.InvokeAsync(() => dialogs.FindAll("button").First(b => b.TextContent.Trim() == Text("Submit")).Click());
+        await SubmitMailedCode(dialogs, "cashier@demo.local", rightCode);
 
         if (!rightCode)
         {
             await Task.WhenAny(check, Task.Delay(1000));
             Assert.False(check.IsCompleted);
-            await dialogs.InvokeAsync(() => ((IMudDialogInstance)dialogs.FindComponent<MudDialogContainer>().Instance).Cancel());
+            // A third wrong code ends the dialog: four digits are not to be tried one after another.
+            await SubmitMailedCode(dialogs, "cashier@demo.local", false);
+            await SubmitMailedCode(dialogs, "cashier@demo.local", false);
         }
         Assert.Equal(rightCode, await check.WaitAsync(Wait));
     }

@@ -38,6 +38,7 @@ namespace Pos.Components.Components
         [Parameter] public UserDTO userData { get; set; }
         private RegisterDTO model { get; set; } = new RegisterDTO();
         public string secureCode { get; set; }
+        private int failedAttempts;
         protected override async Task OnInitializedAsync()
         {
             await FetchData();
@@ -105,6 +106,9 @@ namespace Pos.Components.Components
                 else
                 {
                     snackbar.Add("Invalid Authentication Code", Severity.Error);
+                    // Four digits are soon guessed: the third wrong code ends the dialog.
+                    if (++failedAttempts >= 3)
+                        MudDialog.Cancel();
                 }
             }
             model.Code = null;
