@@ -34,6 +34,7 @@ public static class PromotionEngine
             qtyRemaining.TryGetValue(item.ProductId.Value, out var cur);
             qtyRemaining[item.ProductId.Value] = cur + item.Qty;
         }
+        var qtyTotal = new Dictionary<Guid, decimal>(qtyRemaining);
 
         var priceByProduct = new Dictionary<Guid, decimal>();
         foreach (var item in order.Items)
@@ -101,13 +102,25 @@ public static class PromotionEngine
                 });
 
                 rewardBudget -= take;
+                qtyRemaining[destId] = available - take;
+            }
+
+            // The bought units are spent too, so that a later promotion does not count them again.
+            var buyBudget = promo.BuyQty * units;
+            foreach (var pid in buyItemProductIds.OrderByDescending(p => priceByProduct.TryGetValue(p, out var pr) ? pr : 0m))
+            {
+                if (buyBudget <= 0) break;
+                if (!qtyRemaining.TryGetValue(pid, out var left) || left <= 0) continue;
+                var spent = Math.Min(left, buyBudget);
+                qtyRemaining[pid] = left - spent;
+                buyBudget -= spent;
             }
         }
 
         var resolvedTiers = new Dictionary<Guid, List<PromoTier>>();
         foreach (var kv in tiersByDestination)
         {
-            qtyRemaining.TryGetValue(kv.Key, out var totalQty);
+            qtyTotal.TryGetValue(kv.Key, out var totalQty);
             var sorted = kv.Value
                 .OrderByDescending(t => t.IsFree)
                 .ThenByDescending(t => t.DiscountPercent)

@@ -57,6 +57,17 @@ public class PricingTests
     }
 
     [Fact]
+    public void Two_promotions_on_one_product_do_not_count_the_same_units()
+    {
+        var pizza = Product(10m);
+        var order = new OrderDTO { Items = [Line(pizza, 3)] };
+
+        PromotionEngine.ApplyPromotions(order, [Promotion(1, 1, pizza), Promotion(1, 1, pizza)]);
+
+        Assert.Equal(1, order.Items.Where(x => x.IsFree).Sum(x => x.Qty)); // the second needs two more pizzas
+    }
+
+    [Fact]
     public void Combo_reward_goes_to_the_cheapest_product_and_may_be_a_discount()
     {
         var pizza = Product(10m);
