@@ -159,10 +159,11 @@ namespace Pos.Tests.HardwareShared
         }
 
         [Theory]
-        [InlineData(null, "W\r", "ST,GS,+ 12.34 kg\r\n", "12.34", "kg")]
-        [InlineData(null, "W\r", "ST,GS,- 1.25 kg\r\n", "-1.25", "kg")]
-        [InlineData("P", "P\r", "0.750\r", "0.750", "lb")]
-        public async Task Scale_ReadsWeightFromNetworkPeer(string? protocol, string poll, string reply, string weight, string unit)
+        [InlineData(null, "W\r", "ST,GS,+ 12.34 kg\r\n", "12.34", "kg", true)]
+        [InlineData(null, "W\r", "ST,GS,- 1.25 kg\r\n", "-1.25", "kg", true)]
+        [InlineData(null, "W\r", "US,GS,+ 12.30 kg\r\n", "12.30", "kg", false)] // still settling
+        [InlineData("P", "P\r", "0.750\r", "0.750", "lb", true)]
+        public async Task Scale_ReadsWeightFromNetworkPeer(string? protocol, string poll, string reply, string weight, string unit, bool stable)
         {
             using var peer = new Peer(reply);
             var resp = await Run(HardwareDeviceType.Scale, peer.Path, new HardwareCommandDTO { Action = HardwareActionType.ReadWeight },
@@ -171,6 +172,7 @@ namespace Pos.Tests.HardwareShared
             Assert.Equal(poll, Encoding.ASCII.GetString(await peer.Received));
             Assert.Equal(decimal.Parse(weight, System.Globalization.CultureInfo.InvariantCulture), resp.ScaleResult!.Weight);
             Assert.Equal(unit, resp.ScaleResult.Unit);
+            Assert.Equal(stable, resp.ScaleResult.Stable);
         }
 
         [Fact]

@@ -74,7 +74,8 @@ public class ScaleDriver : IHardwareDeviceDriver
             {
                 Weight = weight,
                 Unit = m.Groups[2].Success ? m.Groups[2].Value.ToLowerInvariant() : "lb",
-                Stable = true
+                // "US" (unstable) leads the reply while the load is still settling.
+                Stable = !reply.TrimStart().StartsWith("US", StringComparison.OrdinalIgnoreCase)
             };
             return resp;
         }
