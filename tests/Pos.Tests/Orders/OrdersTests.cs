@@ -110,6 +110,21 @@ public sealed class OrdersTests(PosApiServer server) : PosApp(server)
     }
 
     [Fact]
+    public async Task An_order_step_the_server_fails_to_save_leaves_the_order_as_it_was()
+    {
+        var order = new OrderDTO { Id = Guid.NewGuid(), Status = OrderStatus.Pending };
+        var failing = new OrderService(new ServerStandIn(System.Net.HttpStatusCode.OK, "<html>").Client(), null!);
+        var process = new OrderProcessService(Get<IPrintDocumentsService>(), failing, Get<ISignalRNotificationsService>(),
+            Get<IEventNotificationSettingsService>(), Get<IUserAuthenticationService>(), Get<IUserService>(), Get<IStationSettingsService>());
+
+        order = await process.ContinueOrderFlow(order);
+
+        Assert.Equal(OrderStatus.Pending, order.Status);
+        Assert.Null(order.StartPreparationTimeUtC);
+        Assert.Null(order.PreparerUserId);
+    }
+
+    [Fact]
     public async Task Restaurant_board_counts_per_type_lists_take_outs_and_starts_a_take_out_order()
     {
         var order = await NewOrder("Walk " + Guid.NewGuid().ToString("N")[..6]);

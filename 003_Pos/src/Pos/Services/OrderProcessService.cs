@@ -126,7 +126,13 @@ namespace Pos.Services
 
         public async Task<OrderDTO> ContinueOrderFlow(OrderDTO order)
         {
-           
+            // The order as it was: a step that is not saved leaves it so.
+            var unsaved = order;
+            var previousStatus = order?.Status;
+            var previousStartPreparation = order?.StartPreparationTimeUtC;
+            var previousReadyForPickup = order?.ReadyForPickupTimeUtC;
+            var previousPreparerUserId = order?.PreparerUserId;
+            var previousPreparerPerson = order?.PreparerPerson;
 
             try
             {
@@ -197,6 +203,14 @@ namespace Pos.Services
             }
             catch (Exception)
             {
+                if (order != null && order == unsaved)
+                {
+                    order.Status = previousStatus!.Value;
+                    order.StartPreparationTimeUtC = previousStartPreparation;
+                    order.ReadyForPickupTimeUtC = previousReadyForPickup;
+                    order.PreparerUserId = previousPreparerUserId;
+                    order.PreparerPerson = previousPreparerPerson;
+                }
             }
             return order;
         }
