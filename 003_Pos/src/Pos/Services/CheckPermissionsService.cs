@@ -45,31 +45,7 @@ namespace Pos.Services
                             if (Permission.TwoFactorAuth)
                             {
                                 UserDTO userData = await userService.Get(UserAuthenticationTB.UserId);
-                                var parameters = new DialogParameters<TwoFAAuthenticationDialog>
-                                {
-                                    { x => x.userData, userData }
-                                };
-
-                                var options = new DialogOptions()
-                                {
-                                    CloseButton = true,
-                                    MaxWidth = MaxWidth.ExtraSmall,
-                                    FullWidth = true,
-                                    BackdropClick = false,
-                                };
-
-                                var dialog = await dialogService.ShowAsync<TwoFAAuthenticationDialog>("AUTHENTICATION CODE REQUIRED", parameters, options);
-
-                                var dr = await dialog.Result;
-
-                                if (dr?.Canceled == true)
-                                {
-                                    return false;
-                                }
-                                else
-                                {
-                                    return true;
-                                }
+                                return await ConfirmAuthenticationCode(userData);
                             }
                             else
                             {
@@ -118,6 +94,7 @@ namespace Pos.Services
             }
         }
 
+        // Only the user's id was typed, which others may know: the override also takes the code sent to that user.
         private async Task<bool> ValidateUserPermission(RolePermissionType PermissionType, UserDTO user)
         {
             if (user.UserRoleType == enumUserRoleType.Administrador)
@@ -147,7 +124,7 @@ namespace Pos.Services
             return false;
         }
 
-        // Only the user's id was typed, which others may know: the override also takes the code sent to that user.
+        // The four-digit code sent to the user, typed in its dialog.
         private async Task<bool> ConfirmAuthenticationCode(UserDTO user)
         {
             var parameters = new DialogParameters<TwoFAAuthenticationDialog>
