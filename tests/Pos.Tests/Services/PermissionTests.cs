@@ -32,11 +32,15 @@ public class PermissionTests(PosApiServer server) : PosApp(server)
         Assert.Equal(granted, await permissions.CheckPermission(type, checkAdmin));
     }
 
-    // The four digits last e-mailed to the user, typed into the open code dialog (or wrong ones), and submitted.
-    private async Task SubmitMailedCode(IRenderedComponent<MudDialogProvider> dialogs, string to, bool right)
+    private async Task<JsonArray> Mails() => (await server.Client().GetFromJsonAsync<JsonObject>("api/EmailNotification/GetAllAsync"))!["Data"]!.AsArray();
+
+    // The four digits e-mailed to the user after the first `sent` mails, typed into the open code dialog (or wrong ones), and submitted.
+    private async Task SubmitMailedCode(IRenderedComponent<MudDialogProvider> dialogs, int sent, string to, bool right)
     {
         dialogs.WaitForComponent<RadzenSecurityCode>(Wait);
-        var mail = (await server.Client().GetFromJsonAsync<JsonObject>("api/EmailNotification/GetAllAsync"))!["Data"]!.AsArray().Last()!;
+        var mails = await Mails();
+        for (var i = 0; i < 100 && mails.Count <= sent; i++, await Task.Delay(100)) mails = await Mails();
+        var mail = mails.Last()!;
         Assert.Equal(to, (string?)mail["To"]);
         var code = ((string)mail["Body"]!)[^4..];
         await dialogs.InvokeAsync(() => dialogs.FindComponent<RadzenSecurityCode>().Instance.ValueChanged.InvokeAsync(right ? code : code == "0000" ? "1111" : "0000"));
@@ -51,6 +55,7 @@ public class PermissionTests(PosApiServer server) : PosApp(server)
     {
         var dialogs = Render<MudDialogProvider>();
         var permissions = await SignedInCashier();
+        var sent = (await Mails()).Count;
 
         var check = permissions.ValidatePermission(RolePermissionType.Discount);
         dialogs.WaitForComponent<NumericKeyboardDialog>();
@@ -60,7 +65,7 @@ public class PermissionTests(PosApiServer server) : PosApp(server)
         {
             await Task.WhenAny(check, Task.Delay(1000));
             Assert.False(check.IsCompleted); // the id alone is no proof
-            await SubmitMailedCode(dialogs, "admin@demo.local", true);
+            await SubmitMailedCode(dialogs, sent, "admin@demo.local", true);
         }
 
         Assert.Equal(granted, await check.WaitAsync(Wait));
@@ -78,16 +83,17 @@ public class PermissionTests(PosApiServer server) : PosApp(server)
         role.Permissions.First(p => p.PermissionType == RolePermissionType.InvoiceHistory).TwoFactorAuth = true;
         await roles.SaveAsync(role);
 
+        var sent = (await Mails()).Count;
         var check = permissions.ValidatePermission(RolePermissionType.InvoiceHistory);
-        await SubmitMailedCode(dialogs, "cashier@demo.local", rightCode);
+        await SubmitMailedCode(dialogs, sent, "cashier@demo.local", rightCode);
 
         if (!rightCode)
         {
             await Task.WhenAny(check, Task.Delay(1000));
             Assert.False(check.IsCompleted);
             // A third wrong code ends the dialog: four digits are not to be tried one after another.
-            await SubmitMailedCode(dialogs, "cashier@demo.local", false);
-            await SubmitMailedCode(dialogs, "cashier@demo.local", false);
+            await SubmitMailedCode(dialogs, sent, "cashier@demo.local", false);
+            await SubmitMailedCode(dialogs, sent, "cashier@demo.local", false);
         }
         Assert.Equal(rightCode, await check.WaitAsync(Wait));
     }
