@@ -94,7 +94,7 @@ public sealed class OrdersTests(PosApiServer server) : PosApp(server)
         Open($"/kds/order/{order.Id}");
         var jobs = Directory.GetFiles(server.Jobs).Length;
         await Click("Print to kitchen");
-        app.WaitForAssertion(() => Assert.True(Directory.GetFiles(server.Jobs).Length > jobs), Wait);
+        await WaitFor(() => Task.FromResult(Directory.GetFiles(server.Jobs).Length > jobs));
 
         foreach (var (button, status) in new[] { ("Start preparation", OrderStatus.Preparing), ("Ready for pickup", OrderStatus.Ready) })
         {
@@ -187,7 +187,7 @@ public sealed class OrdersTests(PosApiServer server) : PosApp(server)
         Open("/futureorders");
         app.WaitForElement("input").Change(order.DeliveryPerson.FirstName);
         await Click("Search");
-        await Click(order.OrderNumber, ".mud-link", last: false);
+        await Click(order.OrderNumber, "form .mud-link", last: false); // the history's own list, not the future orders beside it
         var dialog = app.WaitForComponent<OrderDetailDialog>(Wait);
         if (action.StartsWith("Refund"))
             dialog.WaitForElement("input[type=checkbox]").Change(true);
@@ -209,7 +209,7 @@ public sealed class OrdersTests(PosApiServer server) : PosApp(server)
         Open("/futureorders");
         app.WaitForElement("input").Change(order.DeliveryPerson.FirstName);
         await Click("Search");
-        await Click(order.OrderNumber, ".mud-link", last: false);
+        await Click(order.OrderNumber, "form .mud-link", last: false);
 
         app.WaitForAssertion(() => Assert.Contains("Print", app.FindAll(".mud-dialog button").Select(b => b.TextContent.Trim())), Wait);
         Assert.DoesNotContain(app.FindAll(".mud-dialog button"), b => b.TextContent.Contains("Void Order") || b.TextContent.Contains("Refund Order"));
